@@ -1,0 +1,86 @@
+namespace Valbetro.PPTshare.Core
+{
+    using Valbetro.PPTshare.WebService;
+    using System;
+    using System.Data.SqlClient;
+    using System.Diagnostics;
+    using System.Net.Mail;
+
+    public class EventLogBase
+    {
+        private EventLog _appLog;
+        private const string PPTSHARE_EVENTSRC = "PPTshare.com";
+        private const string PPTSHARE_LOGNAME = "PPTshare.com";
+        private const string PPTSHARE_WEBSVC_EVENTSRC = "PPTshare Web Services";
+
+        public EventLogBase()
+        {
+            this._appLog = new EventLog("PPTshare.com");
+            this._appLog.Source = "PPTshare.com";
+        }
+
+        /// <summary>
+        /// Writes to the local event log rather than through the web service.
+        /// </summary>
+        public void LogError(Exception Error)
+        {
+            this.LogError(Error, false);
+        }
+
+        public virtual void LogError(Exception Error, bool UsingService)
+        {
+            string innerMessage = string.Empty;
+            // Only the first inner exception's message is kept.
+            if (Error.InnerException != null)
+            {
+                innerMessage = Error.InnerException.Message;
+            }
+            if (UsingService)
+            {
+                string webServiceUrl = ConfigUtil.GetWebServiceUrl();
+                // Sends the error to the remote logging service, so nothing is written locally.
+                new Proxy(webServiceUrl).LogError(Error.Message, innerMessage, Error.StackTrace);
+            }
+            else
+            {
+                this.LogError(Error.Message, innerMessage, Error.StackTrace);
+            }
+        }
+
+        public void LogError(string ErrorMessage, string InnerMessage, string StackTrace)
+        {
+            string str = ErrorMessage;
+            if (InnerMessage != null)
+            {
+                str = str + "\n\nInnerException: " + InnerMessage;
+            }
+            if (StackTrace != null)
+            {
+                str = str + "\n\nStackTrace: " + StackTrace;
+            }
+            this.LogEvent(str, EventLogEntryType.Error);
+        }
+
+        public void LogEvent(string Message, EventLogEntryType EventType)
+        {
+            this._appLog.WriteEntry(Message, EventType);
+        }
+
+        /// <summary>
+        /// Creating an event source needs administrative rights, so this runs at setup time, not
+        /// per request.
+        /// </summary>
+        public static void RegisterEventSource()
+        {
+            if (!EventLog.SourceExists("PPTshare.com"))
+            {
+                EventLog.CreateEventSource("PPTshare.com", "PPTshare.com");
+            }
+            if (!EventLog.SourceExists("PPTshare Web Services"))
+            {
+                EventLog.CreateEventSource("PPTshare Web Services", "PPTshare.com");
+            }
+            EventLog.WriteEntry("PPTshare.com", "Server configuration completed");
+        }
+    }
+}

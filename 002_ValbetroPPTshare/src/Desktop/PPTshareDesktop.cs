@@ -1,0 +1,2680 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using System.Windows.Forms;
+using System.Reflection;
+using System.Diagnostics;
+using System.Drawing;
+using System.Collections.Specialized;
+using System.Threading;
+
+using Valbetro.PPTshare.Desktop.Data;
+using Valbetro.PPTshare.Licensing;
+using Valbetro.PPTshare.Util;
+
+using Syncfusion.Windows.Forms.Tools;
+using Syncfusion.Windows.Forms.Grid;
+using WMPLib;
+
+namespace Valbetro.PPTshare.Desktop
+{
+    public class PPTshareDesktop : Form
+    {
+        private const string APPNAME = "PPTshare Desktop";
+        private enum FileType { Ppt, Video }
+
+        #region Properties
+
+        private string _lastFileWatched;
+        private DateTime _lastTimeWatched;
+        private FileSystemWatcher _watcher = new FileSystemWatcher();
+        private XPTaskBarItem _templateListSelectedItem;
+        private ListViewColumnSorter _lvColumnSorter = new ListViewColumnSorter();
+        #endregion
+
+        #region Controls
+
+        private OpenFileDialog openFileDialog1;
+        private MenuStrip menuStrip1;
+        private ToolStripMenuItem toolStripMenuItem1;
+        private ToolStripMenuItem openToolStripMenuItem;
+        private ToolStripMenuItem exitToolStripMenuItem;
+        private ToolStripMenuItem toolsToolStripMenuItem;
+        private ToolStripMenuItem uploadLinearPresentationToolStripMenuItem;
+        private ToolStripMenuItem helpToolStripMenuItem;
+        private ToolStripMenuItem mnuAboutApp;
+        private ToolStrip toolStripMain;
+        private ToolStripButton toolStripBtnFileOpen;
+        private ImageList imageList2;
+        private Panel FooterPanel;
+        private StatusStrip statusStrip1;
+        private XPTaskBar xpTaskBar1;
+        private ToolStripStatusLabel toolStripStatusLabel1;
+        private ToolStrip toolStripSlideShow;
+        private ContextMenuStrip contextMenuSlideview;
+        private ToolStripMenuItem contextViewLargeThumbs;
+        private ToolStripMenuItem importFilesToolStripMenuItem;
+        private ToolStripSeparator toolStripSeparator2;
+        private ToolStripMenuItem saveToolStripMenuItem;
+        private ToolStripSeparator toolStripSeparator3;
+        private ToolStripSeparator toolStripSeparator4;
+        private ImageList imageList1;
+        private ImageList imageList3;
+        private XPTaskBarBox taskbarBoxPPTFiles;
+        private XPTaskBarBox taskBoxHowTo;
+        private ContextMenuStrip contextMenuLinearList;
+        private ToolStripMenuItem mnuDeleteLinearSlide;
+        private ToolStripButton btnSave;
+        private ToolStripMenuItem contextViewDetails;
+        private ContextMenuStrip TemplatesMenuStrip;
+        private ToolStripMenuItem importTemplateFile;
+        private ContextMenuStrip contextPPTFiles;
+        private ToolStripMenuItem mnuRefreshPPTFile;
+        private ToolStripMenuItem menuEditPPT;
+        private ListView lvSlideLibrary;
+        private ToolStripMenuItem menuRecent;
+        private ToolStripMenuItem mnuNewLibrary;
+        private ToolStripButton btnNewSlideshow;
+        private ToolStripButton btnSaveSlideshow;
+        private ToolStripDropDownButton toolView;
+        private ToolStripMenuItem toolViewLargeThumbs;
+        private ToolStripMenuItem toolViewDetails;
+        private ToolStripTextBox tbSearch;
+        private ToolStripMenuItem viewToolStripMenuItem;
+        private ToolStripMenuItem mnuDeletePPT;
+        private ToolStripSeparator toolStripSeparator1;
+        private ToolStripMenuItem mnuViewInPowerPoint;
+        private XPTaskBarBox xpTaskBarBox1;
+        private GradientPanel importDropPanel;
+        private Panel panelPPTFileLibrary;
+        private ListView lvPPTFileLibrary;
+        private ToolStripMenuItem mnuSearchPPTs;
+        private ToolStripButton btnViewSlideshow;
+        private ToolStripMenuItem mnuViewSlideThumbnails;
+        private ToolStripMenuItem mnuViewSlideDetails;
+        private GridControl gridLinearList;
+        private Panel TemplateDropPanel;
+        private Panel panelDropTemplateInner;
+        private XPTaskBarBox taskBarBoxTemplates;
+        private Panel panel2;
+        private ListView lvTemplatesLibrary;
+        private Panel panel1;
+        private ListView listView1;
+        private ContextMenuStrip contextPOTLibrary;
+        private ToolStripMenuItem mnuRefreshTemplate;
+        private ToolStripMenuItem mnuEditTemplate;
+        private ToolStripMenuItem mnuDeleteTemplate;
+        private ContextMenuStrip contextTemplateBox;
+        private ToolStripMenuItem mnuClearTemplateBox;
+        private ToolStripButton btnClearTemplate;
+        private ToolStripMenuItem mnuProvideFeedback;
+        private ToolStripMenuItem mnuSharePPT;
+        private ToolStripMenuItem mnuViewTransferManager;
+        private ToolStripButton btnShare;
+        private ToolStripMenuItem mnuViewShareHistory;
+        private ToolStripButton btnViewShareHistory;
+        private ToolStripMenuItem mnuViewSlideshow;
+        private ToolStripSeparator toolStripSeparator5;
+        private ToolStripSeparator toolStripSeparator6;
+        private ToolStripMenuItem mnuOnlineHelp;
+        private ToolStripMenuItem mnuCheckForUpdate;
+        private ToolStripButton btnOnlineLibrary;
+        private TreeView tvLibraries;
+        private ToolStrip toolStrip1;
+        private ToolStripButton btnCheckForUpdates;
+        private ToolStripSeparator toolStripSeparator7;
+        private ToolStripButton btnAddLocation;
+        private ToolStripButton btnEditLocation;
+        private ToolStripButton btnDeleteLocation;
+        private ListView lvFiles;
+        private ImageList ilFolders;
+        private ImageList ilFiles;
+        private ColumnHeader Filename;
+        private ContextMenuStrip cmOnlineLocations;
+        private ToolStripMenuItem checToolStripMenuItem;
+        private ToolStripMenuItem goToSiteFolderToolStripMenuItem;
+        private ToolStripMenuItem editLocationToolStripMenuItem;
+        private ToolStripMenuItem deleteLocationToolStripMenuItem;
+        private SplitContainer splitContainer1;
+        private SplitContainer splitContainer2;
+        private Splitter splitter1;
+        private ImageList ilSlideTypes;
+        private ContextMenuStrip contextVideoFile;
+        private ToolStripMenuItem mnuViewVideo;
+        private ToolStripMenuItem mnuDeleteVideo;
+        private Panel panel3;
+        private Label label1;
+        private ToolStripMenuItem optionsToolStripMenuItem;
+        private PictureBox pictureBox1;
+        private Panel panelInfo;
+        private ToolStripMenuItem synchronizationOptionsToolStripMenuItem;
+        private ToolStripSeparator toolStripSeparator8;
+        private ToolStripSplitButton btnSearch;
+        private ToolStripMenuItem btnMatchCase;
+        private ToolStripMenuItem btnSearchFilename;
+        private ToolStripMenuItem btnSearchTitle;
+        private ToolStripMenuItem btnSearchSlideContent;
+        private ToolStripMenuItem btnSearchSpeakerNotes;
+        private ToolStripSeparator toolStripSeparator9;
+        private ToolStripMenuItem btnSearchAll;
+        private ToolStripSeparator toolStripSeparator10;
+        private AxWMPLib.AxWindowsMediaPlayer wmpPreview;
+        private Panel panelDetailSlider;
+        private PictureBox pictureBox2;
+        private Label lblSlideNumber;
+        private Label lblFileSize;
+        private Label lblSlideTitle;
+        private Label lblFilename;
+        private Label lblSlides;
+        private Label lblSpeakerNotes;
+        private PictureBox pbFilename;
+        private PictureBox pbInformationTitle;
+        private PictureBox pbSlideNumber;
+        private PictureBox pbSpeakerNotes;
+        private PictureBox pbSlideTitle;
+        private PictureBox pbSlideInformation;
+        private PictureBox pbTotalSlides;
+        private PictureBox pbSize;
+        private PictureBox pbFileIcon;
+        private PictureBox pbClearTemplate;
+        private ToolTip ttRemoveTemplate;
+        private IContainer components;
+        #endregion
+
+        #region Application Event Handlers
+
+        public PPTshareDesktop()
+        {
+            InitializeComponent();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                if (components != null)
+                    components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        private void InitializeComponent()
+        {
+            this.components = new Container();
+            ComponentResourceManager resources = new ComponentResourceManager(typeof(PPTshareDesktop));
+            this.openFileDialog1 = new OpenFileDialog();
+            this.menuStrip1 = new MenuStrip();
+            this.toolStripMenuItem1 = new ToolStripMenuItem();
+            this.mnuNewLibrary = new ToolStripMenuItem();
+            this.openToolStripMenuItem = new ToolStripMenuItem();
+            this.mnuSearchPPTs = new ToolStripMenuItem();
+            this.importFilesToolStripMenuItem = new ToolStripMenuItem();
+            this.toolStripSeparator2 = new ToolStripSeparator();
+            this.saveToolStripMenuItem = new ToolStripMenuItem();
+            this.toolStripSeparator3 = new ToolStripSeparator();
+            this.menuRecent = new ToolStripMenuItem();
+            this.toolStripSeparator4 = new ToolStripSeparator();
+            this.exitToolStripMenuItem = new ToolStripMenuItem();
+            this.viewToolStripMenuItem = new ToolStripMenuItem();
+            this.mnuViewSlideThumbnails = new ToolStripMenuItem();
+            this.mnuViewSlideDetails = new ToolStripMenuItem();
+            this.toolStripSeparator6 = new ToolStripSeparator();
+            this.mnuViewTransferManager = new ToolStripMenuItem();
+            this.mnuViewShareHistory = new ToolStripMenuItem();
+            this.toolsToolStripMenuItem = new ToolStripMenuItem();
+            this.uploadLinearPresentationToolStripMenuItem = new ToolStripMenuItem();
+            this.optionsToolStripMenuItem = new ToolStripMenuItem();
+            this.synchronizationOptionsToolStripMenuItem = new ToolStripMenuItem();
+            this.helpToolStripMenuItem = new ToolStripMenuItem();
+            this.mnuOnlineHelp = new ToolStripMenuItem();
+            this.mnuCheckForUpdate = new ToolStripMenuItem();
+            this.mnuProvideFeedback = new ToolStripMenuItem();
+            this.mnuAboutApp = new ToolStripMenuItem();
+            this.toolStripMain = new ToolStrip();
+            this.toolStripBtnFileOpen = new ToolStripButton();
+            this.btnSave = new ToolStripButton();
+            this.toolView = new ToolStripDropDownButton();
+            this.toolViewLargeThumbs = new ToolStripMenuItem();
+            this.toolViewDetails = new ToolStripMenuItem();
+            this.toolStripSeparator5 = new ToolStripSeparator();
+            this.btnShare = new ToolStripButton();
+            this.btnViewShareHistory = new ToolStripButton();
+            this.btnOnlineLibrary = new ToolStripButton();
+            this.toolStripSeparator8 = new ToolStripSeparator();
+            this.btnSearch = new ToolStripSplitButton();
+            this.btnMatchCase = new ToolStripMenuItem();
+            this.toolStripSeparator10 = new ToolStripSeparator();
+            this.btnSearchFilename = new ToolStripMenuItem();
+            this.btnSearchTitle = new ToolStripMenuItem();
+            this.btnSearchSlideContent = new ToolStripMenuItem();
+            this.btnSearchSpeakerNotes = new ToolStripMenuItem();
+            this.toolStripSeparator9 = new ToolStripSeparator();
+            this.btnSearchAll = new ToolStripMenuItem();
+            this.tbSearch = new ToolStripTextBox();
+            this.imageList2 = new ImageList(this.components);
+            this.FooterPanel = new Panel();
+            this.contextMenuLinearList = new ContextMenuStrip(this.components);
+            this.mnuDeleteLinearSlide = new ToolStripMenuItem();
+            this.TemplateDropPanel = new Panel();
+            this.pbClearTemplate = new PictureBox();
+            this.panelDropTemplateInner = new Panel();
+            this.contextTemplateBox = new ContextMenuStrip(this.components);
+            this.mnuClearTemplateBox = new ToolStripMenuItem();
+            this.toolStripSlideShow = new ToolStrip();
+            this.btnNewSlideshow = new ToolStripButton();
+            this.btnSaveSlideshow = new ToolStripButton();
+            this.btnViewSlideshow = new ToolStripButton();
+            this.btnClearTemplate = new ToolStripButton();
+            this.statusStrip1 = new StatusStrip();
+            this.toolStripStatusLabel1 = new ToolStripStatusLabel();
+            this.panelPPTFileLibrary = new Panel();
+            this.lvPPTFileLibrary = new ListView();
+            this.contextPPTFiles = new ContextMenuStrip(this.components);
+            this.mnuRefreshPPTFile = new ToolStripMenuItem();
+            this.menuEditPPT = new ToolStripMenuItem();
+            this.mnuDeletePPT = new ToolStripMenuItem();
+            this.mnuSharePPT = new ToolStripMenuItem();
+            this.mnuViewSlideshow = new ToolStripMenuItem();
+            this.imageList1 = new ImageList(this.components);
+            this.imageList3 = new ImageList(this.components);
+            this.taskBarBoxTemplates = new XPTaskBarBox();
+            this.panel2 = new Panel();
+            this.lvTemplatesLibrary = new ListView();
+            this.contextPOTLibrary = new ContextMenuStrip(this.components);
+            this.mnuRefreshTemplate = new ToolStripMenuItem();
+            this.mnuEditTemplate = new ToolStripMenuItem();
+            this.mnuDeleteTemplate = new ToolStripMenuItem();
+            this.TemplatesMenuStrip = new ContextMenuStrip(this.components);
+            this.importTemplateFile = new ToolStripMenuItem();
+            this.lvSlideLibrary = new ListView();
+            this.contextMenuSlideview = new ContextMenuStrip(this.components);
+            this.contextViewLargeThumbs = new ToolStripMenuItem();
+            this.contextViewDetails = new ToolStripMenuItem();
+            this.toolStripSeparator1 = new ToolStripSeparator();
+            this.mnuViewInPowerPoint = new ToolStripMenuItem();
+            this.panel1 = new Panel();
+            this.listView1 = new ListView();
+            this.tvLibraries = new TreeView();
+            this.ilFolders = new ImageList(this.components);
+            this.lvFiles = new ListView();
+            this.Filename = new ColumnHeader();
+            this.ilFiles = new ImageList(this.components);
+            this.toolStrip1 = new ToolStrip();
+            this.btnCheckForUpdates = new ToolStripButton();
+            this.toolStripSeparator7 = new ToolStripSeparator();
+            this.btnAddLocation = new ToolStripButton();
+            this.btnEditLocation = new ToolStripButton();
+            this.btnDeleteLocation = new ToolStripButton();
+            this.cmOnlineLocations = new ContextMenuStrip(this.components);
+            this.checToolStripMenuItem = new ToolStripMenuItem();
+            this.goToSiteFolderToolStripMenuItem = new ToolStripMenuItem();
+            this.editLocationToolStripMenuItem = new ToolStripMenuItem();
+            this.deleteLocationToolStripMenuItem = new ToolStripMenuItem();
+            this.splitContainer1 = new SplitContainer();
+            this.splitContainer2 = new SplitContainer();
+            this.panel3 = new Panel();
+            this.label1 = new Label();
+            this.pictureBox1 = new PictureBox();
+            this.splitter1 = new Splitter();
+            this.panelDetailSlider = new Panel();
+            this.panelInfo = new Panel();
+            this.pbFileIcon = new PictureBox();
+            this.pbSlideNumber = new PictureBox();
+            this.pbSpeakerNotes = new PictureBox();
+            this.pbSlideTitle = new PictureBox();
+            this.pbSlideInformation = new PictureBox();
+            this.pbTotalSlides = new PictureBox();
+            this.pbSize = new PictureBox();
+            this.pbFilename = new PictureBox();
+            this.pbInformationTitle = new PictureBox();
+            this.pictureBox2 = new PictureBox();
+            this.lblSlideNumber = new Label();
+            this.lblFileSize = new Label();
+            this.lblSlideTitle = new Label();
+            this.lblFilename = new Label();
+            this.lblSlides = new Label();
+            this.lblSpeakerNotes = new Label();
+            this.wmpPreview = new AxWMPLib.AxWindowsMediaPlayer();
+            this.ilSlideTypes = new ImageList(this.components);
+            this.contextVideoFile = new ContextMenuStrip(this.components);
+            this.mnuViewVideo = new ToolStripMenuItem();
+            this.mnuDeleteVideo = new ToolStripMenuItem();
+            this.ttRemoveTemplate = new ToolTip(this.components);
+        }
+
+        [STAThread]
+        static void Main(string[] args)
+        {
+            Application.Run(new PPTshareDesktop());
+
+            // If the application doesn't terminate completely (Nice try Microsft.  We think you suck.)
+            System.Environment.Exit(0);
+        }
+        #endregion
+
+        #region LinearList
+        private void SetCell(int Row, int Col, Image ThumbImage, string ToolTip)
+        {
+            GridStyleInfo gstyle = gridLinearList[Row, Col];
+
+            gstyle.CellType = "PictureBox";
+            PictureBoxStyleProperties pictureProp = new PictureBoxStyleProperties(gstyle);
+            pictureProp.SizeMode = PictureBoxSizeMode.StretchImage;
+            pictureProp.Image = ThumbImage;
+            gridLinearList[Row, Col].CellTipText = ToolTip;
+        }
+        #endregion
+
+        #region Slide Library UI
+        /// <summary>
+        /// Draws the slide library.
+        /// </summary>
+        /// <param name="Slides">A list of slides that are in the slide library.</param>
+        private void DrawSlideLibrary(Dictionary<string, Slide> Slides)
+        {
+            StopVideo();
+            lvSlideLibrary.BringToFront();
+
+            Cursor.Current = Cursors.WaitCursor;
+            this.Refresh();
+
+            int index = 0;
+            lvSlideLibrary.ListViewItemSorter = null;
+            ClearListView(lvSlideLibrary);
+
+			
+            // The first column is empty because it holds the item's own text, which is its slide
+            // number. The visible Number column repeats it as a subitem.
+            lvSlideLibrary.Columns.Add("", 50, HorizontalAlignment.Left);
+            lvSlideLibrary.Columns.Add("Number", 50, HorizontalAlignment.Left);
+			lvSlideLibrary.Columns.Add("Title", 200, HorizontalAlignment.Left);
+			lvSlideLibrary.Columns.Add("Speaker Notes", 600, HorizontalAlignment.Left);
+			foreach (Slide s in Slides.Values)
+			{
+				AddSlideToSlideLibView(s, index);	
+				index++;
+			}
+            // The sorter is removed while items are added, so the list is not re-sorted on every
+            // insert, and is put back afterward.
+            lvSlideLibrary.ListViewItemSorter = _lvColumnSorter;
+            Cursor.Current = Cursors.Default;
+            return;
+        }
+
+        /// <summary>
+        /// Adds the slide to slide lib view.
+        /// </summary>
+        private void AddSlideToSlideLibView(Slide s, int Index)
+        {
+
+            // The item's image index matches its position only because the image lists are cleared
+            // in ClearListView and added to in the same order.
+            ListViewItem li = lvSlideLibrary.Items.Add(s.Id, s.Number.ToString(), Index);
+            li.SubItems.Add(s.Number.ToString());
+            li.SubItems.Add(s.Title);
+            li.SubItems.Add(s.SpeakerNotes);
+            li.ToolTipText = s.Title;
+            li.Tag = s;
+
+
+            Image img = s.ThumbImage;
+            lvSlideLibrary.LargeImageList.Images.Add(s.ThumbImage);
+            lvSlideLibrary.SmallImageList.Images.Add(s.ThumbImage);
+        }
+
+        private void openToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            OpenLibrary();
+        }
+
+        private void OpenMostRecentLibrary()
+        {
+            StringCollection recentLibraries = Valbetro.PPTshare.Desktop.Properties.Settings.Default.RecentLibraryFiles;
+            // A non-null collection is assumed to hold at least one path. An empty collection
+            // would fail on index 0.
+            if (recentLibraries != null)
+                OpenLibrary(recentLibraries[0], true);
+            else
+            {
+                string AppLibraryPath = Path.Combine(Context.HomeFolder, Properties.Settings.Default.DefaultLibrary);
+                if (File.Exists(AppLibraryPath))
+                    OpenLibrary(AppLibraryPath, true);
+                else
+                    OpenLibrary(PPTshareLibrary.OpenDefault());
+            }
+        }
+        private void OpenLibrary()
+        {
+            DialogResult result;
+            if (Context.Current != null && Context.Current.Library != null && Context.Current.Library.NeedToSave)
+            {
+                result = PromptToSave();
+                if (result == DialogResult.Cancel)
+                    return;
+
+                if (result == DialogResult.Yes)
+                    Context.Current.Library.Save();
+
+
+            }
+
+            openFileDialog1.Filter = "PPTshare Files (*.PPTshare)|*.PPTshare";
+            openFileDialog1.InitialDirectory = Context.HomeFolder;
+            openFileDialog1.ShowDialog();
+
+            string LibraryFile = openFileDialog1.FileName;
+            // The dialog is reset so that its filter, folder and file name do not carry over to
+            // the import dialog, which shares the same instance.
+            openFileDialog1.Reset();
+
+            OpenLibrary(LibraryFile, false);
+        }
+
+        private void OpenLibrary(string LibraryFile, bool SaveCurrent)
+        {
+            if(SaveCurrent && Context.Current != null && Context.Current.Library != null && Context.Current.Library.NeedToSave)
+            {
+                DialogResult result = PromptToSave();
+                if (result == DialogResult.Cancel)
+                    return;
+
+                if (result == DialogResult.Yes)
+                    Context.Current.Library.Save();
+            }
+
+			// A cancelled dialog gives an empty FileName, which fails this check, so nothing is
+			// opened.
+			if (!File.Exists(LibraryFile))
+				return;
+            if (FileIOHelper.IsDirectoryReadOnly(Directory.GetParent(LibraryFile)))
+            {
+                MessageBox.Show("This library could not be opened.  You must have read and write access to the library folder");
+            }
+            else if (!PPTshareLibrary.IsCompatableDB(LibraryFile))
+            {
+                MessageBox.Show("The PPTshare Library is not compatible.\n\nThis file was created with an older version of the PPTshare Desktop.\nPlease send us your '.PPTshare' file to admin@presentations.example and we will upgrade your file to the latest format", "Library Not Compatible", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+            }
+            else
+                OpenLibrary(PPTshareLibrary.Open(LibraryFile));
+        }
+
+        private void OpenLibrary(PPTshareLibrary Library)
+        {
+			Cursor.Current = Cursors.WaitCursor;
+			this.Refresh();
+
+			// The new Context replaces the current one before anything below reads
+			// Context.Current. The watcher setup and the redraws depend on it being the new
+			// library.
+			Context.Current = new Context(Library);
+            Context.Current.UserID = LicenseValidation.GetRegisteredUser();
+            
+            this.Text = "PPTshare Desktop - " + Library.DBFilename;
+            AddToRecentLibraryFiles(Library.DBFilename);
+            EnableMainUI(true);
+
+            // Both calls configure the same watcher instance, so the templates path replaces the
+            // library path. Each call also adds another set of event handlers.
+            StartPowerPointFileWatcher(Context.Current.Library.LibraryPath);
+            StartPowerPointFileWatcher(Context.Current.Library.TemplatesPath);
+
+            panelDropTemplateInner.BackgroundImage = Slideshow.TemplatePlaceholderImage;
+
+
+            // The update check runs on a worker thread so that opening a library does not block
+            // the UI while locations are contacted.
+            Thread t = new Thread(new ThreadStart(CheckForUpdatesPopUp));
+            t.Start();
+
+            DrawSlideshow();
+            RefreshLibraryList();
+			Cursor.Current = Cursors.Default;
+		}
+
+        private void CheckForUpdatesPopUp()
+        {
+            LocationsUpdateChecker luc = new LocationsUpdateChecker();
+            luc.CheckForUpdates();
+
+        }
+
+        private void DrawLibraryPPTs(bool ShowSlides)
+        {
+            DrawLibraryPPTs(string.Empty, ShowSlides);
+        }
+
+        private void DrawLibraryPPTs(string PptIdToSelect, bool ShowSlides)
+        {
+            lvFiles.Items.Clear();
+
+            PPT ppt;
+            ListViewItem li;
+            foreach (PPT p in Context.Current.Library.PPTs.Values)
+            {
+                ppt = p;
+                // Only PPTs in the home folder are listed here. PPTs in online folders are drawn
+                // by DrawFiles(PPTshareFolder, ...).
+                if (ppt.FolderId != Context.Current.Library.HomeId)
+                    continue;
+                li = lvFiles.Items.Add(ppt.Id, ppt.Name, "PPT");
+                if(ppt.IsLocked) li.ImageKey = "PPTL";
+                li.SubItems.Add(ppt.Name);
+                li.SubItems.Add("PPT").Name = "FileType";
+                li.ToolTipText = ppt.Filename;
+                li.Tag = ppt;
+
+            }
+			// Manually refresh the library to clear out potentially any invalid slide thumbnails
+			this.lvSlideLibrary.Refresh();
+
+            if (lvFiles.Items.Count != 0)
+            {
+
+                // When the requested id is not in the library, including the empty string from the
+                // short overload, the first item is selected instead.
+                if (Context.Current.Library.PPTs.ContainsKey(PptIdToSelect))
+                {
+                    if (lvFiles.Items.ContainsKey(PptIdToSelect))
+                        lvFiles.Items[PptIdToSelect].Selected = true;
+                }
+                else
+                {
+                    try
+                    {
+                        lvFiles.Items[0].Selected = true;
+                    }
+                    catch { return; }
+                }
+            }
+        }
+
+        private void DrawLibraryPOTs()
+        {
+            DrawLibraryPOTs(string.Empty, false);
+        }
+
+        private void DrawLibraryPOTs(string PotIdToSelect, bool ShowSlides)
+        {
+            lvFiles.Items.Clear();
+
+            POT pot;
+            ListViewItem li;
+            foreach (POT p in Context.Current.Library.POTs.Values)
+            {
+                pot = p;
+                li = lvFiles.Items.Add(pot.Id, pot.Name, "POT");
+                li.SubItems.Add(pot.Name);
+                li.SubItems.Add("POT").Name = "FileType";
+                li.ToolTipText = pot.Filename;
+                li.Tag = pot;
+
+            }
+			// Manually refresh the library to clear out potentially any invalid slide thumbnails
+			this.lvSlideLibrary.Refresh();
+            if (lvFiles.Items.Count != 0)
+            {
+
+                if (Context.Current.Library.POTs.ContainsKey(PotIdToSelect))
+                {
+                    lvFiles.Items[PotIdToSelect].Selected = true;
+                    if (ShowSlides)
+                        DrawSlideLibrary(Context.Current.Library.POTs[PotIdToSelect].Slides);
+                }
+                else
+                {
+                    lvFiles.Items[0].Selected = true;
+                    if (ShowSlides)
+                    {
+                        pot = (POT)lvFiles.Items[0].Tag;
+                        DrawSlideLibrary(pot.Slides);
+                    }
+                }
+            }
+            else
+                ClearListView(lvSlideLibrary);
+        }
+
+        private void EnableMainUI(bool Enabled)
+        {
+            saveToolStripMenuItem.Enabled = Enabled;
+            importFilesToolStripMenuItem.Enabled = Enabled;
+            uploadLinearPresentationToolStripMenuItem.Enabled = Enabled;
+            mnuSearchPPTs.Enabled = Enabled;
+            xpTaskBar1.Enabled = Enabled;
+            toolStripSlideShow.Enabled = Enabled;
+            btnSave.Enabled = Enabled;
+            gridLinearList.Enabled = Enabled;
+        }
+
+        #endregion
+
+        #region Linear Presentation Methods
+        private void exitToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (ExitPPTDesktop())
+                System.Environment.Exit(0);
+        }
+
+        private void uploadLinearPresentationToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            SharePPT();
+        }
+
+        #endregion
+
+        #region Grid System Methods
+        private void DrawSlideshow()
+        {
+			Cursor.Current = Cursors.WaitCursor;
+			Slideshow I = Context.Current.Slideshow;
+            gridLinearList.Clear(true);
+
+            // Each slide takes a spacer column and a slide column, plus one leading column. For 3
+            // slides that is 3*2+1 = 7 columns.
+            gridLinearList.ColCount = (I.Slides.Count * 2) + 1;
+
+            int index = 2;
+            int Count = 1;
+            Image img;
+            string ToolTip;
+
+            foreach (Slide s in I.Slides)
+            {
+
+                    img = s.ThumbImage;
+
+					ToolTip = string.Empty;
+
+					// Add a tool tip unless the slide is a PlaceHolderSlide
+					if (!(s is PlaceholderSlide))
+					{
+			
+						if(s.Title != "")
+						{
+							ToolTip = s.Title + "\n";
+						}
+						// The total is Slides.Count - 1, one less than the slides shown. Count
+						// only advances for slides that are not placeholders.
+						ToolTip = ToolTip + "Slide " + Count + " of " + (I.Slides.Count - 1);
+						Count++;
+					}
+                    // Start at column 2
+                    SetCell(2, index, img, ToolTip);
+                    gridLinearList.Model.Rows.Size[2] = 75;
+                    gridLinearList.Model.Cols.Size[index] = 100;
+
+
+                index += 2;
+            }
+            //  Here we obtain the remaining empty column width for the 16 columns displayed
+            if (index < 16)
+				gridLinearList.Model.Cols.Size[index] = ((16 - index) * 97);
+
+            gridLinearList.Visible = true;
+			Cursor.Current = Cursors.Default;
+		}
+
+        private bool ThumbCallback()
+        {
+            return true;
+        }
+
+        private void gridLinearList_MouseDown(object sender, MouseEventArgs e)
+        {
+
+            if (e.Button == MouseButtons.Left)
+            {
+
+                int rowIndex, colIndex;
+                gridLinearList.PointToRowCol(new Point(e.X, e.Y), out rowIndex, out colIndex);
+                if(IsEven(colIndex))
+                {
+                    // This maps a slide column back to its list index, the same way
+                    // ReorderLinearList does. It is only reached for even columns, so spacers
+                    // never start a move.
+                    int index = (colIndex / 2) - 1;
+                    Slide s = Context.Current.Slideshow.Slides[index];
+                    s.Action = DragDropAction.Move;
+                    // FromColumn is remembered on the slide itself. The drop handler uses it to
+                    // reject a drop onto the slide's own column or either spacer beside it.
+                    s.FromColumn = colIndex;
+                    SlideWrapper w = new SlideWrapper();
+                    w.Payload = new Slide[] { s };
+                    gridLinearList.DoDragDrop(w, DragDropEffects.Move);
+                }
+            }
+        }
+
+
+        private void gridLinearList_DragEnter(object sender, DragEventArgs e)
+        {
+            e.Effect = DragDropEffects.Copy;
+        }
+
+        private void gridLinearList_DragDrop(object sender, DragEventArgs e)
+        {
+            if (e.Data.GetData(typeof(SlideWrapper)) != null)
+            {
+                SlideWrapper Wrapper = (SlideWrapper)e.Data.GetData(typeof(SlideWrapper));
+                // The payload is walked from last to first because each slide is inserted at the
+                // same target index. Going backwards leaves the dragged slides in their original
+                // order.
+                for (int i = Wrapper.Payload.Length - 1; i >= 0; i--)
+                {
+
+                    Slide s = Wrapper.Payload[i];
+                    if (s.Parent is POT)
+                    {
+                        MessageBox.Show("A template slide may not be added to a slideshow");
+                        return;
+                    }
+
+                    int rowIndex, colIndex;
+
+                    // DragEventArgs coordinates are on the screen, so the form, footer and grid
+                    // offsets are subtracted to get grid-local coordinates for PointToRowCol.
+                    int x = e.X - (this.Left + FooterPanel.Left + gridLinearList.Left);
+                    int y = e.Y - (this.Top + FooterPanel.Top + gridLinearList.Top + 25);  // The 25 is for the Linear List Title bar...ugly but works
+                    gridLinearList.PointToRowCol(new Point(x, y), out rowIndex, out colIndex);
+                    int fromcol;
+                    fromcol = s.FromColumn;
+
+                    // The effect is cleared before any branch runs, so every early return below
+                    // leaves the drop as None.
+                    e.Effect = DragDropEffects.None;
+                    // With an empty slideshow there is no grid cell to hit-test. The slide goes
+                    // straight to column 2, the first slide position.
+                    if (Context.Current.Slideshow.Slides.Count == 0)
+                    {
+                        InsertIntoLinearList(2, s);
+                        return;
+                    }
+
+                    // A drop outside the grid, or on the source column or either spacer beside it,
+                    // would leave the order unchanged, so it is ignored.
+                    if (colIndex == -1 || rowIndex == -1 || colIndex == fromcol || colIndex == (fromcol + 1) || colIndex == (fromcol - 1))
+                        return;
+
+                    if (s.Action == DragDropAction.Move)
+                        ReorderLinearList(fromcol, colIndex, s as SlideshowSlide);
+                    else
+                    {
+                        InsertIntoLinearList(colIndex, s);
+                    }
+                }
+            }
+        }
+
+        private void ReorderLinearList(int FromColumn, int ToColumn, SlideshowSlide S)
+        {
+            // Slides sit on even grid columns only: column 0 is the row header, odd columns are
+            // spacers, and slide k is at column 2k+2. Column 6 gives (6/2)-1 = 2, the third slide.
+            int from = (FromColumn / 2) - 1;     // All slides are on the even columns....Eg: Col 0 is row header.  Col 1 is Spacer, Col 2 is Slide
+            int to;
+
+            // A drop on a spacer column (odd) going left is rounded up to the slide on its right,
+            // so dropping on column 5 gives ((5+1)/2)-1 = 2. Going right, integer division rounds
+            // down, so column 5 gives (5/2)-1 = 1.
+            if (IsEven(ToColumn) || FromColumn < ToColumn)
+                to = (ToColumn / 2) - 1;
+            else
+                to = ((ToColumn + 1) / 2) - 1;              // If the Column in question is odd, then we need to figure out which side of the slide they are hovering on
+
+
+            List<SlideshowSlide> ls = Context.Current.Slideshow.Slides;
+            // The slide is removed before it is inserted, so every index after it shifts down by
+            // one. The target index is taken after that removal.
+            ls.RemoveAt(from);   // At() is zero based so we need to subtract one to get the correct index
+            ls.Insert(to, S);
+
+            // In order to decrease the memory footprint we'll go ahead and trim out the excess memory that is associated with the deletion
+            ls.TrimExcess();
+
+			Context.Current.Slideshow.NeedToSave = true;
+            DrawSlideshow();
+
+        }
+
+        private void InsertIntoLinearList(int ToColumn, Slide S)
+        {
+            int to;
+            // An odd column is a spacer between two slides. It maps to the slide on its right, so
+            // the new slide goes in front of it: column 3 gives ((3+1)/2)-1 = 1.
+            if (IsEven(ToColumn))
+                to = (ToColumn / 2) - 1;
+            else
+                to = ((ToColumn + 1) / 2) - 1;              // If the Column in question is odd, then we need to figure out which side of the slide they are hovering on
+
+
+            Slideshow slideshow = Context.Current.Slideshow;
+            SlideshowSlide s = new SlideshowSlide(null);
+            s.SourceSlide = S;
+            slideshow.Slides.Insert(to, s);
+
+
+            slideshow.NeedToSave = true;
+            DrawSlideshow();
+        }
+
+
+
+
+        private bool IsEven(int Num)
+        {
+            return ((Num % 2) == 0);
+        }
+
+        #endregion
+
+        #region Setup Library UI
+
+        private void toolStripBtnFileOpen_Click(object sender, EventArgs e)
+        {
+            OpenLibrary();
+        }
+
+        private void importDropPanel_DragDrop(object sender, DragEventArgs e)
+        {
+            string[] FileList = (string[])e.Data.GetData("FileDrop");
+            List<ImportFile> list = new List<ImportFile>();
+            foreach (string s in FileList)
+                list.Add(new ImportFile(s, Context.Current.Library.HomeId));
+
+            ProcessImportFiles(list);
+            RefreshLibraryList();
+        }
+
+        private void ProcessImportFile(string importFilePath)
+        {
+            List<ImportFile> list = new List<ImportFile>();
+            list.Add(new ImportFile(importFilePath, Context.Current.Library.HomeId));
+            ProcessImportFiles(list);
+            DrawLibraryPPTs(true);
+        }
+
+        private void ProcessImportFiles(List<ImportFile> ImportFiles)
+        {
+            if (ImportFiles.Count == 0)
+                return;
+
+            this.Activate();
+            Context.Current.InitPowerPoint();
+            this.Refresh();
+            PPTImporter importer = new PPTImporter();
+            importer.ImportFiles = ImportFiles;
+            importer.ShowDialog(this);
+
+            Context.Current.Library.NeedToSave = true;
+        }
+
+        private void RefreshLibraryFile(PPT ppt)
+        {
+            string FilePath = ppt.Filename;
+            if (!File.Exists(FilePath))
+                return;
+              
+            this.Activate();
+            Context.Current.InitPowerPoint();
+            this.Refresh();
+            PPTImporter importer = new PPTImporter();
+
+            ImportFile f = new ImportFile(ppt.Filename, ppt.FolderId);
+            f.DoCopy = false;
+            List<ImportFile> list = new List<ImportFile>();
+            list.Add(f);
+            importer.ImportFiles = list;
+            importer.ShowDialog(this);
+
+            Context.Current.Library.NeedToSave = true;
+            DrawSlideLibrary(ppt.Slides);
+
+        }
+
+        private void importDropPanel_DragOver(object sender, DragEventArgs e)
+        {
+            string[] FileList = (string[])e.Data.GetData(DataFormats.FileDrop);
+            string Ext;
+            foreach (string s in FileList)
+            {
+                Ext = Path.GetExtension(s).ToLower();
+                switch (Ext)
+                {
+                    case ".ppt":
+                    case ".pps":
+                    case ".pot":
+                    case ".wmv":
+                    case ".mp4":
+                    case ".mpeg":
+                    case ".mpg":
+                    case ".avi":
+                        e.Effect = DragDropEffects.All;
+                        break;
+                }
+            }
+
+        }
+
+
+        #endregion
+
+        private void ClearListView(ListView LV)
+        {
+            LV.Clear();
+            LV.LargeImageList.Images.Clear();
+            LV.SmallImageList.Images.Clear();
+        }
+
+        private void OpenImportFile()
+        {
+            openFileDialog1.Filter = "PowerPoint Files (*.ppt,*.pps,*.pot)|*.ppt;*.pps;*.pot|Video Files(*.wmv,*.mp4,*.mpg,*.mpeg,*.avi)|*.wmv;*.mpg;*.mp4;*.mpeg;*.avi";
+            openFileDialog1.Title = "Import File";
+            openFileDialog1.ShowDialog();
+            if (openFileDialog1.FileName != string.Empty)
+                ProcessImportFile(openFileDialog1.FileName);
+        }
+
+        #region SlideView Events
+        private void toolViewLargeThumbs_Click(object sender, EventArgs e)
+        {
+            SetListViewStyle(View.LargeIcon);
+        }
+
+        private void toolViewDetails_Click(object sender, EventArgs e)
+        {
+            SetListViewStyle(View.Details);
+        }
+
+        private void SetListViewStyle(View ViewStyle)
+        {
+            lvSlideLibrary.View = ViewStyle;
+            toolViewLargeThumbs.Checked = false;
+            toolViewDetails.Checked = false;
+            contextViewLargeThumbs.Checked = false;
+            contextViewDetails.Checked = false;
+            mnuViewSlideThumbnails.Checked = false;
+            mnuViewSlideDetails.Checked = false;
+            switch (ViewStyle)
+            {
+                case View.LargeIcon:
+                    toolViewLargeThumbs.Checked = true;
+                    contextViewLargeThumbs.Checked = true;
+                    mnuViewSlideThumbnails.Checked = true;
+                    break;
+                case View.Details:
+                    toolViewDetails.Checked = true;
+                    contextViewDetails.Checked = true;
+                    mnuViewSlideDetails.Checked = true;
+                    break;
+
+            }
+        }
+
+        private void importFilesToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            OpenImportFile();
+        }
+
+        private void toolSelectAll_Click(object sender, EventArgs e)
+        {
+            SetAllChecked(lvSlideLibrary, true);
+        }
+
+        private void toolClearAll_Click(object sender, EventArgs e)
+        {
+            SetAllChecked(lvSlideLibrary, false);
+        }
+
+        private void SetAllChecked(ListView LV, bool AllChecked)
+        {
+            foreach (ListViewItem li in lvSlideLibrary.Items)
+                li.Checked = AllChecked;
+        }
+        #endregion
+
+        #region Save Library
+        private void saveToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            SaveLibrary();
+        }
+
+        private void SaveLibrary()
+        {
+            if (Context.Current != null)
+            {
+                try
+                {
+                    Context.Current.Library.Save();
+                }
+                catch (Exception e)
+                {
+                    MessageBox.Show("Error Saving Library\n" + e.Message, "Save Error");
+                }
+            }
+        }
+        #endregion
+
+        #region Sequence Library
+        private void mnuDeleteLinearSlide_Click(object sender, EventArgs e)
+        {
+
+            int rowIndex, colIndex;
+            // The menu's screen position is converted to grid coordinates the same way as in
+            // gridLinearList_DragDrop, including the 25-pixel title bar, to find which slide was
+            // right-clicked.
+            int x = contextMenuLinearList.Left - (this.Left + FooterPanel.Left + gridLinearList.Left);
+            int y = contextMenuLinearList.Top - (this.Top + FooterPanel.Top + gridLinearList.Top + 25);  // The 25 is for the Linear List Title bar...ugly but works
+            gridLinearList.PointToRowCol(new Point(x, y), out rowIndex, out colIndex);
+            // This is the same even-column mapping as ReorderLinearList: column 2k+2 is slide k.
+            int indexToRemove = (colIndex / 2) - 1;
+            Context.Current.Slideshow.Slides.RemoveAt(indexToRemove);
+            Context.Current.Slideshow.Slides.TrimExcess();
+
+            DrawSlideshow();
+        }
+
+
+
+        #endregion
+
+        private void lvSlideLibrary_MouseClick(object sender, MouseEventArgs e)
+        {
+            ListView.SelectedListViewItemCollection c = this.lvSlideLibrary.SelectedItems;
+            if (e.Button == MouseButtons.Left && c.Count > 0)
+            {
+                Slide s = (Slide)c[0].Tag;
+            }
+        }
+
+        private void lvSlideLibrary_ItemSelectionChanged(object sender, ListViewItemSelectionChangedEventArgs e)
+        {
+        }
+
+        private void btnSave_Click(object sender, EventArgs e)
+        {
+            SaveLibrary();
+        }
+
+        private void DrawRecentLibraryFiles()
+        {
+            StringCollection recentLibraries = Valbetro.PPTshare.Desktop.Properties.Settings.Default.RecentLibraryFiles;
+            menuRecent.DropDownItems.Clear();
+            if (recentLibraries == null)
+                menuRecent.Enabled = false;
+            else
+            {
+                foreach (string s in recentLibraries)
+                {
+                    menuRecent.DropDownItems.Add(s, null, new EventHandler(recentLibraryMenuItem_Click));
+                }
+                menuRecent.Enabled = true;
+            }
+        }
+
+        private void recentLibraryMenuItem_Click(object sender, EventArgs e)
+        {
+            // A recent-file menu item's text is the library path, so the item's ToString is used
+            // as the file to open.
+            OpenLibrary(sender.ToString(), true);
+        }
+
+        private void AddToRecentLibraryFiles(string LibraryFileName)
+        {
+            if (LibraryFileName == string.Empty)
+                return;
+
+            StringCollection recentLibraries = Valbetro.PPTshare.Desktop.Properties.Settings.Default.RecentLibraryFiles;
+            StringCollection newRecentLibraries = new StringCollection();
+            if (recentLibraries == null)
+                recentLibraries = new StringCollection();
+
+            if (recentLibraries.Contains(LibraryFileName))
+                recentLibraries.Remove(LibraryFileName);
+
+            // This keeps the recent list short. Once more than four entries remain, the fourth
+            // (index 3) is dropped before the new file is put in front.
+            if (recentLibraries.Count > 4)
+                recentLibraries.RemoveAt(3);
+
+            // The file just opened always goes first. OpenMostRecentLibrary relies on this when it
+            // opens entry 0.
+            newRecentLibraries.Add(LibraryFileName);
+
+            foreach (string s in recentLibraries)
+            {
+                newRecentLibraries.Add(s);
+            }
+
+            Valbetro.PPTshare.Desktop.Properties.Settings.Default.RecentLibraryFiles = newRecentLibraries;
+            Valbetro.PPTshare.Desktop.Properties.Settings.Default.Save();
+
+            DrawRecentLibraryFiles();
+        }
+
+        private void contextViewLargeThumbs_Click(object sender, EventArgs e)
+        {
+            SetListViewStyle(View.LargeIcon);
+        }
+
+        private void contextViewDetails_Click(object sender, EventArgs e)
+        {
+            SetListViewStyle(View.Details);
+        }
+        #region XPTaskbar UI Events
+
+        private void taskBarPPTTemplates_ItemClick(object sender, XPTaskBarItemClickArgs e)
+        {
+            Process.Start((string)e.XPTaskBarItem.Tag);
+        }
+        private void lvSlideLibrary_MouseDoubleClick(object sender, MouseEventArgs e)
+        {
+            ListView.SelectedListViewItemCollection c = this.lvSlideLibrary.SelectedItems;
+            if (e.Button == MouseButtons.Left && c.Count > 0)
+            {
+                Slide s = (Slide)c[0].Tag;
+                Context.Current.Library.PreviewSlide(s.Id);
+            }
+        }
+
+        private void PreviewSlide(Slide s)
+        {
+            SlidePreview srp = new SlidePreview();
+            srp.PreviewSlide = s;
+            srp.ShowDialog();
+        }
+
+        private void btnSlideViewSort_Click(object sender, EventArgs e)
+        {
+            ListViewColumnSorter sorter = (ListViewColumnSorter)lvSlideLibrary.ListViewItemSorter;
+            if (sorter.Order == SortOrder.Ascending)
+                sorter.Order = SortOrder.Descending;
+            else
+                sorter.Order = SortOrder.Ascending;
+            lvSlideLibrary.Sort();
+        }
+        #endregion
+
+        public void StartPowerPointFileWatcher(string PptPath)
+        {
+            string path = PptPath;
+            if (!Directory.Exists(path))
+                return;
+            _watcher.Path = path;
+            _watcher.IncludeSubdirectories = true;
+            _watcher.NotifyFilter = NotifyFilters.FileName | NotifyFilters.Size | NotifyFilters.LastWrite | NotifyFilters.LastAccess;
+            // The pattern matches extensions such as .ppt and .pot, so slide decks and templates
+            // are both watched.
+            _watcher.Filter = "*.p*t";
+            _watcher.Changed += new FileSystemEventHandler(OnChanged);
+            _watcher.Created += new FileSystemEventHandler(OnChanged);
+            _watcher.Deleted += new FileSystemEventHandler(OnChanged);
+            _watcher.Renamed += new RenamedEventHandler(OnChanged);
+            _watcher.EnableRaisingEvents = true;
+        }
+
+        private void OnChanged(object source, FileSystemEventArgs e)
+        {
+        }
+
+        private Slide GetSlideFromCell(int Col)
+        {
+            int index = (Col / 2) - 1;
+            return Context.Current.Slideshow.Slides[index];
+
+        }
+        private void gridLinearList_CellDoubleClick(object sender, GridCellClickEventArgs e)
+        {
+            Slide s = GetSlideFromCell(e.ColIndex);
+            if (s != null)
+                this.PreviewSlide(s);
+        }
+
+
+        private void mnuOpenPPTFile_Click(object sender, EventArgs e)
+        {
+            if (lvFiles.SelectedItems.Count == 1)
+            {
+                this.OpenPPTFile(lvFiles.SelectedItems[0].ToolTipText);
+
+            }
+        }
+        private void OpenPPTFile(string Filename)
+        {
+            if (File.Exists(Filename))
+                Process.Start(Filename);
+            else
+                ShowFileNotFound(Filename);
+        }
+
+        private void mnuRefreshPPTFile_Click(object sender, EventArgs e)
+        {
+            if (lvFiles.SelectedItems.Count == 1)
+            {
+                PPT thisPpt = (PPT)lvFiles.SelectedItems[0].Tag;
+                RefreshLibraryFile(thisPpt); 
+                
+                // Need to refresh the ppt object after importing so the images show up
+
+                PPT ppt = Context.Current.Library.GetPptByFilename(thisPpt.Filename);
+                lvFiles.SelectedItems[0].Tag = ppt;
+                DrawSlideLibrary(ppt.Slides);
+            }
+        }
+
+        private void ShowFileNotFound(string MissingFile)
+        {
+            MessageBox.Show(MissingFile + " is no longer available.  It may have been renamed, moved or on a network location that is no longer available.", "File Not Found");
+        }
+        #region LibraryUI
+
+        private void lvSlideLibrary_ItemDrag(object sender, ItemDragEventArgs e)
+        {
+            SlideWrapper w = new SlideWrapper();
+            w.Payload = new Slide[lvSlideLibrary.SelectedItems.Count];
+
+            int i = 0;
+			Slide s;			
+            foreach (ListViewItem li in lvSlideLibrary.SelectedItems)
+            {
+                s = (Slide)li.Tag;
+                s.Action = DragDropAction.Add;
+                w.Payload[i] = s;
+                i++;
+            }
+
+            lvSlideLibrary.DoDragDrop(w, DragDropEffects.All);
+        }
+
+
+
+        private void mnuNewLibrary_Click(object sender, EventArgs e)
+        {
+            DialogResult result;
+            if (Context.Current != null && Context.Current.Library != null && Context.Current.Library.NeedToSave)
+            {
+                result = PromptToSave();
+                if (result == DialogResult.Cancel)
+                    return;
+
+                if (result == DialogResult.Yes)
+                    Context.Current.Library.Save();
+
+
+            }
+
+            SaveFileDialog dlg = new SaveFileDialog();
+            dlg.Title = "New Library";
+            dlg.Filter = "PPTshare Files (*.PPTshare)|*.PPTshare";
+            dlg.InitialDirectory = Context.HomeFolder;
+            dlg.ShowDialog();
+            if (dlg.FileName == string.Empty)
+                return;
+
+
+            OpenLibrary(PPTshareLibrary.OpenNew(dlg.FileName));
+
+        }
+
+        private void btnSaveSlideshow_Click(object sender, EventArgs e)
+        {
+            StopVideo();
+            SaveSlideshow(false, true);
+        }
+
+		private void SaveSlideshow(bool PromptToSave, bool ForceSave)
+		{
+
+			// Without ForceSave, saving only happens when the slideshow has unsaved changes. The
+			// Save button passes true to always save.
+			if (!ForceSave && !Context.Current.Slideshow.NeedToSave)
+				return;
+
+			if (PromptToSave)
+			{
+				DialogResult result;
+				result = MessageBox.Show("Do you want to save the current slideshow?", "Save Slideshow", MessageBoxButtons.YesNo);
+				if (result == DialogResult.No)
+					return;
+			}
+
+			PPT SavedPPT = Context.Current.Slideshow.Save();
+			if (SavedPPT != null)
+			{
+				// After a save the tree jumps to My PowerPoints (the first child of My PPTshare),
+				// so the saved PPT can be selected in the file list.
+				this.tvLibraries.SelectedNode = this.tvLibraries.Nodes[0].Nodes[0];
+				DrawLibraryPPTs(SavedPPT.Id, true);
+			}
+		}
+
+        private void btnNewSlideshow_Click(object sender, EventArgs e)
+        {
+            SaveSlideshow(true, false);
+            Slideshow NewSlideshow = new Slideshow(Context.Current.Library);
+            Context.Current.Slideshow = NewSlideshow;
+            DrawSlideshow();
+        }
+
+
+
+        #endregion
+
+        private void lvSlideLibrary_ColumnClick(object sender, ColumnClickEventArgs e)
+        {
+            if (e.Column == 0)
+                return;
+
+            // Determine if clicked column is already the column that is being sorted.
+            if (e.Column == _lvColumnSorter.SortColumn)
+            {
+                // Reverse the current sort direction for this column.
+                if (_lvColumnSorter.Order == SortOrder.Ascending)
+                    _lvColumnSorter.Order = SortOrder.Descending;
+                else
+                    _lvColumnSorter.Order = SortOrder.Ascending;
+            }
+            else
+            {
+                // Set the column number that is to be sorted; default to ascending.
+                _lvColumnSorter.SortColumn = e.Column;
+                _lvColumnSorter.Order = SortOrder.Ascending;
+            }
+
+            if (e.Column == 1)
+                _lvColumnSorter.TypeOfSort = SortType.Numeric;
+            else
+                _lvColumnSorter.TypeOfSort = SortType.Textual;
+
+            // Perform the sort with these new sort options.
+            lvSlideLibrary.Sort();
+
+        }
+
+        private void mnuDeletePPT_Click(object sender, EventArgs e)
+        {
+            if (lvFiles.SelectedItems.Count != 1)
+                return;
+
+            DialogResult result = MessageBox.Show("Are you sure you want to delete this ppt from the library?  Slides from this ppt will be removed from the current slideshow", "Delete PPT", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation);
+            if (result == DialogResult.Yes)
+            {
+                PPT ppt = (PPT)lvFiles.SelectedItems[0].Tag;
+                this.DeletePPTFromLibrary(ppt);
+
+                result = MessageBox.Show("Do you want to delete the PowerPoint file perminantly from your machine?", "Delete PowerPoint Perminantly", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+
+                if (result == DialogResult.Yes)
+                {
+                	// The thumbnail next to the file has the same name with "png" in place of the
+                	// last three characters, so "deck.ppt" becomes "deck.png".
+                	File.Delete(ppt.Filename.Substring(0, ppt.Filename.Length - 3) + "png");
+					File.Delete(ppt.Filename); 
+                }
+            }
+        }
+
+        private void DeletePPTFromLibrary(PPT ppt)
+        {
+            Context.Current.Library.DeletePPT(ppt);
+            DrawFiles();
+
+            // Now we need to check the current Slideshow to make sure it doesn't contain any slides from this ppt
+            if (Context.Current.Slideshow.RemovePPTSlides(ppt.Id))
+                DrawSlideshow();
+        }
+
+        private void mnuViewInPowerPoint_Click(object sender, EventArgs e)
+        {
+            if (lvSlideLibrary.SelectedItems.Count > 0)
+            {
+                Slide s = (Slide)lvSlideLibrary.SelectedItems[0].Tag;
+                Context.Current.Library.PreviewSlide(s.Id);
+            }
+        }
+
+        private void lvPPTFileLibrary_MouseClick(object sender, MouseEventArgs e)
+        {
+        }
+
+        private void mnuSearchPPTs_Click(object sender, EventArgs e)
+        {
+            FolderBrowserDialog dlg = new FolderBrowserDialog();
+            dlg.Description = "Select a folder and the PPTshare Desktop will initiate a search for all PowerPoints within that folder.";
+            dlg.ShowNewFolderButton = false;
+
+            dlg.ShowDialog();
+
+            if (Directory.Exists(dlg.SelectedPath))
+            {
+                SearchForPPTs srch = new SearchForPPTs(dlg.SelectedPath);
+                srch.ShowDialog();
+
+                List<ImportFile> list = new List<ImportFile>();
+
+                foreach (string s in srch.ImportFiles)
+                {
+                    list.Add(new ImportFile(s, Context.Current.Library.HomeId));
+                }
+
+                ProcessImportFiles(list);
+            }
+        }
+
+        private void btnViewSlideshow_Click(object sender, EventArgs e)
+        {
+            StopVideo();
+            if (Context.Current.Slideshow.NeedToSave)
+            {
+                DialogResult result = MessageBox.Show("You must save the slideshow before viewing it.  Do you wish to continue?", "View slideshow", MessageBoxButtons.YesNo);
+                if (result == DialogResult.No)
+                    return;
+                else if (result == DialogResult.Yes)
+                    SaveSlideshow(false, false);
+            }
+
+            Context.Current.Slideshow.View();
+        }
+
+        private void PPTshareDesktop_Load(object sender, EventArgs e)
+        {
+
+        }
+
+        private void PPTshareDesktop_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            e.Cancel = !ExitPPTDesktop();
+        }
+
+        private bool ExitPPTDesktop()
+        {
+            Context context = Context.Current;
+            if (context != null)
+            {
+                TransferManager tm = context.TransferManager;
+                DialogResult result;
+                if (tm.HasActiveJobs())
+                {
+                    result = MessageBox.Show("There are shares currently being uploaded.  Exiting will cancel these shares.  Do you wish to continue?", "Cancel Shares", MessageBoxButtons.OKCancel);
+                    if (result == DialogResult.Cancel)
+                        return false;
+                }
+                // Jobs are cancelled even when none were active, before any save prompt.
+                // Cancelling a later prompt therefore still leaves uploads cancelled.
+                tm.CancelAllJobs();
+
+                this.SaveSlideshow(true, false);
+                if (Context.Current.Library.NeedToSave)
+                {
+                    result = this.PromptToSave();
+                    if (result == DialogResult.Cancel)
+                        return false;
+
+                    if (result == DialogResult.Yes)
+                        Context.Current.Library.Save();
+                }
+                // PowerPoint is closed only after saving, since saving the slideshow may still
+                // need the open presentations.
+                context.CloseAllPPTPresentations();
+                context.ClosePowerPoint();
+            }
+            return true;
+        }
+
+        private DialogResult PromptToSave()
+        {
+            return MessageBox.Show("You have made changes to the current library.  Do you wish to save?", "Save Library", MessageBoxButtons.YesNoCancel);
+        }
+
+        private void mnuViewSlideThumbnails_Click(object sender, EventArgs e)
+        {
+            SetListViewStyle(View.LargeIcon);
+        }
+
+        private void mnuViewSlideDetails_Click(object sender, EventArgs e)
+        {
+            SetListViewStyle(View.Details);
+        }
+
+        private void TemplatePanel_DragDrop(object sender, DragEventArgs e)
+        {
+
+            SlideWrapper Wrapper = (SlideWrapper)e.Data.GetData(typeof(SlideWrapper));
+            // Only the first slide of a multi-slide drag becomes the template.
+            Slide s = Wrapper.Payload[0];
+
+            if (s is VideoSlide)
+            {
+                MessageBox.Show("Video cannot be used as a slide template", APPNAME, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return;
+            }
+
+            panelDropTemplateInner.BackgroundImage = s.ThumbImage;
+            Context.Current.Slideshow.TemplateSlide = s;
+            Context.Current.Slideshow.NeedToSave = true;
+            pbClearTemplate.Visible = true;
+        }
+
+        private void TemplatePanel_DragEnter(object sender, DragEventArgs e)
+        {
+            e.Effect = DragDropEffects.Copy;
+        }
+
+        private void lvTemplatesLibrary_MouseClick(object sender, MouseEventArgs e)
+        {
+            if(e.Button == MouseButtons.Left)
+                DrawSlideLibrary(((POT)lvTemplatesLibrary.SelectedItems[0].Tag).Slides);
+        }
+
+        private void mnuRefreshTemplate_Click(object sender, EventArgs e)
+        {
+            if (lvTemplatesLibrary.SelectedItems.Count == 1)
+                this.RefreshLibraryFile((PPT)lvTemplatesLibrary.SelectedItems[0].Tag);
+        }
+
+        private void mnuEditTemplate_Click(object sender, EventArgs e)
+        {
+            if (lvTemplatesLibrary.SelectedItems.Count == 1)
+                Context.Current.OpenPPTPresentation(lvTemplatesLibrary.SelectedItems[0].ToolTipText, false, false);
+        }
+
+        private void mnuDeleteTemplate_Click(object sender, EventArgs e)
+        {
+            if (lvTemplatesLibrary.SelectedItems.Count != 1)
+                return;
+
+            POT pot = (POT)lvTemplatesLibrary.SelectedItems[0].Tag;
+            Slideshow show = Context.Current.Slideshow;
+
+            string msg = "Are you sure you want to delete this template from the library?";
+            bool SlideshowTemplate = false;
+
+            if (show.TemplateSlide != null)
+            {
+                if (pot.Slides.ContainsKey(show.TemplateSlide.Id))
+                {
+                    msg = "This template is being used in the current slideshow. " + msg;
+                    SlideshowTemplate = true;
+                }
+
+            }
+
+            DialogResult result = MessageBox.Show(msg, "Delete Template", MessageBoxButtons.YesNo);
+            if (result == DialogResult.Yes)
+            {
+                Context.Current.Library.DeleteTemplate(pot);
+                if(SlideshowTemplate)
+                    this.ClearSlideshowTemplate();
+                this.DrawLibraryPOTs();
+            }
+        }
+
+        private void mnuClearTemplateBox_Click(object sender, EventArgs e)
+        {
+            ClearSlideshowTemplate();
+        }
+
+        private void ClearSlideshowTemplate()
+        {
+            panelDropTemplateInner.BackgroundImage = Slideshow.TemplatePlaceholderImage;
+            Context.Current.Slideshow.TemplateSlide = null;
+            Context.Current.Slideshow.NeedToSave = true;
+            pbClearTemplate.Visible = false;
+        }
+
+        private void btnClearTemplate_Click(object sender, EventArgs e)
+        {
+            ClearSlideshowTemplate();
+        }
+
+        private void mnuProvideFeedback_Click(object sender, EventArgs e)
+        {
+            ProvideFeedback();
+        }
+
+        private void mnuAboutApp_Click(object sender, EventArgs e)
+        {
+            AboutDialog about = new AboutDialog();
+            about.ShowDialog();
+        }
+
+        private void btnBetaFeedback_Click(object sender, EventArgs e)
+        {
+            ProvideFeedback();
+        }
+
+        private void ProvideFeedback()
+        {
+            Feedback f = new Feedback();
+            f.ShowDialog();
+
+        }
+
+        private void mnuSharePPT_Click(object sender, EventArgs e)
+        {
+            SharePPT();
+        }
+
+        private void SharePPT()
+        {
+            if (lvFiles.SelectedItems.Count != 1)
+                return;
+			if (!(lvFiles.SelectedItems[0].Tag is PPT))
+				return;
+            PPT ppt = (PPT)lvFiles.SelectedItems[0].Tag;
+            if (File.Exists(ppt.Filename))
+            {
+                SharePPT s = new SharePPT(ppt);
+                if (s.ShowDialog() == DialogResult.OK)
+                    Context.Current.ShowTransferManager();
+            }
+            else
+            {
+                MessageBox.Show(string.Format("This presentation, {0}, cannot be shared.  The file cannot be found.", ppt.Filename));
+            }
+        }
+
+        private void mnuViewTransferManager_Click(object sender, EventArgs e)
+        {
+            Context.Current.ShowTransferManager();
+        }
+
+        private void btnShare_Click(object sender, EventArgs e)
+        {
+            SharePPT();
+        }
+
+        private void mnuViewShareHistory_Click(object sender, EventArgs e)
+        {
+            ViewShareHistory();
+        }
+
+        private void btnViewShareHistory_Click(object sender, EventArgs e)
+        {
+            ViewShareHistory();
+        }
+
+        private void ViewShareHistory()
+        {
+            ShareHistory sh = new ShareHistory();
+            sh.ShowDialog();
+        }
+
+        private void mnuViewSlideshow_Click(object sender, EventArgs e)
+        {
+            if (lvFiles.SelectedItems.Count != 1)
+                return;
+
+            PPT ppt = (PPT)lvFiles.SelectedItems[0].Tag;
+            PowerPointHelper.ViewSlideShow(ppt.Filename);
+
+        }
+
+        private void mnuOnlineHelp_Click(object sender, EventArgs e)
+        {
+            System.Diagnostics.Process.Start("http://www.presentations.example/product_services/desktop-onlinehelp.aspx");
+        }
+
+        private void lvPPTFileLibrary_DragOver(object sender, DragEventArgs e)
+        {
+            string[] FileList = (string[])e.Data.GetData(DataFormats.FileDrop);
+            string ext;
+            foreach (string s in FileList)
+            {
+                ext = Path.GetExtension(s).ToLower();
+                switch (ext)
+                {
+                    case ".ppt":
+                    case ".pps":
+                    case ".wmv":
+                    case ".mp4":
+                    case ".mpeg":
+                    case ".mpg":
+                    case ".avi":
+                        e.Effect = DragDropEffects.All;
+                        break;
+                }
+            }
+        }
+
+        private void lvPPTFileLibrary_DragDrop(object sender, DragEventArgs e)
+        {
+            string[] FileList = (string[])e.Data.GetData(DataFormats.FileDrop);
+            List<ImportFile> list = new List<ImportFile>();
+            foreach (string s in FileList)
+                list.Add(new ImportFile(s, Context.Current.Library.HomeId));
+
+            ProcessImportFiles(list);
+        }
+
+        private void lvTemplatesLibrary_DragDrop(object sender, DragEventArgs e)
+        {
+            string[] FileList = (string[])e.Data.GetData(DataFormats.FileDrop);
+            List<ImportFile> list = new List<ImportFile>();
+            foreach (string s in FileList)
+                list.Add(new ImportFile(s, Context.Current.Library.HomeId));
+
+            ProcessImportFiles(list);
+
+        }
+
+        private void lvTemplatesLibrary_DragOver(object sender, DragEventArgs e)
+        {
+            string[] FileList = (string[])e.Data.GetData(DataFormats.FileDrop);
+            string ext;
+            foreach (string s in FileList)
+            {
+                ext = Path.GetExtension(s).ToLower();
+                if (ext == ".pot")
+                {
+                    e.Effect = DragDropEffects.All;
+                    return;
+                }
+
+            }
+        }
+
+        private void mnuCheckForUpdate_Click(object sender, EventArgs e)
+        {
+            Cursor.Current = Cursors.WaitCursor;
+            AboutDialog about = new AboutDialog();
+            Valbetro.PPTshare.WebServices.Service s = new Valbetro.PPTshare.WebServices.Service();
+            try
+            {
+                string url = s.AppUpdate(about.ProductName, about.AssemblyVersion.Major, about.AssemblyVersion.Minor, about.AssemblyVersion.Build);
+                if (url != string.Empty)
+                {
+                    DialogResult result = MessageBox.Show("There's a new update available.  Would you like to visit the website to download the new version?", "New Version Available", MessageBoxButtons.OKCancel);
+                    if (result == DialogResult.OK)
+                    {
+                        Uri updateUri;
+                        // Only absolute http or https URLs returned by the update service are
+                        // launched. Any other scheme is ignored silently.
+                        if (Uri.TryCreate(url, UriKind.Absolute, out updateUri) &&
+                            (updateUri.Scheme == Uri.UriSchemeHttp || updateUri.Scheme == Uri.UriSchemeHttps))
+                            System.Diagnostics.Process.Start(updateUri.AbsoluteUri);
+                    }
+                }
+                else
+                    MessageBox.Show("Your version is up to date");
+            }
+            finally
+            {
+                Cursor.Current = Cursors.Default;
+            }
+        }
+
+        private void btnOnlineLibrary_Click(object sender, EventArgs e)
+        {
+            Uri Site = new Uri(Properties.Settings.Default.OnlineLibraryPath);
+            if (Site.IsWellFormedOriginalString())
+                System.Diagnostics.Process.Start(Site.ToString());
+        }
+
+        #region ListView
+
+        private void RefreshLibraryList()
+        {
+            tvLibraries.Nodes.Clear();
+
+            // My PPTshare
+            TreeNode myPPTshare = new TreeNode("My PPTshare");
+            myPPTshare.ToolTipText = "Your personal files";
+            myPPTshare.Name = "MyPPTshare";
+            myPPTshare.ImageKey = "Home";
+            myPPTshare.SelectedImageKey = "Home";
+
+            // My PPTS
+            TreeNode myPPTs = new TreeNode("My PowerPoints");
+            myPPTs.Name = "myPPTs";
+            myPPTs.ImageKey = "Folder";
+            myPPTs.SelectedImageKey = "Folder";
+
+            // My Videos
+            TreeNode myVideos = new TreeNode("My Videos");
+            myVideos.Name = "myVideos";
+            myVideos.ImageKey = "Folder";
+            myVideos.SelectedImageKey = "Folder";
+
+            // My POTS
+            TreeNode myPOTs = new TreeNode("My Templates");
+            myPOTs.Name = "myPOTs";
+            myPOTs.ImageKey = "Folder";
+            myPOTs.SelectedImageKey = "Folder";
+
+
+            myPPTshare.Nodes.Add(myPPTs);
+            myPPTshare.Nodes.Add(myVideos);
+            myPPTshare.Nodes.Add(myPOTs);
+
+
+            tvLibraries.Nodes.Add(myPPTshare);
+            
+    
+            // Selecting My PowerPoints raises AfterSelect, which draws the file list.
+            // RefreshFolders runs after that draw.
+            tvLibraries.SelectedNode = myPPTs;
+            Context.Current.Library.RefreshFolders();
+
+            // Now check to see if there are any online libraries.  If so, create their nodes
+            // along with all of their displayed sub folders
+
+            if (Context.Current.Library.OnlineLibraryFolders.Count > 0)
+            {
+                TreeNode Online = new TreeNode("Online Libraries");
+                Online.Name = "OnlineLibraries";
+                Online.ToolTipText = "Libraries located on a LorvaVia site";
+                Online.ImageKey = "OnlineLibraries";
+                Online.SelectedImageKey = "OnlineLibraries";
+
+                TreeNode node;
+                foreach (PPTshareOnlineFolder folder in Context.Current.Library.OnlineLibraryFolders.Values)
+                {
+                    node = new TreeNode(folder.Name);
+                    node.ToolTipText = SyncUtil.CombineUrl(folder.Url, folder.FolderUrl);
+                    node.Tag = folder;
+                    node.ImageKey = "OnlineLocation";
+                    node.SelectedImageKey = "OnlineLocation";
+                    RefreshLibraryListOnlineSubFolders(folder, node);
+                    Online.Nodes.Add(node);
+                }
+
+                Online.Expand();
+                tvLibraries.Nodes.Add(Online);
+            }
+        }
+
+        private void RefreshLibraryListOnlineSubFolders(PPTshareFolder folder, TreeNode node)
+        {
+            TreeNode tn;
+            foreach (PPTshareFolder f in folder.SubFolders.Values)
+            {
+                // Folders with Display off are skipped together with their whole subtree.
+                if (!f.Display) continue;
+
+                tn = new TreeNode(f.Name);
+                tn.Name = f.Name;
+                tn.ImageKey = "Folder";
+                tn.SelectedImageKey = "Folder";
+                tn.Tag=f;
+                RefreshLibraryListOnlineSubFolders(f, tn);
+                node.Nodes.Add(tn);
+            }
+        }
+        #endregion
+
+        private void btnAddLocation_Click(object sender, EventArgs e)
+        {
+            LocationEditor le = new LocationEditor();
+            le.ShowDialog();
+
+            RefreshLibraryList();
+        }
+
+        private void btnEditLocation_Click(object sender, EventArgs e)
+        {
+            LocationEditor le = new LocationEditor();
+            le.RunInEditMode((PPTshareOnlineFolder)tvLibraries.SelectedNode.Tag);
+            le.ShowDialog();
+
+            RefreshLibraryList();
+        }
+
+        private void btnDeleteLocation_Click(object sender, EventArgs e)
+        {
+            DialogResult result = MessageBox.Show("Are you sure you would like to remove this online location?", "Delete Location", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation);
+            if (result == DialogResult.Yes)
+            {
+                PPTshareOnlineFolder onlineFldr = (PPTshareOnlineFolder)this.tvLibraries.SelectedNode.Tag;
+                string path = onlineFldr.RelativePath;
+                onlineFldr.Delete();
+                RefreshLibraryList();
+                result = MessageBox.Show("Would you like to delete the associated files off your computer?", "Delete Files", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                if (result == DialogResult.Yes)
+                    Directory.Delete(Path.Combine(Context.HomeFolder, path), true);
+
+            }
+        }
+
+
+        private void DrawFiles()
+        {
+            lvFiles.Items.Clear();
+            lvFiles.Enabled = true;
+
+			ClearListView(lvSlideLibrary);
+
+            if (tvLibraries.SelectedNode != null)
+            {
+                TreeNode node = tvLibraries.SelectedNode;
+                // Built-in nodes are matched by Name. Any other node that has a parent is treated
+                // as an online folder, and its Tag is cast to PPTshareFolder.
+                if (node.Name == "myPPTs")
+                    DrawLibraryPPTs(true);
+                else if (node.Name == "myPOTs")
+                    DrawLibraryPOTs();
+                else if (node.Name == "myVideos")
+                    DrawVideos(Context.Current.Library.LibraryPath);
+                else if (node.Parent != null)
+                    DrawFiles((PPTshareFolder)tvLibraries.SelectedNode.Tag, true);
+
+                // An empty list gets a single placeholder item and is disabled, so the placeholder
+                // cannot be selected or dragged.
+                CheckForEmptyListView(lvFiles);
+            }
+        }
+
+        private void DrawFiles(PPTshareFolder folder, bool ShowSlides)
+        {
+            DrawFiles(folder, string.Empty, ShowSlides);
+        }
+
+        private void DrawFiles(PPTshareFolder folder, string PptIdToSelect, bool ShowSlides)
+        {
+            lvFiles.Items.Clear();
+
+            PPT ppt;
+            ListViewItem li;
+            foreach (PPT p in folder.Data.PPTs.Values)
+            {
+                ppt = p;
+                if (ppt.FolderId != folder.Id)
+                    continue;
+
+                li = lvFiles.Items.Add(ppt.Id, ppt.Name, "PPT");
+                if(ppt.IsLocked) li.ImageKey = "PPTL";
+                li.SubItems.Add(ppt.Name);
+                li.SubItems.Add("PPT").Name = "FileType";
+                li.ToolTipText = ppt.Filename;
+                li.Tag = ppt;
+
+            }
+
+			// Manually refresh the library to clear out potentially any invalid slide thumbnails
+			this.lvSlideLibrary.Refresh();
+
+            if (lvFiles.Items.Count == 0)
+            {
+                ClearListView(lvSlideLibrary);
+            }
+            else
+            {
+
+
+                if (folder.PPTs.ContainsKey(PptIdToSelect))
+                {
+                    lvFiles.Items[PptIdToSelect].Selected = true;
+                    if (ShowSlides)
+                        DrawSlideLibrary(folder.PPTs[PptIdToSelect].Slides);
+                }
+                else
+                {
+                    lvFiles.Items[0].Selected = true;
+                    if (ShowSlides)
+                    {
+                        ppt = (PPT)lvFiles.Items[0].Tag;
+                        DrawSlideLibrary(ppt.Slides);
+                    }
+                }
+            }
+
+            // Online folders are placed under the home folder, then under their online library's
+            // relative path, then under their own relative path.
+            string path = Context.HomeFolder;
+            if (folder.OnlineLibraryId != null)
+                 path = Path.Combine(path, Context.Current.Library.OnlineLibraryFolders[folder.OnlineLibraryId].RelativePath);
+            path = Path.Combine(path, folder.RelativePath);
+
+            DrawVideos(path);
+		}
+
+        private void DrawVideos(string folderPath)
+        {
+            if (!Directory.Exists(folderPath))
+                return;
+            DirectoryInfo dir = new DirectoryInfo(folderPath);
+            ListViewItem li;
+            foreach (FileInfo fi in dir.GetFiles())
+            {
+                switch (fi.Extension.ToLower())
+                {
+                    case ".avi":
+                    case ".wmv":
+                    case ".mpg":
+                        li = lvFiles.Items.Add(fi.Name, fi.Name, "MEDIA");
+                        li.SubItems.Add("MEDIA").Name = "FileType";
+                        li.SubItems.Add(fi.FullName).Name = "Filename";
+                        break;
+
+                }
+
+            }
+        }
+
+        private void CheckForEmptyListView(ListView lv)
+        {
+            if (lv.Items.Count < 1)
+            {
+                ListViewItem li = new ListViewItem("No Files Found");
+                lv.Items.Add(li);
+                lv.Enabled = false;
+            }
+        }
+
+        private void tvLibraries_AfterSelect(object sender, TreeViewEventArgs e)
+        {
+            // Only direct children of the Online Libraries node enable the location buttons. The
+            // two built-in locations can be deleted but not edited.
+            if (tvLibraries.SelectedNode.Parent != tvLibraries.Nodes["OnlineLibraries"] ||
+              tvLibraries.SelectedNode.Parent == null)
+            {
+                btnCheckForUpdates.Enabled = false;
+                btnEditLocation.Enabled = false;
+                btnDeleteLocation.Enabled = false;
+
+            }
+            else
+            {
+                if (tvLibraries.SelectedNode.Text == "PPTshare Desktop Help Files" ||
+                          tvLibraries.SelectedNode.Text == "Free PowerPoint Templates")
+                {
+                    btnCheckForUpdates.Enabled = true;
+                    btnEditLocation.Enabled = false;
+                    btnDeleteLocation.Enabled = true;
+                }
+                else
+                {
+                    btnCheckForUpdates.Enabled = true;
+                    btnEditLocation.Enabled = true;
+                    btnDeleteLocation.Enabled = true;
+                }
+            }
+            this.panelInfo.Visible = false;
+            StopVideo();
+			lvSlideLibrary.BringToFront();
+            DrawFiles();
+        }
+
+        private void lvFiles_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (lvFiles.SelectedItems.Count > 0)
+            {
+                ListViewItem li = lvFiles.SelectedItems[0];
+                PPT ppt;
+                // The FileType subitem tells PPT/POT items, which carry a PPT in Tag, apart from
+                // MEDIA items, which carry the file path in the Filename subitem.
+                switch (li.SubItems["FileType"].Text)
+                {
+                    case "PPT":
+                    case "POT":
+                        ppt = (PPT)li.Tag;
+                        if (File.Exists(ppt.Filename))
+                        {
+                            DisplayFileDetails(FileType.Ppt, ppt.Filename, ppt.Slides.Count, string.Empty, string.Empty, 0, true);
+                            DrawSlideLibrary(ppt.Slides);
+                        }
+                        else
+                        {
+                            DialogResult result = MessageBox.Show("The ppt associated with this library file appears to be missing.  Would you like to remove it from the library?", "PPT file missing", MessageBoxButtons.YesNo);
+                            if (result == DialogResult.Yes)
+                                this.DeletePPTFromLibrary(ppt);
+                            else
+                                DrawSlideLibrary(ppt.Slides);
+                        }
+                        break;
+
+                    case "MEDIA":
+                        ClearListView(lvSlideLibrary);
+                        DisplayFileDetails(FileType.Video, li.SubItems["Filename"].Text, 0, string.Empty, string.Empty, 0, true);
+                        this.Refresh();
+                        // Setting URL starts loading the preview. The player is brought to the
+                        // front over the slide list, and StopVideo and DrawSlideLibrary reverse
+                        // this.
+                        wmpPreview.URL = li.SubItems["Filename"].Text;
+                        wmpPreview.BringToFront();
+                        break;
+                    default:
+                        ClearListView(lvSlideLibrary);
+                        break;
+                }
+
+            }
+        }
+
+        private void btnCheckForUpdates_Click(object sender, EventArgs e)
+        {
+            if (tvLibraries.SelectedNode != null)
+            {
+                TreeNode node = tvLibraries.SelectedNode;
+                if (node.Parent.Name == "OnlineLibraries")
+                {
+                    if (MessageBox.Show("You must first save your presentation before downloading updates.\nWould you like to save your work now?",
+                        "Save presentation",
+                        MessageBoxButtons.OKCancel,
+                        MessageBoxIcon.Asterisk) == DialogResult.OK)
+                    {
+                        StopVideo();
+                        SaveLibrary();
+                        PPTshareOnlineFolder folder = (PPTshareOnlineFolder)node.Tag;
+                        string LocalFolderPath = Path.Combine(Context.HomeFolder, folder.RelativePath);
+                        LorvaVia.Sync.OnlineLocation location = new LorvaVia.Sync.OnlineLocation(folder.Id, LocalFolderPath, folder.Url, folder.FolderUrl, folder.Username,
+                                             folder.Password, folder.Domain, folder.AuthenticationType,
+                                             folder.LocationType);
+                        LorvaVia.Sync.Synchronization syncher = new LorvaVia.Sync.Synchronization();
+
+                        Cursor.Current = Cursors.WaitCursor;
+                        syncher.LoadSynchronization(location);
+                        Cursor.Current = Cursors.Default;
+
+                        SyncOnlineLibraryFile[] importFiles = SyncOnlineLibraryFile.GetImportFiles(folder.Id);
+                        if (importFiles != null)
+                        {
+                            List<ImportFile> list = new List<ImportFile>();
+                            foreach (SyncOnlineLibraryFile synchedFile in importFiles)
+                            {
+                                // The synced relative path uses forward slashes, so it is turned
+                                // into a Windows path and appended straight onto the local folder
+                                // path.
+                                list.Add(new ImportFile(
+                                        Path.Combine(LocalFolderPath + synchedFile.RelativePath.Replace("/", "\\"), synchedFile.Filename),
+                                        synchedFile.FolderId, false));
+                            }
+                            ProcessImportFiles(list);
+							// Files are marked Current only after the import dialog returns, so a
+							// failed import leaves them waiting for the next check.
+							foreach (SyncOnlineLibraryFile synchedFile in importFiles)
+							{
+								synchedFile.Status = SyncOnlineLibraryFile.SyncStatus.Current;
+								synchedFile.Save();
+							}
+                            SaveLibrary();
+                        }
+                        RefreshLibraryList();
+
+                    }
+                    else return;
+
+
+                }
+            }
+
+        }
+
+        private void tvLibraries_NodeMouseClick(object sender, TreeNodeMouseClickEventArgs e)
+        {
+            if (e.Button == MouseButtons.Right)
+            {
+                if (e.Node.Parent == tvLibraries.Nodes["OnlineLibraries"])
+                {
+                    if (e.Node.Text == "PPTshare Desktop Help Files" ||
+                        e.Node.Text == "Free PowerPoint Templates")
+                        editLocationToolStripMenuItem.Visible = false;
+                    else
+                        editLocationToolStripMenuItem.Visible = true;
+
+                    tvLibraries.SelectedNode = e.Node;
+                    cmOnlineLocations.Show(tvLibraries, e.X, e.Y);
+                }
+            }
+        }
+
+        private void goToSiteFolderToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            // Spaces are escaped before the URI is built, because IsWellFormedOriginalString
+            // rejects an unescaped space.
+            string sUri = ((PPTshareOnlineFolder)tvLibraries.SelectedNode.Tag).Url.Replace(" ","%20");
+            System.Uri Site = new Uri(sUri);
+            if (Site.IsWellFormedOriginalString())
+                System.Diagnostics.Process.Start(Site.ToString());
+        }
+
+        private void lvFiles_ItemDrag(object sender, ItemDragEventArgs e)
+        {
+            ListViewItem li = (ListViewItem)e.Item;
+            PPT ppt;
+            switch (li.SubItems["FileType"].Text)
+            {
+                case "PPT":
+                case "POT":
+                    ppt = (PPT)li.Tag;
+                    SlideWrapper w = new SlideWrapper();
+                    // Dragging a file drags all of its slides, in dictionary order, as Add
+                    // actions.
+                    w.Payload = new Slide[ppt.Slides.Count];
+                    int i = 0;
+                    foreach (Slide s in ppt.Slides.Values)
+                    {
+                        s.Action = DragDropAction.Add;
+                        w.Payload[i] = s;
+                        i++;
+                    }
+                    lvFiles.DoDragDrop(w, DragDropEffects.All);
+                	break;
+				case "MEDIA":
+					// A video file is wrapped in a new VideoSlide so it can be dropped into the
+					// slideshow like any other slide.
+					VideoSlide v = new VideoSlide();
+					v.VideoFilename = li.SubItems["Filename"].Text;
+					v.Title = Path.GetFileNameWithoutExtension(li.SubItems["Filename"].Text) + " Video";
+					v.ThumbImage = this.ilSlideTypes.Images["MEDIA"];
+					SlideWrapper vw = new SlideWrapper();
+					vw.Payload = new Slide[] { v };
+					lvFiles.DoDragDrop(vw, DragDropEffects.All);
+					break;
+            }
+        }
+
+        private void lvFiles_MouseClick(object sender, MouseEventArgs e)
+        {
+            if (e.Button == MouseButtons.Right)
+            {
+                switch (lvFiles.SelectedItems[0].SubItems["FileType"].Text)
+                {
+                    case "PPT":
+                        if (tvLibraries.SelectedNode.Name == "myPPTs")
+                            menuEditPPT.Visible = true;
+                        else
+                            menuEditPPT.Visible = false;
+                        contextPPTFiles.Show(lvFiles, e.X, e.Y);
+                        break;
+                    case "POT":
+                        contextPOTLibrary.Show(lvFiles, e.X, e.Y);
+                        break;
+                    case "MEDIA":
+                        contextVideoFile.Show(lvFiles, e.X, e.Y);
+                        break;
+                }
+            }
+        }
+
+        private void mnuDeleteVideo_Click(object sender, EventArgs e)
+        {
+            ListViewItem li = lvFiles.SelectedItems[0];
+            string path = li.SubItems["Filename"].Text;
+
+            DialogResult result = MessageBox.Show("Are you sure you would like to delete" + Path.GetFileName(path) + "?\nThis will permanently delete this file from your machine.", "Delete File", MessageBoxButtons.YesNo, MessageBoxIcon.Warning);
+            if (result == DialogResult.Yes)
+                File.Delete(path);
+            DrawFiles();
+        }
+
+        private void mnuViewVideo_Click(object sender, EventArgs e)
+        {
+            ListViewItem li = lvFiles.SelectedItems[0];
+            string path = li.SubItems["Filename"].Text;
+            System.Diagnostics.Process.Start(path);
+        }
+
+        private void optionsToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            Options options = new Options();
+            options.ShowDialog();
+        }
+
+        private void synchronizationOptionsToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            SyncLocationsManager sync = new SyncLocationsManager();
+            sync.ShowDialog();
+            RefreshLibraryList();
+        }
+
+        private void lvSlideLibrary_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (lvSlideLibrary.SelectedItems.Count == 1)
+            {
+                Slide slide = (Slide)lvSlideLibrary.SelectedItems[0].Tag;
+                DisplayFileDetails(FileType.Ppt, slide.Parent.Filename, slide.Parent.Slides.Count, slide.Title, slide.SpeakerNotes, slide.Number,true);
+                lblSlideTitle.Visible = true;
+                lblSpeakerNotes.Visible = true;
+            }
+            else
+            {
+                lblSlides.Text = lvSlideLibrary.Items.Count.ToString();
+                lblSlideTitle.Visible = false;
+                lblSpeakerNotes.Visible = false;
+                
+            }
+        }
+
+        private void tbSearch_TextChanged(object sender, EventArgs e)
+        {
+            PerformSearch();
+        }
+
+        private void PerformSearch()
+        {
+            // An empty search box redraws the selected PPT's slides. With no PPT selected, the
+            // search below runs with a single empty term.
+            if (tbSearch.Text == string.Empty)
+            {
+                ClearListView(lvSlideLibrary);
+                if(lvFiles.SelectedItems.Count > 0)
+                {
+                    if (lvFiles.SelectedItems[0].Tag is PPT)
+                    {
+                        DrawSlideLibrary(((PPT)lvFiles.SelectedItems[0].Tag).Slides);
+                        return;
+                    }
+                }
+            }
+
+            Dictionary<string, Slide> slides = new Dictionary<string, Slide>();
+            // Terms are split on single spaces, so two spaces in a row give an empty term. The
+            // slide pass skips empty terms, but the filename pass does not.
+            string[] items = tbSearch.Text.Split(' ');
+            bool rejected;
+
+            string i, text;
+            Slide slide;
+            bool found;
+            string title, filename, desc;
+
+            foreach (PPT ppt in Context.Current.Library.PPTs.Values)
+            {
+                rejected = true;
+
+                foreach (string item in items)
+                {
+                    i = item;
+
+                    if (!btnMatchCase.Checked)
+                        text = i.ToLower();
+                    else
+                        text = i;
+
+                    if (btnSearchFilename.Checked)
+                    {
+                        if (!btnMatchCase.Checked)
+                            filename = ppt.Name.ToLower();
+                        else
+                            filename = ppt.Name;
+
+                   
+                        // One filename match adds every slide of the PPT and skips the per-slide
+                        // search. Add throws if a slide id is already in the dictionary.
+                        if (filename.Contains(text))
+                        {
+                            foreach (Slide s in ppt.Slides.Values)
+                            {
+                                slide = s;
+                                slides.Add(slide.Id, slide);
+                            }
+                            rejected = false;
+                            break;
+
+                           
+                        }
+                    }
+
+
+
+                }
+
+                // A slide matches when any term is found in any checked field. A term that does
+                // not match causes no rejection.
+                if (rejected)
+                {
+                    foreach (Slide s in ppt.Slides.Values)
+                    {
+                        slide = s;
+                        found = false;
+                        foreach (string item in items)
+                        {
+                            i = item;
+                            if (found)
+                                break;
+
+                            if (i.Trim() == string.Empty)
+                                continue;
+
+                            if (!btnMatchCase.Checked)
+                                text = i.ToLower();
+                            else
+                                text = i;
+
+                            if (btnSearchTitle.Checked)
+                            {
+                                if (!btnMatchCase.Checked)
+                                    title = slide.Title.ToLower();
+                                else
+                                    title = slide.Title;
+
+                                if (title.Contains(text))
+                                {
+                                    found = true;
+                                    continue;
+                                }
+                            }
+
+                            if (btnSearchSlideContent.Checked)
+                            {
+                                if (!btnMatchCase.Checked)
+                                    filename = slide.Content.ToLower();
+                                else
+                                    filename = slide.Content;
+                                if (filename.Contains(text))
+                                {
+                                    found = true;
+                                    continue;
+                                }
+                            }
+
+                            if (btnSearchSpeakerNotes.Checked)
+                            {
+                                if (!btnMatchCase.Checked)
+                                    desc = slide.SpeakerNotes.ToLower();
+                                else
+                                    desc = slide.SpeakerNotes;
+
+                                if (desc.Contains(text))
+                                {
+                                    found = true;
+                                    continue;
+                                }
+                            }
+                        }
+
+                        if (found)
+                            slides.Add(slide.Id, slide);
+                    }
+                }
+            }
+
+            this.DisplayFileDetails(FileType.Ppt, string.Empty, slides.Count, string.Empty, string.Empty, 0, true);
+            DrawSlideLibrary(slides);
+        }
+
+        private void ToggleAdvancedSearch(ToolStripMenuItem item)
+        {
+            if (item.Checked)
+            {
+                item.Checked = false;
+                btnSearchAll.Checked = false;
+            }
+            else
+            {
+                item.Checked = true;
+                // All is ticked again only when all four search fields are checked.
+                if (btnSearchFilename.Checked &&
+                    btnSearchTitle.Checked &&
+                    btnSearchSlideContent.Checked &&
+                    btnSearchSpeakerNotes.Checked)
+                    btnSearchAll.Checked = true;
+            }
+
+            if (tbSearch.Text != string.Empty)
+                PerformSearch();
+
+        }
+
+        private void btnSearchFilename_Click(object sender, EventArgs e)
+        {
+            this.ToggleAdvancedSearch(btnSearchFilename);
+        }
+
+        private void btnSearchTitle_Click(object sender, EventArgs e)
+        {
+            this.ToggleAdvancedSearch(btnSearchTitle);
+        }
+
+        private void btnSearchSlideContent_Click(object sender, EventArgs e)
+        {
+            this.ToggleAdvancedSearch(btnSearchSlideContent);
+        }
+
+        private void btnSearchSpeakerNotes_Click(object sender, EventArgs e)
+        {
+            this.ToggleAdvancedSearch(btnSearchSpeakerNotes);
+        }
+
+        private void btnSearchAll_Click(object sender, EventArgs e)
+        {
+            if (btnSearchAll.Checked == false)
+            {
+                btnSearchFilename.Checked = true;
+                btnSearchTitle.Checked = true;
+                btnSearchSlideContent.Checked = true;
+                btnSearchSpeakerNotes.Checked = true;
+                btnSearchAll.Checked = true;
+            }
+            if (tbSearch.Text != string.Empty)
+                PerformSearch();
+
+        }
+
+        private void btnMatchCase_Click(object sender, EventArgs e)
+        {
+            if (btnMatchCase.Checked)
+                btnMatchCase.Checked = false;
+            else
+                btnMatchCase.Checked = true;
+
+            if (tbSearch.Text != string.Empty)
+                PerformSearch();
+
+        }
+
+        private void DisplayFileDetails(FileType fileType, string filename, int slides, string slideTitle, string slideSpeakerNotes, int slideNumber, bool visible)
+        {
+            panelInfo.Visible = visible;
+            if (visible)
+            {
+                this.lblFilename.Text = Path.GetFileName(filename);
+                if (File.Exists(filename))
+                {
+                    FileInfo fi = new FileInfo(filename);
+                    pbSize.Visible = true;
+                    lblFileSize.Visible = true;
+                    // This divides by 1028 rather than 1024, so 102,800 bytes shows as "100 KB".
+                    // The #,### format shows an empty string for 0.
+                    lblFileSize.Text = string.Format("{0:#,###} KB", fi.Length/1028);
+                }
+                else
+                {
+                	pbSize.Visible = false;
+                	lblFileSize.Visible = false;
+                }
+
+                switch (fileType)
+                {
+                    case FileType.Ppt:
+                        pbInformationTitle.Image = GraphicsHelper.GetResourceImage("Valbetro.PPTshare.Desktop.Resources.PowerPointInformation.png", Assembly.GetExecutingAssembly());
+
+                        pbTotalSlides.Visible = true;
+                        lblSlides.Visible = true;
+                        lblSlides.Text = slides.ToString();
+
+                        pbSlideInformation.Visible = true;
+
+                        
+                        pbSlideTitle.Visible = true;
+                        lblSlideTitle.Visible = true;
+                        lblSlideTitle.Text = slideTitle.Trim();
+
+                        pbSpeakerNotes.Visible = true;
+                        lblSpeakerNotes.Visible = true;
+                        lblSpeakerNotes.Text = slideSpeakerNotes.Trim();
+
+                        pbSlideNumber.Visible = true;
+                        lblSlideNumber.Visible = true;
+                        // Slide numbers start at 1. A 0 means no slide is selected, so the label
+                        // is left blank.
+                        if (slideNumber > 0)
+                            lblSlideNumber.Text = slideNumber.ToString();
+                        else
+                            lblSlideNumber.Text = string.Empty;
+
+                        pbFileIcon.Image = GraphicsHelper.GetResourceImage("Valbetro.PPTshare.Desktop.Resources.PowerPointIcon.png", Assembly.GetExecutingAssembly());
+                        break;
+                    case FileType.Video:
+                        pbInformationTitle.Image = GraphicsHelper.GetResourceImage("Valbetro.PPTshare.Desktop.Resources.VideoInformation.png", Assembly.GetExecutingAssembly());
+
+                        pbTotalSlides.Visible = false;
+                        lblSlides.Visible = false;
+
+                        pbSlideInformation.Visible = false;
+                        pbSlideTitle.Visible = false;
+                        lblSlideTitle.Visible = false;
+
+                        pbSpeakerNotes.Visible = false;
+                        lblSpeakerNotes.Visible = false;
+
+                        pbSlideNumber.Visible = false;
+                        lblSlideNumber.Visible = false;
+
+                        pbFileIcon.Image = GraphicsHelper.GetResourceImage("Valbetro.PPTshare.Desktop.Resources.MediaPlayerIcon.png", Assembly.GetExecutingAssembly());
+                        break;
+                }
+
+            }
+        }
+
+        private void panelDetailSlider_DoubleClick(object sender, EventArgs e)
+        {
+            if (panelInfo.Visible)
+                panelInfo.Visible = false;
+            else
+                panelInfo.Visible = true;
+             
+        }
+
+        private void panelInfo_Scroll(object sender, ScrollEventArgs e)
+        {
+            panelInfo.Refresh();
+        }
+
+        private void panelInfo_VisibleChanged(object sender, EventArgs e)
+        {
+            if (panelInfo.Visible)
+            {
+                panelDetailSlider.BackgroundImage = GraphicsHelper.GetResourceImage("Valbetro.PPTshare.Desktop.Resources.vertical_close.png", Assembly.GetExecutingAssembly());
+            }
+            else
+            {
+                panelDetailSlider.BackgroundImage = GraphicsHelper.GetResourceImage("Valbetro.PPTshare.Desktop.Resources.vertical_open.png", Assembly.GetExecutingAssembly());
+            }
+        }
+
+        private void pbClearTemplate_Click(object sender, EventArgs e)
+        {
+            ClearSlideshowTemplate();
+        }
+
+        private void pictureBox1_Click(object sender, EventArgs e)
+        {
+            Process.Start("http://www.presentations.example");
+        }
+
+        private void StopVideo()
+        {
+            // Stop is called only when the player reports it available, because calling it with no
+            // media loaded can throw.
+            IWMPControls3 wmp = (IWMPControls3)wmpPreview.Ctlcontrols;
+
+            if (wmp.isAvailable["stop"])
+            {
+                wmp.stop();
+            }
+        }
+
+    }
+}
