@@ -1,0 +1,24 @@
+#!/usr/bin/env bash
+# Builds the solution and runs every test assembly with xunit's console runner under Mono and Xvfb.
+# Ends with the line "N passed, N failed" taken from xunit's own counts.
+set -uo pipefail
+cd "$(dirname "$0")/.."
+dotnet build PPTshare.sln -nologo -v q -clp:ErrorsOnly || exit 1
+runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
+out=$(mktemp -d)
+export HOME="$out/home" MONO_EVENTLOG_TYPE="local:$out/eventlog"
+mkdir -p "$HOME"
+status=0
+for dll in bin/*.Tests/*.Tests.dll; do
+	xvfb-run -a -s "-screen 0 1280x900x24" mono "$runner" "$dll" -noappdomain -xml "$out/$(basename "$dll").xml" || status=1
+done
+python3 - "$out" <<'PY'
+import glob, sys, xml.etree.ElementTree as ET
+p = f = 0
+for x in glob.glob(sys.argv[1] + "/*.xml"):
+	for a in ET.parse(x).getroot().iter("assembly"):
+		p += int(a.get("passed")); f += int(a.get("failed")) + int(a.get("errors", 0))
+print(f"{p} passed, {f} failed")
+sys.exit(1 if f or not p else 0)
+PY
+[ $? -eq 0 ] && exit $status || exit 1
