@@ -1,7 +1,6 @@
 namespace Valbetro.PPTshare.Core
 {
     using Microsoft.SharePoint;
-    using Microsoft.SharePoint.Administration;
     using Microsoft.SharePoint.WebControls;
     using Valbetro.PPTshare.Core.Data;
     using Valbetro.PPTshare.Core.Security;

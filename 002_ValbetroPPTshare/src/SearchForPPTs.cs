@@ -8,7 +8,6 @@ using System.Windows.Forms;
 
 using Valbetro.PPTshare;
 using Valbetro.PPTshare.Util;
-using Valbetro.PPTshare.Internal.Service;
 using System.IO;
 
 using Shell=Syncfusion.Windows.Forms.Tools;

@@ -1,3 +1,5 @@
+using System.IO;
+
 namespace Valbetro.PPTshare.Desktop
 {
 	public class ImportFile
@@ -61,5 +63,21 @@ namespace Valbetro.PPTshare.Desktop
 		}
 		#endregion
 
+		public override string ToString()
+		{
+			return Path.GetFileName(Filename);
+		}
+
+		/// <summary>
+		/// Leaves FolderId null.
+		/// </summary>
+		public ImportFile(string Filename, bool DoCopy) : this(Filename,DoCopy,null){}
+
+		public ImportFile(string filename, bool docopy, string folderId) 
+		{
+			this.Filename = filename;
+			this.DoCopy = docopy;
+			this.FolderId = folderId;
+		}
 	}
 }

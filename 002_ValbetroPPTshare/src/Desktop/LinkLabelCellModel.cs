@@ -1,5 +1,4 @@
 using Syncfusion.Windows.Forms.Grid;
-using Syncfusion.Drawing;
 using System.Runtime.Serialization;
 
 namespace Valbetro.PPTshare.Desktop

@@ -420,28 +420,4 @@ namespace Valbetro.PPTshare.Desktop
             this.Close();
         }
     }
-
-    public class ImportFile
-    {
-        public string Filename;
-        public bool DoCopy;
-        public string FolderId;
-
-        public override string ToString()
-        {
-            return Path.GetFileName(Filename);
-        }
-
-        /// <summary>
-        /// Leaves FolderId null.
-        /// </summary>
-        public ImportFile(string Filename, bool DoCopy) : this(Filename,DoCopy,null){}
-
-        public ImportFile(string filename, bool docopy, string folderId) 
-        {
-            this.Filename = filename;
-            this.DoCopy = docopy;
-            this.FolderId = folderId;
-        }
-    }
 }

@@ -346,6 +346,7 @@ namespace Valbetro.PPTshare.Desktop
         [STAThread]
         static void Main(string[] args)
         {
+            if (!LicenseValidation.DoValidation()) return;
             Application.Run(new PPTshareDesktop());
 
             // If the application doesn't terminate completely (Nice try Microsft.  We think you suck.)
@@ -1477,7 +1478,7 @@ namespace Valbetro.PPTshare.Desktop
 
         private void PPTshareDesktop_Load(object sender, EventArgs e)
         {
-
+            OpenMostRecentLibrary();
         }
 
         private void PPTshareDesktop_FormClosing(object sender, FormClosingEventArgs e)

@@ -8,6 +8,7 @@ using Valbetro.PPTshare.WebServices;
 using Valbetro.PPTshare.Desktop.LorvaViaService;
 using Valbetro.PPTshare.Desktop.WSSAuthentication;
 using Valbetro.PPTshare.Services.FileTransferUtility;
+using Valbetro.PPTshare.BITS;
 
 namespace Valbetro.PPTshare.Desktop
 {
@@ -18,7 +19,7 @@ namespace Valbetro.PPTshare.Desktop
     {
         private string desktopShareUrl = @"http://files.example/Desktop Share";
         public Share share;
-        private LorvaViaService service;
+        private LorvaViaService.LorvaViaService service;
 
         private ListView lvTransfers;
         private ToolStrip toolStrip1;
@@ -44,7 +45,7 @@ namespace Valbetro.PPTshare.Desktop
                 MessageBox.Show("Error Loging In");
             else
             {
-                service = new LorvaViaService();
+                service = new LorvaViaService.LorvaViaService();
                 service.CookieContainer = authen.CookieContainer;
 
                 // The folder name is the last path segment of UploadUrl, so ".../up/123" gives

@@ -5,6 +5,7 @@ using System.Data.OleDb;
 using System.IO;
 using System.Windows.Forms;
 using Microsoft.Office.Core;
+using PowerPoint = Microsoft.Office.Interop.PowerPoint;
 
 namespace Valbetro.PPTshare.Desktop.Data
 {

@@ -7,7 +7,8 @@ using System.Data.OleDb;
 
 using Valbetro.PPTshare.Util;
 
-using PowerPoint;
+using PowerPoint = Microsoft.Office.Interop.PowerPoint;
+using Microsoft.Office.Interop.PowerPoint;
 
 namespace Valbetro.PPTshare.Desktop.Data
 {

@@ -4,7 +4,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 
-using PowerPoint;
+using PowerPoint = Microsoft.Office.Interop.PowerPoint;
+using Microsoft.Office.Interop.PowerPoint;
 
 using Valbetro.PPTshare.Util;
 using Valbetro.PPTshare.Desktop.Data;
