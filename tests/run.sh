@@ -1,16 +1,19 @@
 #!/usr/bin/env bash
 # Builds the solution and runs every test assembly with xunit's console runner under Mono and Xvfb.
+# The runner is copied beside each test assembly, so that the program's start-up folder (Template.PPTshare) is there.
 # Ends with the line "N passed, N failed" taken from xunit's own counts.
 set -uo pipefail
 cd "$(dirname "$0")/.."
 dotnet build PPTshare.sln -nologo -v q -clp:ErrorsOnly || exit 1
-runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
+runner=~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48
 out=$(mktemp -d)
-export HOME="$out/home" MONO_EVENTLOG_TYPE="local:$out/eventlog"
+export HOME="$out/home" MONO_EVENTLOG_TYPE="local:$out/eventlog" MONO_IOMAP=all
 mkdir -p "$HOME"
 status=0
 for dll in bin/*.Tests/*.Tests.dll; do
-	xvfb-run -a -s "-screen 0 1280x900x24" mono "$runner" "$dll" -noappdomain -xml "$out/$(basename "$dll").xml" || status=1
+	dir=$(dirname "$dll")
+	cp "$runner"/xunit.console.exe* "$runner"/xunit.runner.*.dll "$runner"/xunit.abstractions.dll "$dir"/ 2>/dev/null
+	(cd "$dir" && xvfb-run -a -s "-screen 0 1280x900x24" mono xunit.console.exe "$(basename "$dll")" -xml "$out/$(basename "$dll").xml") || status=1
 done
 python3 - "$out" <<'PY'
 import glob, sys, xml.etree.ElementTree as ET

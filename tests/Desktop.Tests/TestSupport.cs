@@ -1,0 +1,48 @@
+using System;
+using System.IO;
+using Valbetro.PPTshare.Desktop.Data;
+using Valbetro.PPTshare.Server;
+using Xunit;
+
+// The tests share Context.Current and the server's port, so they run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Valbetro.PPTshare.Desktop.Tests
+{
+	/// <summary>A new library made from Template.PPTshare in a temporary folder, set as the program's current one.</summary>
+	public static class TestLibrary
+	{
+		public static string NewFolder()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "pptshare-test-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			return dir;
+		}
+
+		public static PPTshareLibrary New()
+		{
+			PPTshareLibrary library = PPTshareLibrary.OpenNew(Path.Combine(NewFolder(), "Test.PPTshare"));
+			Context.Current = new Context(library);
+			return library;
+		}
+	}
+
+	/// <summary>The stand-in server on the port that the tests' App.config names, with a site user.</summary>
+	public class ServerFixture : IDisposable
+	{
+		public readonly string Root = TestLibrary.NewFolder();
+		private readonly StandInServer _server;
+
+		public ServerFixture()
+		{
+			File.WriteAllText(Path.Combine(Root, "users.txt"), "alice:secret\ntransfer@example.com:<PASSWORD>\n");
+			_server = new StandInServer(18090, 12525, Root);
+			_server.Start();
+		}
+
+		public void Dispose()
+		{
+			_server.Stop();
+		}
+	}
+}
