@@ -4,6 +4,8 @@
 # Ends with the line "N passed, N failed" taken from xunit's own counts.
 set -uo pipefail
 cd "$(dirname "$0")/.."
+# The site's file URLs use these names; its Windows sign-in host is the "2" name (LibraryShareUtilBase.SetWinAuthUrlImpl).
+getent hosts www2.pptshare.test >/dev/null || echo "127.0.0.1 www.pptshare.test www2.pptshare.test" >> /etc/hosts
 dotnet build PPTshare.sln -nologo -v q -clp:ErrorsOnly || exit 1
 runner=~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48
 out=$(mktemp -d)

@@ -71,12 +71,26 @@ namespace Valbetro.PPTshare.Example
             failed += Job("23 Loader links and LoadShareFile", delegate
             {
                 LibraryShareUtil u = new LibraryShareUtil(Request(""));
+                string error = null;
                 foreach (bool download in new bool[] { false, true })
                 {
                     string link = u.GetLoaderUrl(pptUrl, download);
                     Console.WriteLine("GetLoaderUrl({0}) = {1}", download ? "download" : "view", link);
                     HttpContext ctx = Request(link.Substring(link.IndexOf('?') + 1));
-                    Page(ctx, delegate { new LibraryShareUtil(ctx).LoadShareFile(); });
+                    try
+                    {
+                        Page(ctx, delegate { new LibraryShareUtil(ctx).LoadShareFile(); });
+                    }
+                    catch (System.Net.WebException e)
+                    {
+                        // LoadShareFile fetches from the Windows-auth host (SetWinAuthUrlImpl adds "2" before the first dot).
+                        error = e.Message;
+                        Console.WriteLine("  fetch failed: " + e.Message);
+                    }
+                }
+                if (error != null)
+                {
+                    throw new ApplicationException("LoadShareFile could not fetch the file: " + error);
                 }
             });
             failed += Job("24 RenderShares", delegate
@@ -214,6 +228,14 @@ namespace Valbetro.PPTshare.Example
             {
                 Thread.ResetAbort();
             }
+            finally
+            {
+                PrintResponse(ctx);
+            }
+        }
+
+        private static void PrintResponse(HttpContext ctx)
+        {
             ctx.Response.Flush();
             byte[] body = _body.ToArray();
             Console.WriteLine("  response: Content-Type={0} Content-Disposition={1} body={2} byte(s) {3}{4}", ctx.Response.ContentType, ctx.Response.Headers["Content-Disposition"], body.Length,
@@ -226,8 +248,7 @@ namespace Valbetro.PPTshare.Example
             {
                 Thread.Sleep(100);
             }
-            string[] mails = Directory.GetFiles(Path.Combine(root, "mail"));
-            Console.WriteLine("e-mails in the SMTP sink: {0} (newest {1})", mails.Length, mails.Length == 0 ? "-" : Path.GetFileName(mails[mails.Length - 1]));
+            Console.WriteLine("e-mails in the SMTP sink ({0}): {1}", Path.Combine(root, "mail"), Directory.GetFiles(Path.Combine(root, "mail")).Length);
         }
 
         private static int Job(string name, ThreadStart job)

@@ -6,6 +6,7 @@
 // - the share upload target PUT/POST /upload/<id>/<file> and its download GET /shares/<id>/<file> (<root>/shares);
 // - an SMTP server, as a sink keeping each received message as <root>/mail/<n>.eml.
 // SOAP 1.1 document/literal envelopes are read and written with System.Xml.
+// Host names given (--host-names a,b) are served too; they must resolve to 127.0.0.1 (e.g. through /etc/hosts).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -29,31 +30,35 @@ namespace Valbetro.PPTshare.Server
 		readonly int smtpPort;
 		readonly string root;
 		readonly string siteDir;
+		readonly string[] hostNames;
 		readonly Dictionary<string, string> sessions = new Dictionary<string, string>();
 		readonly object fileLock = new object();
 		HttpListener http;
 		TcpListener smtp;
 
-		public StandInServer(int port, int smtpPort, string root)
+		public StandInServer(int port, int smtpPort, string root, params string[] hostNames)
 		{
 			this.port = port;
 			this.smtpPort = smtpPort;
 			this.root = Path.GetFullPath(root);
 			this.siteDir = Path.Combine(this.root, "site");
+			this.hostNames = hostNames;
 		}
 
 		public static void Main(string[] args)
 		{
 			int port = 8090, smtpPort = 2525;
 			string root = "server-data";
+			string[] hostNames = new string[0];
 			for (int i = 0; i + 1 < args.Length; i += 2)
 			{
 				if (args[i] == "--port") port = int.Parse(args[i + 1]);
 				else if (args[i] == "--smtp-port") smtpPort = int.Parse(args[i + 1]);
 				else if (args[i] == "--root") root = args[i + 1];
+				else if (args[i] == "--host-names") hostNames = args[i + 1].Split(',');
 				else throw new ArgumentException("unknown option " + args[i]);
 			}
-			StandInServer server = new StandInServer(port, smtpPort, root);
+			StandInServer server = new StandInServer(port, smtpPort, root, hostNames);
 			server.Start();
 			Console.WriteLine("PPTshare stand-in server listening on http://127.0.0.1:{0}/ and SMTP 127.0.0.1:{1}, root {2}", port, smtpPort, server.root);
 			Thread.Sleep(Timeout.Infinite);
@@ -65,6 +70,13 @@ namespace Valbetro.PPTshare.Server
 				Directory.CreateDirectory(Path.Combine(root, dir));
 			http = new HttpListener();
 			http.Prefixes.Add("http://127.0.0.1:" + port + "/");
+			foreach (string name in hostNames)
+			{
+				// Mono's listener binds a name's first address (any address when unresolved), so only loopback names are taken.
+				if (!Array.TrueForAll(Dns.GetHostAddresses(name), IPAddress.IsLoopback))
+					throw new ArgumentException(name + " does not resolve to 127.0.0.1");
+				http.Prefixes.Add("http://" + name + ":" + port + "/");
+			}
 			http.Start();
 			smtp = new TcpListener(IPAddress.Loopback, smtpPort);
 			smtp.Start();

@@ -44,7 +44,9 @@ namespace Valbetro.PPTshare.Core.Tests
             File.WriteAllText("members.txt", "alice:alice@pptshare.example\n");
             this.Root = Path.GetFullPath(Path.GetDirectoryName(site));
             SmtpSection smtp = (SmtpSection)ConfigurationManager.GetSection("system.net/mailSettings/smtp");
-            this._server = new StandInServer(new Uri(ConfigUtil.GetWebServiceUrl()).Port, smtp.Network.Port, this.Root);
+            // The site's name and its Windows sign-in host, the name with "2" before the first dot (LibraryShareUtilBase).
+            string host = new Uri(ConfigurationManager.AppSettings["SharePointSiteUrl"]).Host;
+            this._server = new StandInServer(new Uri(ConfigUtil.GetWebServiceUrl()).Port, smtp.Network.Port, this.Root, host, host.Insert(host.IndexOf('.'), "2"));
             this._server.Start();
         }
 
