@@ -254,6 +254,7 @@ namespace Valbetro.PPTshare.Desktop
             this.tbSearch = new ToolStripTextBox();
             this.imageList2 = new ImageList(this.components);
             this.FooterPanel = new Panel();
+            this.gridLinearList = new GridControl();
             this.contextMenuLinearList = new ContextMenuStrip(this.components);
             this.mnuDeleteLinearSlide = new ToolStripMenuItem();
             this.TemplateDropPanel = new Panel();
@@ -268,6 +269,10 @@ namespace Valbetro.PPTshare.Desktop
             this.btnClearTemplate = new ToolStripButton();
             this.statusStrip1 = new StatusStrip();
             this.toolStripStatusLabel1 = new ToolStripStatusLabel();
+            this.xpTaskBar1 = new XPTaskBar();
+            this.xpTaskBarBox1 = new XPTaskBarBox();
+            this.importDropPanel = new GradientPanel();
+            this.taskbarBoxPPTFiles = new XPTaskBarBox();
             this.panelPPTFileLibrary = new Panel();
             this.lvPPTFileLibrary = new ListView();
             this.contextPPTFiles = new ContextMenuStrip(this.components);
@@ -293,6 +298,7 @@ namespace Valbetro.PPTshare.Desktop
             this.contextViewDetails = new ToolStripMenuItem();
             this.toolStripSeparator1 = new ToolStripSeparator();
             this.mnuViewInPowerPoint = new ToolStripMenuItem();
+            this.taskBoxHowTo = new XPTaskBarBox();
             this.panel1 = new Panel();
             this.listView1 = new ListView();
             this.tvLibraries = new TreeView();
@@ -341,6 +347,1396 @@ namespace Valbetro.PPTshare.Desktop
             this.mnuViewVideo = new ToolStripMenuItem();
             this.mnuDeleteVideo = new ToolStripMenuItem();
             this.ttRemoveTemplate = new ToolTip(this.components);
+            this.menuStrip1.SuspendLayout();
+            this.toolStripMain.SuspendLayout();
+            this.FooterPanel.SuspendLayout();
+            this.contextMenuLinearList.SuspendLayout();
+            this.TemplateDropPanel.SuspendLayout();
+            ((ISupportInitialize)(this.pbClearTemplate)).BeginInit();
+            this.contextTemplateBox.SuspendLayout();
+            this.toolStripSlideShow.SuspendLayout();
+            ((ISupportInitialize)(this.gridLinearList)).BeginInit();
+            this.statusStrip1.SuspendLayout();
+            this.xpTaskBar1.SuspendLayout();
+            this.xpTaskBarBox1.SuspendLayout();
+            this.taskbarBoxPPTFiles.SuspendLayout();
+            this.panelPPTFileLibrary.SuspendLayout();
+            this.contextPPTFiles.SuspendLayout();
+            this.taskBarBoxTemplates.SuspendLayout();
+            this.panel2.SuspendLayout();
+            this.contextPOTLibrary.SuspendLayout();
+            this.TemplatesMenuStrip.SuspendLayout();
+            this.taskBoxHowTo.SuspendLayout();
+            this.panel1.SuspendLayout();
+            this.contextMenuSlideview.SuspendLayout();
+            this.toolStrip1.SuspendLayout();
+            this.cmOnlineLocations.SuspendLayout();
+            ((ISupportInitialize)(this.splitContainer1)).BeginInit();
+            this.splitContainer1.Panel1.SuspendLayout();
+            this.splitContainer1.Panel2.SuspendLayout();
+            this.splitContainer1.SuspendLayout();
+            ((ISupportInitialize)(this.splitContainer2)).BeginInit();
+            this.splitContainer2.Panel1.SuspendLayout();
+            this.splitContainer2.Panel2.SuspendLayout();
+            this.splitContainer2.SuspendLayout();
+            this.panel3.SuspendLayout();
+            ((ISupportInitialize)(this.pictureBox1)).BeginInit();
+            this.panelInfo.SuspendLayout();
+            ((ISupportInitialize)(this.pbFileIcon)).BeginInit();
+            ((ISupportInitialize)(this.pbSlideNumber)).BeginInit();
+            ((ISupportInitialize)(this.pbSpeakerNotes)).BeginInit();
+            ((ISupportInitialize)(this.pbSlideTitle)).BeginInit();
+            ((ISupportInitialize)(this.pbSlideInformation)).BeginInit();
+            ((ISupportInitialize)(this.pbTotalSlides)).BeginInit();
+            ((ISupportInitialize)(this.pbSize)).BeginInit();
+            ((ISupportInitialize)(this.pbFilename)).BeginInit();
+            ((ISupportInitialize)(this.pbInformationTitle)).BeginInit();
+            ((ISupportInitialize)(this.pictureBox2)).BeginInit();
+            this.contextVideoFile.SuspendLayout();
+            this.SuspendLayout();
+            // 
+            // menuStrip1
+            // 
+            this.menuStrip1.Items.AddRange(new ToolStripItem[] {
+            this.toolStripMenuItem1,
+            this.viewToolStripMenuItem,
+            this.toolsToolStripMenuItem,
+            this.helpToolStripMenuItem});
+            this.menuStrip1.Location = new Point(0, 0);
+            this.menuStrip1.Name = "menuStrip1";
+            this.menuStrip1.Size = new Size(1200, 24);
+            this.menuStrip1.TabIndex = 0;
+            this.menuStrip1.Text = "menuStrip1";
+            // 
+            // toolStripMenuItem1
+            // 
+            this.toolStripMenuItem1.DropDownItems.AddRange(new ToolStripItem[] {
+            this.mnuNewLibrary,
+            this.openToolStripMenuItem,
+            this.mnuSearchPPTs,
+            this.importFilesToolStripMenuItem,
+            this.toolStripSeparator2,
+            this.saveToolStripMenuItem,
+            this.toolStripSeparator3,
+            this.menuRecent,
+            this.toolStripSeparator4,
+            this.exitToolStripMenuItem});
+            this.toolStripMenuItem1.Name = "toolStripMenuItem1";
+            this.toolStripMenuItem1.Size = new Size(37, 20);
+            this.toolStripMenuItem1.Text = "&File";
+            // 
+            // mnuNewLibrary
+            // 
+            this.mnuNewLibrary.Name = "mnuNewLibrary";
+            this.mnuNewLibrary.Size = new Size(220, 22);
+            this.mnuNewLibrary.Text = "&New Library...";
+            this.mnuNewLibrary.Click += new EventHandler(this.mnuNewLibrary_Click);
+            // 
+            // openToolStripMenuItem
+            // 
+            this.openToolStripMenuItem.Name = "openToolStripMenuItem";
+            this.openToolStripMenuItem.ShortcutKeys = ((Keys)((Keys.Control | Keys.O)));
+            this.openToolStripMenuItem.Size = new Size(220, 22);
+            this.openToolStripMenuItem.Text = "&Open Library...";
+            this.openToolStripMenuItem.Click += new EventHandler(this.openToolStripMenuItem_Click);
+            // 
+            // mnuSearchPPTs
+            // 
+            this.mnuSearchPPTs.Name = "mnuSearchPPTs";
+            this.mnuSearchPPTs.Size = new Size(220, 22);
+            this.mnuSearchPPTs.Text = "Search for &PowerPoints...";
+            this.mnuSearchPPTs.Click += new EventHandler(this.mnuSearchPPTs_Click);
+            // 
+            // importFilesToolStripMenuItem
+            // 
+            this.importFilesToolStripMenuItem.Name = "importFilesToolStripMenuItem";
+            this.importFilesToolStripMenuItem.Size = new Size(220, 22);
+            this.importFilesToolStripMenuItem.Text = "&Import Files...";
+            this.importFilesToolStripMenuItem.Click += new EventHandler(this.importFilesToolStripMenuItem_Click);
+            // 
+            // toolStripSeparator2
+            // 
+            this.toolStripSeparator2.Name = "toolStripSeparator2";
+            this.toolStripSeparator2.Size = new Size(217, 6);
+            // 
+            // saveToolStripMenuItem
+            // 
+            this.saveToolStripMenuItem.Name = "saveToolStripMenuItem";
+            this.saveToolStripMenuItem.ShortcutKeys = ((Keys)((Keys.Control | Keys.S)));
+            this.saveToolStripMenuItem.Size = new Size(220, 22);
+            this.saveToolStripMenuItem.Text = "&Save Library";
+            this.saveToolStripMenuItem.Click += new EventHandler(this.saveToolStripMenuItem_Click);
+            // 
+            // toolStripSeparator3
+            // 
+            this.toolStripSeparator3.Name = "toolStripSeparator3";
+            this.toolStripSeparator3.Size = new Size(217, 6);
+            // 
+            // menuRecent
+            // 
+            this.menuRecent.Name = "menuRecent";
+            this.menuRecent.Size = new Size(220, 22);
+            this.menuRecent.Text = "&Recent Libraries";
+            // 
+            // toolStripSeparator4
+            // 
+            this.toolStripSeparator4.Name = "toolStripSeparator4";
+            this.toolStripSeparator4.Size = new Size(217, 6);
+            // 
+            // exitToolStripMenuItem
+            // 
+            this.exitToolStripMenuItem.Name = "exitToolStripMenuItem";
+            this.exitToolStripMenuItem.Size = new Size(220, 22);
+            this.exitToolStripMenuItem.Text = "E&xit";
+            this.exitToolStripMenuItem.Click += new EventHandler(this.exitToolStripMenuItem_Click);
+            // 
+            // viewToolStripMenuItem
+            // 
+            this.viewToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] {
+            this.mnuViewSlideThumbnails,
+            this.mnuViewSlideDetails,
+            this.toolStripSeparator6,
+            this.mnuViewTransferManager,
+            this.mnuViewShareHistory});
+            this.viewToolStripMenuItem.Name = "viewToolStripMenuItem";
+            this.viewToolStripMenuItem.Size = new Size(44, 20);
+            this.viewToolStripMenuItem.Text = "&View";
+            // 
+            // mnuViewSlideThumbnails
+            // 
+            this.mnuViewSlideThumbnails.Checked = true;
+            this.mnuViewSlideThumbnails.CheckState = CheckState.Checked;
+            this.mnuViewSlideThumbnails.Name = "mnuViewSlideThumbnails";
+            this.mnuViewSlideThumbnails.Size = new Size(180, 22);
+            this.mnuViewSlideThumbnails.Text = "Slide &Thumbnails";
+            this.mnuViewSlideThumbnails.Click += new EventHandler(this.mnuViewSlideThumbnails_Click);
+            // 
+            // mnuViewSlideDetails
+            // 
+            this.mnuViewSlideDetails.Name = "mnuViewSlideDetails";
+            this.mnuViewSlideDetails.Size = new Size(180, 22);
+            this.mnuViewSlideDetails.Text = "Slide &Details";
+            this.mnuViewSlideDetails.Click += new EventHandler(this.mnuViewSlideDetails_Click);
+            // 
+            // toolStripSeparator6
+            // 
+            this.toolStripSeparator6.Name = "toolStripSeparator6";
+            this.toolStripSeparator6.Size = new Size(177, 6);
+            // 
+            // mnuViewTransferManager
+            // 
+            this.mnuViewTransferManager.Name = "mnuViewTransferManager";
+            this.mnuViewTransferManager.Size = new Size(180, 22);
+            this.mnuViewTransferManager.Text = "Transfer &Manager";
+            this.mnuViewTransferManager.Click += new EventHandler(this.mnuViewTransferManager_Click);
+            // 
+            // mnuViewShareHistory
+            // 
+            this.mnuViewShareHistory.Name = "mnuViewShareHistory";
+            this.mnuViewShareHistory.Size = new Size(180, 22);
+            this.mnuViewShareHistory.Text = "Share &History";
+            this.mnuViewShareHistory.Click += new EventHandler(this.mnuViewShareHistory_Click);
+            // 
+            // toolsToolStripMenuItem
+            // 
+            this.toolsToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] {
+            this.uploadLinearPresentationToolStripMenuItem,
+            this.optionsToolStripMenuItem,
+            this.synchronizationOptionsToolStripMenuItem});
+            this.toolsToolStripMenuItem.Name = "toolsToolStripMenuItem";
+            this.toolsToolStripMenuItem.Size = new Size(46, 20);
+            this.toolsToolStripMenuItem.Text = "&Tools";
+            // 
+            // uploadLinearPresentationToolStripMenuItem
+            // 
+            this.uploadLinearPresentationToolStripMenuItem.Name = "uploadLinearPresentationToolStripMenuItem";
+            this.uploadLinearPresentationToolStripMenuItem.Size = new Size(220, 22);
+            this.uploadLinearPresentationToolStripMenuItem.Text = "&Share PowerPoint...";
+            this.uploadLinearPresentationToolStripMenuItem.Click += new EventHandler(this.uploadLinearPresentationToolStripMenuItem_Click);
+            // 
+            // optionsToolStripMenuItem
+            // 
+            this.optionsToolStripMenuItem.Name = "optionsToolStripMenuItem";
+            this.optionsToolStripMenuItem.Size = new Size(220, 22);
+            this.optionsToolStripMenuItem.Text = "&Options...";
+            this.optionsToolStripMenuItem.Click += new EventHandler(this.optionsToolStripMenuItem_Click);
+            // 
+            // synchronizationOptionsToolStripMenuItem
+            // 
+            this.synchronizationOptionsToolStripMenuItem.Name = "synchronizationOptionsToolStripMenuItem";
+            this.synchronizationOptionsToolStripMenuItem.Size = new Size(220, 22);
+            this.synchronizationOptionsToolStripMenuItem.Text = "S&ynchronization Options...";
+            this.synchronizationOptionsToolStripMenuItem.Click += new EventHandler(this.synchronizationOptionsToolStripMenuItem_Click);
+            // 
+            // helpToolStripMenuItem
+            // 
+            this.helpToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] {
+            this.mnuOnlineHelp,
+            this.mnuCheckForUpdate,
+            this.mnuProvideFeedback,
+            this.mnuAboutApp});
+            this.helpToolStripMenuItem.Name = "helpToolStripMenuItem";
+            this.helpToolStripMenuItem.Size = new Size(44, 20);
+            this.helpToolStripMenuItem.Text = "&Help";
+            // 
+            // mnuOnlineHelp
+            // 
+            this.mnuOnlineHelp.Name = "mnuOnlineHelp";
+            this.mnuOnlineHelp.Size = new Size(220, 22);
+            this.mnuOnlineHelp.Text = "Online &Help";
+            this.mnuOnlineHelp.Click += new EventHandler(this.mnuOnlineHelp_Click);
+            // 
+            // mnuCheckForUpdate
+            // 
+            this.mnuCheckForUpdate.Name = "mnuCheckForUpdate";
+            this.mnuCheckForUpdate.Size = new Size(220, 22);
+            this.mnuCheckForUpdate.Text = "&Check for Update";
+            this.mnuCheckForUpdate.Click += new EventHandler(this.mnuCheckForUpdate_Click);
+            // 
+            // mnuProvideFeedback
+            // 
+            this.mnuProvideFeedback.Name = "mnuProvideFeedback";
+            this.mnuProvideFeedback.Size = new Size(220, 22);
+            this.mnuProvideFeedback.Text = "Provide &Feedback...";
+            this.mnuProvideFeedback.Click += new EventHandler(this.mnuProvideFeedback_Click);
+            // 
+            // mnuAboutApp
+            // 
+            this.mnuAboutApp.Name = "mnuAboutApp";
+            this.mnuAboutApp.Size = new Size(220, 22);
+            this.mnuAboutApp.Text = "&About PPTshare Desktop";
+            this.mnuAboutApp.Click += new EventHandler(this.mnuAboutApp_Click);
+            // 
+            // toolStripMain
+            // 
+            this.toolStripMain.ImageList = this.imageList2;
+            this.toolStripMain.Items.AddRange(new ToolStripItem[] {
+            this.toolStripBtnFileOpen,
+            this.btnSave,
+            this.toolView,
+            this.toolStripSeparator5,
+            this.btnShare,
+            this.btnViewShareHistory,
+            this.btnOnlineLibrary,
+            this.toolStripSeparator8,
+            this.btnSearch,
+            this.tbSearch});
+            this.toolStripMain.Location = new Point(0, 24);
+            this.toolStripMain.Name = "toolStripMain";
+            this.toolStripMain.Size = new Size(1200, 25);
+            this.toolStripMain.TabIndex = 1;
+            this.toolStripMain.Text = "toolStripMain";
+            // 
+            // toolStripBtnFileOpen
+            // 
+            this.toolStripBtnFileOpen.Name = "toolStripBtnFileOpen";
+            this.toolStripBtnFileOpen.Size = new Size(82, 22);
+            this.toolStripBtnFileOpen.Text = "Open Library";
+            this.toolStripBtnFileOpen.Click += new EventHandler(this.toolStripBtnFileOpen_Click);
+            // 
+            // btnSave
+            // 
+            this.btnSave.Name = "btnSave";
+            this.btnSave.Size = new Size(77, 22);
+            this.btnSave.Text = "Save Library";
+            this.btnSave.Click += new EventHandler(this.btnSave_Click);
+            // 
+            // toolView
+            // 
+            this.toolView.DropDownItems.AddRange(new ToolStripItem[] {
+            this.toolViewLargeThumbs,
+            this.toolViewDetails});
+            this.toolView.Name = "toolView";
+            this.toolView.Size = new Size(45, 22);
+            this.toolView.Text = "View";
+            // 
+            // toolViewLargeThumbs
+            // 
+            this.toolViewLargeThumbs.Checked = true;
+            this.toolViewLargeThumbs.CheckState = CheckState.Checked;
+            this.toolViewLargeThumbs.Name = "toolViewLargeThumbs";
+            this.toolViewLargeThumbs.Size = new Size(160, 22);
+            this.toolViewLargeThumbs.Text = "Thumbnails";
+            this.toolViewLargeThumbs.Click += new EventHandler(this.toolViewLargeThumbs_Click);
+            // 
+            // toolViewDetails
+            // 
+            this.toolViewDetails.Name = "toolViewDetails";
+            this.toolViewDetails.Size = new Size(160, 22);
+            this.toolViewDetails.Text = "Details";
+            this.toolViewDetails.Click += new EventHandler(this.toolViewDetails_Click);
+            // 
+            // toolStripSeparator5
+            // 
+            this.toolStripSeparator5.Name = "toolStripSeparator5";
+            this.toolStripSeparator5.Size = new Size(6, 25);
+            // 
+            // btnShare
+            // 
+            this.btnShare.Name = "btnShare";
+            this.btnShare.Size = new Size(40, 22);
+            this.btnShare.Text = "Share";
+            this.btnShare.Click += new EventHandler(this.btnShare_Click);
+            // 
+            // btnViewShareHistory
+            // 
+            this.btnViewShareHistory.Name = "btnViewShareHistory";
+            this.btnViewShareHistory.Size = new Size(82, 22);
+            this.btnViewShareHistory.Text = "Share History";
+            this.btnViewShareHistory.Click += new EventHandler(this.btnViewShareHistory_Click);
+            // 
+            // btnOnlineLibrary
+            // 
+            this.btnOnlineLibrary.Name = "btnOnlineLibrary";
+            this.btnOnlineLibrary.Size = new Size(84, 22);
+            this.btnOnlineLibrary.Text = "Online Library";
+            this.btnOnlineLibrary.Click += new EventHandler(this.btnOnlineLibrary_Click);
+            // 
+            // toolStripSeparator8
+            // 
+            this.toolStripSeparator8.Name = "toolStripSeparator8";
+            this.toolStripSeparator8.Size = new Size(6, 25);
+            // 
+            // btnSearch
+            // 
+            this.btnSearch.DropDownItems.AddRange(new ToolStripItem[] {
+            this.btnMatchCase,
+            this.toolStripSeparator10,
+            this.btnSearchFilename,
+            this.btnSearchTitle,
+            this.btnSearchSlideContent,
+            this.btnSearchSpeakerNotes,
+            this.toolStripSeparator9,
+            this.btnSearchAll});
+            this.btnSearch.Name = "btnSearch";
+            this.btnSearch.Size = new Size(58, 22);
+            this.btnSearch.Text = "Search";
+            // 
+            // btnMatchCase
+            // 
+            this.btnMatchCase.Name = "btnMatchCase";
+            this.btnMatchCase.Size = new Size(160, 22);
+            this.btnMatchCase.Text = "Match Case";
+            this.btnMatchCase.Click += new EventHandler(this.btnMatchCase_Click);
+            // 
+            // toolStripSeparator10
+            // 
+            this.toolStripSeparator10.Name = "toolStripSeparator10";
+            this.toolStripSeparator10.Size = new Size(157, 6);
+            // 
+            // btnSearchFilename
+            // 
+            this.btnSearchFilename.Checked = true;
+            this.btnSearchFilename.CheckState = CheckState.Checked;
+            this.btnSearchFilename.Name = "btnSearchFilename";
+            this.btnSearchFilename.Size = new Size(160, 22);
+            this.btnSearchFilename.Text = "File Name";
+            this.btnSearchFilename.Click += new EventHandler(this.btnSearchFilename_Click);
+            // 
+            // btnSearchTitle
+            // 
+            this.btnSearchTitle.Checked = true;
+            this.btnSearchTitle.CheckState = CheckState.Checked;
+            this.btnSearchTitle.Name = "btnSearchTitle";
+            this.btnSearchTitle.Size = new Size(160, 22);
+            this.btnSearchTitle.Text = "Title";
+            this.btnSearchTitle.Click += new EventHandler(this.btnSearchTitle_Click);
+            // 
+            // btnSearchSlideContent
+            // 
+            this.btnSearchSlideContent.Checked = true;
+            this.btnSearchSlideContent.CheckState = CheckState.Checked;
+            this.btnSearchSlideContent.Name = "btnSearchSlideContent";
+            this.btnSearchSlideContent.Size = new Size(160, 22);
+            this.btnSearchSlideContent.Text = "Slide Content";
+            this.btnSearchSlideContent.Click += new EventHandler(this.btnSearchSlideContent_Click);
+            // 
+            // btnSearchSpeakerNotes
+            // 
+            this.btnSearchSpeakerNotes.Checked = true;
+            this.btnSearchSpeakerNotes.CheckState = CheckState.Checked;
+            this.btnSearchSpeakerNotes.Name = "btnSearchSpeakerNotes";
+            this.btnSearchSpeakerNotes.Size = new Size(160, 22);
+            this.btnSearchSpeakerNotes.Text = "Speaker Notes";
+            this.btnSearchSpeakerNotes.Click += new EventHandler(this.btnSearchSpeakerNotes_Click);
+            // 
+            // toolStripSeparator9
+            // 
+            this.toolStripSeparator9.Name = "toolStripSeparator9";
+            this.toolStripSeparator9.Size = new Size(157, 6);
+            // 
+            // btnSearchAll
+            // 
+            this.btnSearchAll.Checked = true;
+            this.btnSearchAll.CheckState = CheckState.Checked;
+            this.btnSearchAll.Name = "btnSearchAll";
+            this.btnSearchAll.Size = new Size(160, 22);
+            this.btnSearchAll.Text = "All";
+            this.btnSearchAll.Click += new EventHandler(this.btnSearchAll_Click);
+            // 
+            // tbSearch
+            // 
+            this.tbSearch.Name = "tbSearch";
+            this.tbSearch.Size = new Size(180, 25);
+            // Mono sizes a tool strip text box to its text; the minimum keeps the empty box visible
+            this.tbSearch.TextBox.MinimumSize = new Size(180, 0);
+            this.tbSearch.ToolTipText = "Search slides";
+            this.tbSearch.TextChanged += new EventHandler(this.tbSearch_TextChanged);
+            // 
+            // imageList2
+            // 
+            this.imageList2.ColorDepth = ColorDepth.Depth32Bit;
+            this.imageList2.ImageSize = new Size(16, 16);
+            this.imageList2.TransparentColor = Color.Transparent;
+            // 
+            // FooterPanel
+            // 
+            this.FooterPanel.Controls.Add(this.gridLinearList);
+            this.FooterPanel.Controls.Add(this.TemplateDropPanel);
+            this.FooterPanel.Controls.Add(this.toolStripSlideShow);
+            this.FooterPanel.Dock = DockStyle.Bottom;
+            this.FooterPanel.Location = new Point(0, 633);
+            this.FooterPanel.Name = "FooterPanel";
+            this.FooterPanel.Size = new Size(1200, 145);
+            this.FooterPanel.TabIndex = 4;
+            // 
+            // gridLinearList
+            // 
+            this.gridLinearList.AllowDrop = true;
+            this.gridLinearList.ColCount = 1;
+            this.gridLinearList.ContextMenuStrip = this.contextMenuLinearList;
+            this.gridLinearList.Dock = DockStyle.Fill;
+            this.gridLinearList.Location = new Point(120, 25);
+            this.gridLinearList.Name = "gridLinearList";
+            this.gridLinearList.NumberedRowHeaders = false;
+            this.gridLinearList.RowCount = 2;
+            this.gridLinearList.Size = new Size(1080, 120);
+            this.gridLinearList.SmartSizeBox = false;
+            this.gridLinearList.TabIndex = 2;
+            this.gridLinearList.Text = "gridLinearList";
+            this.gridLinearList.CellDoubleClick += new GridCellClickEventHandler(this.gridLinearList_CellDoubleClick);
+            this.gridLinearList.DragDrop += new DragEventHandler(this.gridLinearList_DragDrop);
+            this.gridLinearList.DragEnter += new DragEventHandler(this.gridLinearList_DragEnter);
+            this.gridLinearList.MouseDown += new MouseEventHandler(this.gridLinearList_MouseDown);
+            // 
+            // contextMenuLinearList
+            // 
+            this.contextMenuLinearList.Items.AddRange(new ToolStripItem[] {
+            this.mnuDeleteLinearSlide});
+            this.contextMenuLinearList.Name = "contextMenuLinearList";
+            this.contextMenuLinearList.Size = new Size(150, 26);
+            // 
+            // mnuDeleteLinearSlide
+            // 
+            this.mnuDeleteLinearSlide.Name = "mnuDeleteLinearSlide";
+            this.mnuDeleteLinearSlide.Size = new Size(150, 22);
+            this.mnuDeleteLinearSlide.Text = "Delete Slide";
+            this.mnuDeleteLinearSlide.Click += new EventHandler(this.mnuDeleteLinearSlide_Click);
+            // 
+            // TemplateDropPanel
+            // 
+            this.TemplateDropPanel.AllowDrop = true;
+            this.TemplateDropPanel.ContextMenuStrip = this.contextTemplateBox;
+            this.TemplateDropPanel.Controls.Add(this.pbClearTemplate);
+            this.TemplateDropPanel.Controls.Add(this.panelDropTemplateInner);
+            this.TemplateDropPanel.Dock = DockStyle.Left;
+            this.TemplateDropPanel.Location = new Point(0, 25);
+            this.TemplateDropPanel.Name = "TemplateDropPanel";
+            this.TemplateDropPanel.Size = new Size(120, 120);
+            this.TemplateDropPanel.TabIndex = 1;
+            this.TemplateDropPanel.DragDrop += new DragEventHandler(this.TemplatePanel_DragDrop);
+            this.TemplateDropPanel.DragEnter += new DragEventHandler(this.TemplatePanel_DragEnter);
+            // 
+            // pbClearTemplate
+            // 
+            this.pbClearTemplate.Cursor = Cursors.Hand;
+            this.pbClearTemplate.Location = new Point(98, 6);
+            this.pbClearTemplate.Name = "pbClearTemplate";
+            this.pbClearTemplate.Size = new Size(16, 16);
+            this.pbClearTemplate.TabIndex = 1;
+            this.pbClearTemplate.TabStop = false;
+            this.ttRemoveTemplate.SetToolTip(this.pbClearTemplate, "Remove the template slide");
+            this.pbClearTemplate.Visible = false;
+            this.pbClearTemplate.Click += new EventHandler(this.pbClearTemplate_Click);
+            // 
+            // panelDropTemplateInner
+            // 
+            this.panelDropTemplateInner.AllowDrop = true;
+            this.panelDropTemplateInner.BackgroundImageLayout = ImageLayout.Stretch;
+            this.panelDropTemplateInner.BorderStyle = BorderStyle.FixedSingle;
+            this.panelDropTemplateInner.ContextMenuStrip = this.contextTemplateBox;
+            this.panelDropTemplateInner.Location = new Point(10, 20);
+            this.panelDropTemplateInner.Name = "panelDropTemplateInner";
+            this.panelDropTemplateInner.Size = new Size(100, 75);
+            this.panelDropTemplateInner.TabIndex = 0;
+            this.panelDropTemplateInner.DragDrop += new DragEventHandler(this.TemplatePanel_DragDrop);
+            this.panelDropTemplateInner.DragEnter += new DragEventHandler(this.TemplatePanel_DragEnter);
+            // 
+            // contextTemplateBox
+            // 
+            this.contextTemplateBox.Items.AddRange(new ToolStripItem[] {
+            this.mnuClearTemplateBox});
+            this.contextTemplateBox.Name = "contextTemplateBox";
+            this.contextTemplateBox.Size = new Size(160, 26);
+            // 
+            // mnuClearTemplateBox
+            // 
+            this.mnuClearTemplateBox.Name = "mnuClearTemplateBox";
+            this.mnuClearTemplateBox.Size = new Size(160, 22);
+            this.mnuClearTemplateBox.Text = "Clear Template";
+            this.mnuClearTemplateBox.Click += new EventHandler(this.mnuClearTemplateBox_Click);
+            // 
+            // toolStripSlideShow
+            // 
+            this.toolStripSlideShow.Items.AddRange(new ToolStripItem[] {
+            this.btnNewSlideshow,
+            this.btnSaveSlideshow,
+            this.btnViewSlideshow,
+            this.btnClearTemplate});
+            this.toolStripSlideShow.Location = new Point(0, 0);
+            this.toolStripSlideShow.Name = "toolStripSlideShow";
+            this.toolStripSlideShow.Size = new Size(1200, 25);
+            this.toolStripSlideShow.TabIndex = 0;
+            this.toolStripSlideShow.Text = "Slideshow";
+            // 
+            // btnNewSlideshow
+            // 
+            this.btnNewSlideshow.Name = "btnNewSlideshow";
+            this.btnNewSlideshow.Size = new Size(92, 22);
+            this.btnNewSlideshow.Text = "New Slideshow";
+            this.btnNewSlideshow.Click += new EventHandler(this.btnNewSlideshow_Click);
+            // 
+            // btnSaveSlideshow
+            // 
+            this.btnSaveSlideshow.Name = "btnSaveSlideshow";
+            this.btnSaveSlideshow.Size = new Size(93, 22);
+            this.btnSaveSlideshow.Text = "Save Slideshow";
+            this.btnSaveSlideshow.Click += new EventHandler(this.btnSaveSlideshow_Click);
+            // 
+            // btnViewSlideshow
+            // 
+            this.btnViewSlideshow.Name = "btnViewSlideshow";
+            this.btnViewSlideshow.Size = new Size(93, 22);
+            this.btnViewSlideshow.Text = "View Slideshow";
+            this.btnViewSlideshow.Click += new EventHandler(this.btnViewSlideshow_Click);
+            // 
+            // btnClearTemplate
+            // 
+            this.btnClearTemplate.Name = "btnClearTemplate";
+            this.btnClearTemplate.Size = new Size(90, 22);
+            this.btnClearTemplate.Text = "Clear Template";
+            this.btnClearTemplate.Click += new EventHandler(this.btnClearTemplate_Click);
+            // 
+            // statusStrip1
+            // 
+            this.statusStrip1.Items.AddRange(new ToolStripItem[] {
+            this.toolStripStatusLabel1});
+            this.statusStrip1.Location = new Point(0, 778);
+            this.statusStrip1.Name = "statusStrip1";
+            this.statusStrip1.Size = new Size(1200, 22);
+            this.statusStrip1.TabIndex = 5;
+            this.statusStrip1.Text = "statusStrip1";
+            // 
+            // toolStripStatusLabel1
+            // 
+            this.toolStripStatusLabel1.Name = "toolStripStatusLabel1";
+            this.toolStripStatusLabel1.Size = new Size(39, 17);
+            this.toolStripStatusLabel1.Text = "Ready";
+            // 
+            // xpTaskBar1
+            // 
+            this.xpTaskBar1.Controls.Add(this.xpTaskBarBox1);
+            this.xpTaskBar1.Controls.Add(this.taskbarBoxPPTFiles);
+            this.xpTaskBar1.Controls.Add(this.taskBarBoxTemplates);
+            this.xpTaskBar1.Controls.Add(this.taskBoxHowTo);
+            this.xpTaskBar1.Dock = DockStyle.Bottom;
+            this.xpTaskBar1.Location = new Point(0, 306);
+            this.xpTaskBar1.Name = "xpTaskBar1";
+            this.xpTaskBar1.Size = new Size(240, 278);
+            this.xpTaskBar1.TabIndex = 3;
+            // 
+            // xpTaskBarBox1
+            // 
+            this.xpTaskBarBox1.Controls.Add(this.importDropPanel);
+            this.xpTaskBarBox1.Name = "xpTaskBarBox1";
+            this.xpTaskBarBox1.Size = new Size(224, 80);
+            this.xpTaskBarBox1.TabIndex = 0;
+            this.xpTaskBarBox1.Text = "Import Files";
+            // 
+            // importDropPanel
+            // 
+            this.importDropPanel.AllowDrop = true;
+            this.importDropPanel.BackColor = SystemColors.Window;
+            this.importDropPanel.Dock = DockStyle.Fill;
+            this.importDropPanel.Name = "importDropPanel";
+            this.importDropPanel.Size = new Size(216, 49);
+            this.importDropPanel.TabIndex = 0;
+            this.importDropPanel.DragDrop += new DragEventHandler(this.importDropPanel_DragDrop);
+            this.importDropPanel.DragOver += new DragEventHandler(this.importDropPanel_DragOver);
+            // 
+            // taskbarBoxPPTFiles
+            // 
+            this.taskbarBoxPPTFiles.Controls.Add(this.panelPPTFileLibrary);
+            this.taskbarBoxPPTFiles.Name = "taskbarBoxPPTFiles";
+            this.taskbarBoxPPTFiles.Size = new Size(224, 110);
+            this.taskbarBoxPPTFiles.TabIndex = 1;
+            this.taskbarBoxPPTFiles.Text = "PowerPoint Files";
+            // 
+            // panelPPTFileLibrary
+            // 
+            this.panelPPTFileLibrary.Controls.Add(this.lvPPTFileLibrary);
+            this.panelPPTFileLibrary.Dock = DockStyle.Fill;
+            this.panelPPTFileLibrary.Name = "panelPPTFileLibrary";
+            this.panelPPTFileLibrary.Size = new Size(216, 79);
+            this.panelPPTFileLibrary.TabIndex = 0;
+            // 
+            // lvPPTFileLibrary
+            // 
+            this.lvPPTFileLibrary.AllowDrop = true;
+            this.lvPPTFileLibrary.Dock = DockStyle.Fill;
+            this.lvPPTFileLibrary.Name = "lvPPTFileLibrary";
+            this.lvPPTFileLibrary.Size = new Size(216, 79);
+            this.lvPPTFileLibrary.SmallImageList = this.ilFiles;
+            this.lvPPTFileLibrary.TabIndex = 0;
+            this.lvPPTFileLibrary.UseCompatibleStateImageBehavior = false;
+            this.lvPPTFileLibrary.View = View.List;
+            this.lvPPTFileLibrary.DragDrop += new DragEventHandler(this.lvPPTFileLibrary_DragDrop);
+            this.lvPPTFileLibrary.DragOver += new DragEventHandler(this.lvPPTFileLibrary_DragOver);
+            this.lvPPTFileLibrary.MouseClick += new MouseEventHandler(this.lvPPTFileLibrary_MouseClick);
+            // 
+            // contextPPTFiles
+            // 
+            this.contextPPTFiles.Items.AddRange(new ToolStripItem[] {
+            this.mnuRefreshPPTFile,
+            this.menuEditPPT,
+            this.mnuDeletePPT,
+            this.mnuSharePPT,
+            this.mnuViewSlideshow});
+            this.contextPPTFiles.Name = "contextPPTFiles";
+            this.contextPPTFiles.Size = new Size(180, 114);
+            // 
+            // mnuRefreshPPTFile
+            // 
+            this.mnuRefreshPPTFile.Name = "mnuRefreshPPTFile";
+            this.mnuRefreshPPTFile.Size = new Size(180, 22);
+            this.mnuRefreshPPTFile.Text = "Refresh";
+            this.mnuRefreshPPTFile.Click += new EventHandler(this.mnuRefreshPPTFile_Click);
+            // 
+            // menuEditPPT
+            // 
+            this.menuEditPPT.Name = "menuEditPPT";
+            this.menuEditPPT.Size = new Size(180, 22);
+            this.menuEditPPT.Text = "Edit in PowerPoint";
+            this.menuEditPPT.Click += new EventHandler(this.mnuOpenPPTFile_Click);
+            // 
+            // mnuDeletePPT
+            // 
+            this.mnuDeletePPT.Name = "mnuDeletePPT";
+            this.mnuDeletePPT.Size = new Size(180, 22);
+            this.mnuDeletePPT.Text = "Delete";
+            this.mnuDeletePPT.Click += new EventHandler(this.mnuDeletePPT_Click);
+            // 
+            // mnuSharePPT
+            // 
+            this.mnuSharePPT.Name = "mnuSharePPT";
+            this.mnuSharePPT.Size = new Size(180, 22);
+            this.mnuSharePPT.Text = "Share...";
+            this.mnuSharePPT.Click += new EventHandler(this.mnuSharePPT_Click);
+            // 
+            // mnuViewSlideshow
+            // 
+            this.mnuViewSlideshow.Name = "mnuViewSlideshow";
+            this.mnuViewSlideshow.Size = new Size(180, 22);
+            this.mnuViewSlideshow.Text = "View Slideshow";
+            this.mnuViewSlideshow.Click += new EventHandler(this.mnuViewSlideshow_Click);
+            // 
+            // imageList1
+            // 
+            this.imageList1.ColorDepth = ColorDepth.Depth32Bit;
+            this.imageList1.ImageSize = new Size(160, 120);
+            this.imageList1.TransparentColor = Color.Transparent;
+            // 
+            // imageList3
+            // 
+            this.imageList3.ColorDepth = ColorDepth.Depth32Bit;
+            this.imageList3.ImageSize = new Size(48, 36);
+            this.imageList3.TransparentColor = Color.Transparent;
+            // 
+            // taskBarBoxTemplates
+            // 
+            this.taskBarBoxTemplates.ContextMenuStrip = this.TemplatesMenuStrip;
+            this.taskBarBoxTemplates.Controls.Add(this.panel2);
+            this.taskBarBoxTemplates.Name = "taskBarBoxTemplates";
+            this.taskBarBoxTemplates.Size = new Size(224, 110);
+            this.taskBarBoxTemplates.TabIndex = 2;
+            this.taskBarBoxTemplates.Text = "Templates";
+            // 
+            // panel2
+            // 
+            this.panel2.Controls.Add(this.lvTemplatesLibrary);
+            this.panel2.Dock = DockStyle.Fill;
+            this.panel2.Name = "panel2";
+            this.panel2.Size = new Size(216, 79);
+            this.panel2.TabIndex = 0;
+            // 
+            // lvTemplatesLibrary
+            // 
+            this.lvTemplatesLibrary.AllowDrop = true;
+            this.lvTemplatesLibrary.ContextMenuStrip = this.contextPOTLibrary;
+            this.lvTemplatesLibrary.Dock = DockStyle.Fill;
+            this.lvTemplatesLibrary.MultiSelect = false;
+            this.lvTemplatesLibrary.Name = "lvTemplatesLibrary";
+            this.lvTemplatesLibrary.Size = new Size(216, 79);
+            this.lvTemplatesLibrary.SmallImageList = this.ilFiles;
+            this.lvTemplatesLibrary.TabIndex = 0;
+            this.lvTemplatesLibrary.UseCompatibleStateImageBehavior = false;
+            this.lvTemplatesLibrary.View = View.List;
+            this.lvTemplatesLibrary.DragDrop += new DragEventHandler(this.lvTemplatesLibrary_DragDrop);
+            this.lvTemplatesLibrary.DragOver += new DragEventHandler(this.lvTemplatesLibrary_DragOver);
+            this.lvTemplatesLibrary.MouseClick += new MouseEventHandler(this.lvTemplatesLibrary_MouseClick);
+            // 
+            // contextPOTLibrary
+            // 
+            this.contextPOTLibrary.Items.AddRange(new ToolStripItem[] {
+            this.mnuRefreshTemplate,
+            this.mnuEditTemplate,
+            this.mnuDeleteTemplate});
+            this.contextPOTLibrary.Name = "contextPOTLibrary";
+            this.contextPOTLibrary.Size = new Size(160, 70);
+            // 
+            // mnuRefreshTemplate
+            // 
+            this.mnuRefreshTemplate.Name = "mnuRefreshTemplate";
+            this.mnuRefreshTemplate.Size = new Size(160, 22);
+            this.mnuRefreshTemplate.Text = "Refresh";
+            this.mnuRefreshTemplate.Click += new EventHandler(this.mnuRefreshTemplate_Click);
+            // 
+            // mnuEditTemplate
+            // 
+            this.mnuEditTemplate.Name = "mnuEditTemplate";
+            this.mnuEditTemplate.Size = new Size(160, 22);
+            this.mnuEditTemplate.Text = "Edit in PowerPoint";
+            this.mnuEditTemplate.Click += new EventHandler(this.mnuEditTemplate_Click);
+            // 
+            // mnuDeleteTemplate
+            // 
+            this.mnuDeleteTemplate.Name = "mnuDeleteTemplate";
+            this.mnuDeleteTemplate.Size = new Size(160, 22);
+            this.mnuDeleteTemplate.Text = "Delete";
+            this.mnuDeleteTemplate.Click += new EventHandler(this.mnuDeleteTemplate_Click);
+            // 
+            // TemplatesMenuStrip
+            // 
+            this.TemplatesMenuStrip.Items.AddRange(new ToolStripItem[] {
+            this.importTemplateFile});
+            this.TemplatesMenuStrip.Name = "TemplatesMenuStrip";
+            this.TemplatesMenuStrip.Size = new Size(180, 26);
+            // 
+            // importTemplateFile
+            // 
+            this.importTemplateFile.Name = "importTemplateFile";
+            this.importTemplateFile.Size = new Size(180, 22);
+            this.importTemplateFile.Text = "Import Template File...";
+            // 
+            // taskBoxHowTo
+            // 
+            this.taskBoxHowTo.Controls.Add(this.panel1);
+            this.taskBoxHowTo.Name = "taskBoxHowTo";
+            this.taskBoxHowTo.Size = new Size(224, 90);
+            this.taskBoxHowTo.TabIndex = 3;
+            this.taskBoxHowTo.Text = "How To";
+            // 
+            // panel1
+            // 
+            this.panel1.Controls.Add(this.listView1);
+            this.panel1.Dock = DockStyle.Fill;
+            this.panel1.Name = "panel1";
+            this.panel1.Size = new Size(216, 59);
+            this.panel1.TabIndex = 0;
+            // 
+            // listView1
+            // 
+            this.listView1.Dock = DockStyle.Fill;
+            this.listView1.Name = "listView1";
+            this.listView1.Size = new Size(216, 59);
+            this.listView1.TabIndex = 0;
+            this.listView1.UseCompatibleStateImageBehavior = false;
+            this.listView1.View = View.List;
+            // 
+            // lvSlideLibrary
+            // 
+            this.lvSlideLibrary.ContextMenuStrip = this.contextMenuSlideview;
+            this.lvSlideLibrary.Dock = DockStyle.Fill;
+            this.lvSlideLibrary.HideSelection = false;
+            this.lvSlideLibrary.LargeImageList = this.imageList1;
+            this.lvSlideLibrary.Location = new Point(0, 0);
+            this.lvSlideLibrary.Name = "lvSlideLibrary";
+            this.lvSlideLibrary.ShowItemToolTips = true;
+            this.lvSlideLibrary.Size = new Size(710, 376);
+            this.lvSlideLibrary.SmallImageList = this.imageList3;
+            this.lvSlideLibrary.TabIndex = 0;
+            this.lvSlideLibrary.UseCompatibleStateImageBehavior = false;
+            this.lvSlideLibrary.ColumnClick += new ColumnClickEventHandler(this.lvSlideLibrary_ColumnClick);
+            this.lvSlideLibrary.ItemDrag += new ItemDragEventHandler(this.lvSlideLibrary_ItemDrag);
+            this.lvSlideLibrary.ItemSelectionChanged += new ListViewItemSelectionChangedEventHandler(this.lvSlideLibrary_ItemSelectionChanged);
+            this.lvSlideLibrary.SelectedIndexChanged += new EventHandler(this.lvSlideLibrary_SelectedIndexChanged);
+            this.lvSlideLibrary.MouseClick += new MouseEventHandler(this.lvSlideLibrary_MouseClick);
+            this.lvSlideLibrary.MouseDoubleClick += new MouseEventHandler(this.lvSlideLibrary_MouseDoubleClick);
+            // 
+            // contextMenuSlideview
+            // 
+            this.contextMenuSlideview.Items.AddRange(new ToolStripItem[] {
+            this.contextViewLargeThumbs,
+            this.contextViewDetails,
+            this.toolStripSeparator1,
+            this.mnuViewInPowerPoint});
+            this.contextMenuSlideview.Name = "contextMenuSlideview";
+            this.contextMenuSlideview.Size = new Size(180, 76);
+            // 
+            // contextViewLargeThumbs
+            // 
+            this.contextViewLargeThumbs.Checked = true;
+            this.contextViewLargeThumbs.CheckState = CheckState.Checked;
+            this.contextViewLargeThumbs.Name = "contextViewLargeThumbs";
+            this.contextViewLargeThumbs.Size = new Size(180, 22);
+            this.contextViewLargeThumbs.Text = "Thumbnails";
+            this.contextViewLargeThumbs.Click += new EventHandler(this.contextViewLargeThumbs_Click);
+            // 
+            // contextViewDetails
+            // 
+            this.contextViewDetails.Name = "contextViewDetails";
+            this.contextViewDetails.Size = new Size(180, 22);
+            this.contextViewDetails.Text = "Details";
+            this.contextViewDetails.Click += new EventHandler(this.contextViewDetails_Click);
+            // 
+            // toolStripSeparator1
+            // 
+            this.toolStripSeparator1.Name = "toolStripSeparator1";
+            this.toolStripSeparator1.Size = new Size(177, 6);
+            // 
+            // mnuViewInPowerPoint
+            // 
+            this.mnuViewInPowerPoint.Name = "mnuViewInPowerPoint";
+            this.mnuViewInPowerPoint.Size = new Size(180, 22);
+            this.mnuViewInPowerPoint.Text = "View in PowerPoint";
+            this.mnuViewInPowerPoint.Click += new EventHandler(this.mnuViewInPowerPoint_Click);
+            // 
+            // tvLibraries
+            // 
+            this.tvLibraries.Dock = DockStyle.Fill;
+            this.tvLibraries.HideSelection = false;
+            this.tvLibraries.ImageKey = "Folder";
+            this.tvLibraries.ImageList = this.ilFolders;
+            this.tvLibraries.Location = new Point(0, 51);
+            this.tvLibraries.Name = "tvLibraries";
+            this.tvLibraries.SelectedImageKey = "Folder";
+            this.tvLibraries.ShowNodeToolTips = true;
+            this.tvLibraries.Size = new Size(240, 255);
+            this.tvLibraries.TabIndex = 2;
+            this.tvLibraries.AfterSelect += new TreeViewEventHandler(this.tvLibraries_AfterSelect);
+            this.tvLibraries.NodeMouseClick += new TreeNodeMouseClickEventHandler(this.tvLibraries_NodeMouseClick);
+            // 
+            // ilFolders
+            // 
+            this.ilFolders.ColorDepth = ColorDepth.Depth32Bit;
+            this.ilFolders.ImageSize = new Size(16, 16);
+            this.ilFolders.TransparentColor = Color.Transparent;
+            this.ilFolders.Images.Add("Home", ((Image)(resources.GetObject("ilFolders.Home"))));
+            this.ilFolders.Images.Add("Folder", ((Image)(resources.GetObject("ilFolders.Folder"))));
+            this.ilFolders.Images.Add("OnlineLibraries", ((Image)(resources.GetObject("ilFolders.OnlineLibraries"))));
+            this.ilFolders.Images.Add("OnlineLocation", ((Image)(resources.GetObject("ilFolders.OnlineLocation"))));
+            // 
+            // lvFiles
+            // 
+            this.lvFiles.Columns.AddRange(new ColumnHeader[] {
+            this.Filename});
+            this.lvFiles.Dock = DockStyle.Fill;
+            this.lvFiles.FullRowSelect = true;
+            this.lvFiles.HeaderStyle = ColumnHeaderStyle.Nonclickable;
+            this.lvFiles.HideSelection = false;
+            this.lvFiles.LargeImageList = this.ilFiles;
+            this.lvFiles.Location = new Point(0, 0);
+            this.lvFiles.MultiSelect = false;
+            this.lvFiles.Name = "lvFiles";
+            this.lvFiles.ShowItemToolTips = true;
+            this.lvFiles.Size = new Size(956, 180);
+            this.lvFiles.SmallImageList = this.ilFiles;
+            this.lvFiles.TabIndex = 0;
+            this.lvFiles.UseCompatibleStateImageBehavior = false;
+            this.lvFiles.View = View.Details;
+            this.lvFiles.ItemDrag += new ItemDragEventHandler(this.lvFiles_ItemDrag);
+            this.lvFiles.SelectedIndexChanged += new EventHandler(this.lvFiles_SelectedIndexChanged);
+            this.lvFiles.MouseClick += new MouseEventHandler(this.lvFiles_MouseClick);
+            // 
+            // Filename
+            // 
+            this.Filename.Text = "Filename";
+            this.Filename.Width = 600;
+            // 
+            // ilFiles
+            // 
+            this.ilFiles.ColorDepth = ColorDepth.Depth32Bit;
+            this.ilFiles.ImageSize = new Size(16, 16);
+            this.ilFiles.TransparentColor = Color.Transparent;
+            this.ilFiles.Images.Add("PPT", ((Image)(resources.GetObject("ilFiles.PPT"))));
+            this.ilFiles.Images.Add("PPTL", ((Image)(resources.GetObject("ilFiles.PPTL"))));
+            this.ilFiles.Images.Add("POT", ((Image)(resources.GetObject("ilFiles.POT"))));
+            this.ilFiles.Images.Add("MEDIA", ((Image)(resources.GetObject("ilFiles.MEDIA"))));
+            // 
+            // toolStrip1
+            // 
+            this.toolStrip1.Items.AddRange(new ToolStripItem[] {
+            this.btnCheckForUpdates,
+            this.toolStripSeparator7,
+            this.btnAddLocation,
+            this.btnEditLocation,
+            this.btnDeleteLocation});
+            this.toolStrip1.Location = new Point(0, 26);
+            this.toolStrip1.Name = "toolStrip1";
+            this.toolStrip1.Size = new Size(240, 25);
+            this.toolStrip1.TabIndex = 1;
+            this.toolStrip1.Text = "Online Locations";
+            // 
+            // btnCheckForUpdates
+            // 
+            this.btnCheckForUpdates.Enabled = false;
+            this.btnCheckForUpdates.Name = "btnCheckForUpdates";
+            this.btnCheckForUpdates.Size = new Size(48, 22);
+            this.btnCheckForUpdates.Text = "Update";
+            this.btnCheckForUpdates.ToolTipText = "Check the online location for updates";
+            this.btnCheckForUpdates.Click += new EventHandler(this.btnCheckForUpdates_Click);
+            // 
+            // toolStripSeparator7
+            // 
+            this.toolStripSeparator7.Name = "toolStripSeparator7";
+            this.toolStripSeparator7.Size = new Size(6, 25);
+            // 
+            // btnAddLocation
+            // 
+            this.btnAddLocation.Name = "btnAddLocation";
+            this.btnAddLocation.Size = new Size(33, 22);
+            this.btnAddLocation.Text = "Add";
+            this.btnAddLocation.ToolTipText = "Add an online location";
+            this.btnAddLocation.Click += new EventHandler(this.btnAddLocation_Click);
+            // 
+            // btnEditLocation
+            // 
+            this.btnEditLocation.Enabled = false;
+            this.btnEditLocation.Name = "btnEditLocation";
+            this.btnEditLocation.Size = new Size(31, 22);
+            this.btnEditLocation.Text = "Edit";
+            this.btnEditLocation.ToolTipText = "Edit the online location";
+            this.btnEditLocation.Click += new EventHandler(this.btnEditLocation_Click);
+            // 
+            // btnDeleteLocation
+            // 
+            this.btnDeleteLocation.Enabled = false;
+            this.btnDeleteLocation.Name = "btnDeleteLocation";
+            this.btnDeleteLocation.Size = new Size(44, 22);
+            this.btnDeleteLocation.Text = "Delete";
+            this.btnDeleteLocation.ToolTipText = "Delete the online location";
+            this.btnDeleteLocation.Click += new EventHandler(this.btnDeleteLocation_Click);
+            // 
+            // cmOnlineLocations
+            // 
+            this.cmOnlineLocations.Items.AddRange(new ToolStripItem[] {
+            this.checToolStripMenuItem,
+            this.goToSiteFolderToolStripMenuItem,
+            this.editLocationToolStripMenuItem,
+            this.deleteLocationToolStripMenuItem});
+            this.cmOnlineLocations.Name = "cmOnlineLocations";
+            this.cmOnlineLocations.Size = new Size(180, 92);
+            // 
+            // checToolStripMenuItem
+            // 
+            this.checToolStripMenuItem.Name = "checToolStripMenuItem";
+            this.checToolStripMenuItem.Size = new Size(180, 22);
+            this.checToolStripMenuItem.Text = "Check for Updates";
+            this.checToolStripMenuItem.Click += new EventHandler(this.btnCheckForUpdates_Click);
+            // 
+            // goToSiteFolderToolStripMenuItem
+            // 
+            this.goToSiteFolderToolStripMenuItem.Name = "goToSiteFolderToolStripMenuItem";
+            this.goToSiteFolderToolStripMenuItem.Size = new Size(180, 22);
+            this.goToSiteFolderToolStripMenuItem.Text = "Go to Site Folder";
+            this.goToSiteFolderToolStripMenuItem.Click += new EventHandler(this.goToSiteFolderToolStripMenuItem_Click);
+            // 
+            // editLocationToolStripMenuItem
+            // 
+            this.editLocationToolStripMenuItem.Name = "editLocationToolStripMenuItem";
+            this.editLocationToolStripMenuItem.Size = new Size(180, 22);
+            this.editLocationToolStripMenuItem.Text = "Edit Location...";
+            this.editLocationToolStripMenuItem.Click += new EventHandler(this.btnEditLocation_Click);
+            // 
+            // deleteLocationToolStripMenuItem
+            // 
+            this.deleteLocationToolStripMenuItem.Name = "deleteLocationToolStripMenuItem";
+            this.deleteLocationToolStripMenuItem.Size = new Size(180, 22);
+            this.deleteLocationToolStripMenuItem.Text = "Delete Location";
+            this.deleteLocationToolStripMenuItem.Click += new EventHandler(this.btnDeleteLocation_Click);
+            // 
+            // splitContainer1
+            // 
+            this.splitContainer1.Dock = DockStyle.Fill;
+            this.splitContainer1.FixedPanel = FixedPanel.Panel1;
+            this.splitContainer1.Location = new Point(0, 49);
+            this.splitContainer1.Name = "splitContainer1";
+            // 
+            // splitContainer1.Panel1
+            // 
+            this.splitContainer1.Panel1.Controls.Add(this.tvLibraries);
+            this.splitContainer1.Panel1.Controls.Add(this.xpTaskBar1);
+            this.splitContainer1.Panel1.Controls.Add(this.toolStrip1);
+            this.splitContainer1.Panel1.Controls.Add(this.panel3);
+            // 
+            // splitContainer1.Panel2
+            // 
+            this.splitContainer1.Panel2.Controls.Add(this.splitContainer2);
+            this.splitContainer1.Size = new Size(1200, 581);
+            this.splitContainer1.SplitterDistance = 240;
+            this.splitContainer1.TabIndex = 2;
+            // 
+            // splitContainer2
+            // 
+            this.splitContainer2.Dock = DockStyle.Fill;
+            this.splitContainer2.Location = new Point(0, 0);
+            this.splitContainer2.Name = "splitContainer2";
+            this.splitContainer2.Orientation = Orientation.Horizontal;
+            // 
+            // splitContainer2.Panel1
+            // 
+            this.splitContainer2.Panel1.Controls.Add(this.lvFiles);
+            // 
+            // splitContainer2.Panel2
+            // 
+            this.splitContainer2.Panel2.Controls.Add(this.lvSlideLibrary);
+            this.splitContainer2.Panel2.Controls.Add(this.wmpPreview);
+            this.splitContainer2.Panel2.Controls.Add(this.panelDetailSlider);
+            this.splitContainer2.Panel2.Controls.Add(this.panelInfo);
+            this.splitContainer2.Size = new Size(956, 581);
+            this.splitContainer2.SplitterDistance = 180;
+            this.splitContainer2.TabIndex = 0;
+            // 
+            // panel3
+            // 
+            this.panel3.Controls.Add(this.label1);
+            this.panel3.Controls.Add(this.pictureBox1);
+            this.panel3.Dock = DockStyle.Top;
+            this.panel3.Location = new Point(0, 0);
+            this.panel3.Name = "panel3";
+            this.panel3.Size = new Size(240, 26);
+            this.panel3.TabIndex = 0;
+            // 
+            // label1
+            // 
+            this.label1.Dock = DockStyle.Fill;
+            this.label1.Font = new Font("Microsoft Sans Serif", 9.75F, FontStyle.Bold);
+            this.label1.Location = new Point(0, 0);
+            this.label1.Name = "label1";
+            this.label1.Size = new Size(214, 26);
+            this.label1.TabIndex = 0;
+            this.label1.Text = "Libraries";
+            this.label1.TextAlign = ContentAlignment.MiddleLeft;
+            // 
+            // pictureBox1
+            // 
+            this.pictureBox1.Cursor = Cursors.Hand;
+            this.pictureBox1.Dock = DockStyle.Right;
+            this.pictureBox1.Location = new Point(214, 0);
+            this.pictureBox1.Name = "pictureBox1";
+            this.pictureBox1.Size = new Size(26, 26);
+            this.pictureBox1.SizeMode = PictureBoxSizeMode.CenterImage;
+            this.pictureBox1.TabIndex = 1;
+            this.pictureBox1.TabStop = false;
+            this.pictureBox1.Click += new EventHandler(this.pictureBox1_Click);
+            // 
+            // splitter1
+            // 
+            this.splitter1.Dock = DockStyle.Bottom;
+            this.splitter1.Location = new Point(0, 630);
+            this.splitter1.Name = "splitter1";
+            this.splitter1.Size = new Size(1200, 3);
+            this.splitter1.TabIndex = 3;
+            this.splitter1.TabStop = false;
+            // 
+            // panelDetailSlider
+            // 
+            this.panelDetailSlider.BackColor = SystemColors.ControlDark;
+            this.panelDetailSlider.BackgroundImageLayout = ImageLayout.Center;
+            this.panelDetailSlider.Cursor = Cursors.Hand;
+            this.panelDetailSlider.Dock = DockStyle.Right;
+            this.panelDetailSlider.Location = new Point(710, 0);
+            this.panelDetailSlider.Name = "panelDetailSlider";
+            this.panelDetailSlider.Size = new Size(8, 397);
+            this.panelDetailSlider.TabIndex = 2;
+            this.panelDetailSlider.DoubleClick += new EventHandler(this.panelDetailSlider_DoubleClick);
+            // 
+            // panelInfo
+            // 
+            this.panelInfo.AutoScroll = true;
+            this.panelInfo.BackColor = SystemColors.Window;
+            this.panelInfo.Controls.Add(this.pbInformationTitle);
+            this.panelInfo.Controls.Add(this.pbFileIcon);
+            this.panelInfo.Controls.Add(this.pbFilename);
+            this.panelInfo.Controls.Add(this.lblFilename);
+            this.panelInfo.Controls.Add(this.pbSize);
+            this.panelInfo.Controls.Add(this.lblFileSize);
+            this.panelInfo.Controls.Add(this.pbTotalSlides);
+            this.panelInfo.Controls.Add(this.lblSlides);
+            this.panelInfo.Controls.Add(this.pictureBox2);
+            this.panelInfo.Controls.Add(this.pbSlideInformation);
+            this.panelInfo.Controls.Add(this.pbSlideNumber);
+            this.panelInfo.Controls.Add(this.lblSlideNumber);
+            this.panelInfo.Controls.Add(this.pbSlideTitle);
+            this.panelInfo.Controls.Add(this.lblSlideTitle);
+            this.panelInfo.Controls.Add(this.pbSpeakerNotes);
+            this.panelInfo.Controls.Add(this.lblSpeakerNotes);
+            this.panelInfo.Dock = DockStyle.Right;
+            this.panelInfo.Location = new Point(718, 0);
+            this.panelInfo.Name = "panelInfo";
+            this.panelInfo.Size = new Size(238, 397);
+            this.panelInfo.TabIndex = 3;
+            this.panelInfo.Scroll += new ScrollEventHandler(this.panelInfo_Scroll);
+            this.panelInfo.VisibleChanged += new EventHandler(this.panelInfo_VisibleChanged);
+            // 
+            // pbInformationTitle
+            // 
+            this.pbInformationTitle.Location = new Point(8, 8);
+            this.pbInformationTitle.Name = "pbInformationTitle";
+            this.pbInformationTitle.Size = new Size(200, 24);
+            this.pbInformationTitle.SizeMode = PictureBoxSizeMode.Zoom;
+            this.pbInformationTitle.TabIndex = 0;
+            this.pbInformationTitle.TabStop = false;
+            // 
+            // pbFileIcon
+            // 
+            this.pbFileIcon.Location = new Point(8, 40);
+            this.pbFileIcon.Name = "pbFileIcon";
+            this.pbFileIcon.Size = new Size(32, 32);
+            this.pbFileIcon.SizeMode = PictureBoxSizeMode.Zoom;
+            this.pbFileIcon.TabIndex = 1;
+            this.pbFileIcon.TabStop = false;
+            // 
+            // pbFilename
+            // 
+            this.pbFilename.Location = new Point(48, 40);
+            this.pbFilename.Name = "pbFilename";
+            this.pbFilename.Size = new Size(16, 16);
+            this.pbFilename.TabIndex = 2;
+            this.pbFilename.TabStop = false;
+            // 
+            // lblFilename
+            // 
+            this.lblFilename.AutoEllipsis = true;
+            this.lblFilename.Font = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Bold);
+            this.lblFilename.Location = new Point(68, 40);
+            this.lblFilename.Name = "lblFilename";
+            this.lblFilename.Size = new Size(150, 32);
+            this.lblFilename.TabIndex = 3;
+            // 
+            // pbSize
+            // 
+            this.pbSize.Location = new Point(8, 80);
+            this.pbSize.Name = "pbSize";
+            this.pbSize.Size = new Size(16, 16);
+            this.pbSize.TabIndex = 4;
+            this.pbSize.TabStop = false;
+            // 
+            // lblFileSize
+            // 
+            this.lblFileSize.Location = new Point(28, 80);
+            this.lblFileSize.Name = "lblFileSize";
+            this.lblFileSize.Size = new Size(190, 16);
+            this.lblFileSize.TabIndex = 5;
+            // 
+            // pbTotalSlides
+            // 
+            this.pbTotalSlides.Location = new Point(8, 102);
+            this.pbTotalSlides.Name = "pbTotalSlides";
+            this.pbTotalSlides.Size = new Size(16, 16);
+            this.pbTotalSlides.TabIndex = 6;
+            this.pbTotalSlides.TabStop = false;
+            // 
+            // lblSlides
+            // 
+            this.lblSlides.Location = new Point(28, 102);
+            this.lblSlides.Name = "lblSlides";
+            this.lblSlides.Size = new Size(190, 16);
+            this.lblSlides.TabIndex = 7;
+            // 
+            // pictureBox2
+            // 
+            this.pictureBox2.BackColor = SystemColors.ControlDark;
+            this.pictureBox2.Location = new Point(8, 126);
+            this.pictureBox2.Name = "pictureBox2";
+            this.pictureBox2.Size = new Size(210, 1);
+            this.pictureBox2.TabIndex = 8;
+            this.pictureBox2.TabStop = false;
+            // 
+            // pbSlideInformation
+            // 
+            this.pbSlideInformation.Location = new Point(8, 134);
+            this.pbSlideInformation.Name = "pbSlideInformation";
+            this.pbSlideInformation.Size = new Size(200, 24);
+            this.pbSlideInformation.SizeMode = PictureBoxSizeMode.Zoom;
+            this.pbSlideInformation.TabIndex = 9;
+            this.pbSlideInformation.TabStop = false;
+            // 
+            // pbSlideNumber
+            // 
+            this.pbSlideNumber.Location = new Point(8, 166);
+            this.pbSlideNumber.Name = "pbSlideNumber";
+            this.pbSlideNumber.Size = new Size(16, 16);
+            this.pbSlideNumber.TabIndex = 10;
+            this.pbSlideNumber.TabStop = false;
+            // 
+            // lblSlideNumber
+            // 
+            this.lblSlideNumber.Location = new Point(28, 166);
+            this.lblSlideNumber.Name = "lblSlideNumber";
+            this.lblSlideNumber.Size = new Size(190, 16);
+            this.lblSlideNumber.TabIndex = 11;
+            // 
+            // pbSlideTitle
+            // 
+            this.pbSlideTitle.Location = new Point(8, 188);
+            this.pbSlideTitle.Name = "pbSlideTitle";
+            this.pbSlideTitle.Size = new Size(16, 16);
+            this.pbSlideTitle.TabIndex = 12;
+            this.pbSlideTitle.TabStop = false;
+            // 
+            // lblSlideTitle
+            // 
+            this.lblSlideTitle.Location = new Point(28, 188);
+            this.lblSlideTitle.Name = "lblSlideTitle";
+            this.lblSlideTitle.Size = new Size(190, 40);
+            this.lblSlideTitle.TabIndex = 13;
+            // 
+            // pbSpeakerNotes
+            // 
+            this.pbSpeakerNotes.Location = new Point(8, 234);
+            this.pbSpeakerNotes.Name = "pbSpeakerNotes";
+            this.pbSpeakerNotes.Size = new Size(16, 16);
+            this.pbSpeakerNotes.TabIndex = 14;
+            this.pbSpeakerNotes.TabStop = false;
+            // 
+            // lblSpeakerNotes
+            // 
+            this.lblSpeakerNotes.Location = new Point(28, 234);
+            this.lblSpeakerNotes.Name = "lblSpeakerNotes";
+            this.lblSpeakerNotes.Size = new Size(190, 150);
+            this.lblSpeakerNotes.TabIndex = 15;
+            // 
+            // wmpPreview
+            // 
+            this.wmpPreview.Dock = DockStyle.Fill;
+            this.wmpPreview.Location = new Point(0, 0);
+            this.wmpPreview.Name = "wmpPreview";
+            this.wmpPreview.Size = new Size(710, 397);
+            this.wmpPreview.TabIndex = 1;
+            // 
+            // ilSlideTypes
+            // 
+            this.ilSlideTypes.ColorDepth = ColorDepth.Depth32Bit;
+            this.ilSlideTypes.ImageSize = new Size(16, 16);
+            this.ilSlideTypes.TransparentColor = Color.Transparent;
+            this.ilSlideTypes.Images.Add("MEDIA", ((Image)(resources.GetObject("ilSlideTypes.MEDIA"))));
+            // 
+            // contextVideoFile
+            // 
+            this.contextVideoFile.Items.AddRange(new ToolStripItem[] {
+            this.mnuViewVideo,
+            this.mnuDeleteVideo});
+            this.contextVideoFile.Name = "contextVideoFile";
+            this.contextVideoFile.Size = new Size(140, 48);
+            // 
+            // mnuViewVideo
+            // 
+            this.mnuViewVideo.Name = "mnuViewVideo";
+            this.mnuViewVideo.Size = new Size(140, 22);
+            this.mnuViewVideo.Text = "View Video";
+            this.mnuViewVideo.Click += new EventHandler(this.mnuViewVideo_Click);
+            // 
+            // mnuDeleteVideo
+            // 
+            this.mnuDeleteVideo.Name = "mnuDeleteVideo";
+            this.mnuDeleteVideo.Size = new Size(140, 22);
+            this.mnuDeleteVideo.Text = "Delete Video";
+            this.mnuDeleteVideo.Click += new EventHandler(this.mnuDeleteVideo_Click);
+            // 
+            // PPTshareDesktop
+            // 
+            this.AutoScaleDimensions = new SizeF(6F, 13F);
+            this.AutoScaleMode = AutoScaleMode.Font;
+            this.ClientSize = new Size(1024, 700);
+            this.Controls.Add(this.splitContainer1);
+            this.Controls.Add(this.splitter1);
+            this.Controls.Add(this.FooterPanel);
+            this.Controls.Add(this.statusStrip1);
+            this.Controls.Add(this.toolStripMain);
+            this.Controls.Add(this.menuStrip1);
+            this.Icon = ((Icon)(resources.GetObject("$this.Icon")));
+            this.MainMenuStrip = this.menuStrip1;
+            this.Name = "PPTshareDesktop";
+            this.StartPosition = FormStartPosition.CenterScreen;
+            this.Text = "PPTshare Desktop";
+            this.FormClosing += new FormClosingEventHandler(this.PPTshareDesktop_FormClosing);
+            this.Load += new EventHandler(this.PPTshareDesktop_Load);
+            this.menuStrip1.ResumeLayout(false);
+            this.menuStrip1.PerformLayout();
+            this.toolStripMain.ResumeLayout(false);
+            this.toolStripMain.PerformLayout();
+            this.FooterPanel.ResumeLayout(false);
+            this.FooterPanel.PerformLayout();
+            this.contextMenuLinearList.ResumeLayout(false);
+            this.TemplateDropPanel.ResumeLayout(false);
+            ((ISupportInitialize)(this.pbClearTemplate)).EndInit();
+            this.contextTemplateBox.ResumeLayout(false);
+            this.toolStripSlideShow.ResumeLayout(false);
+            this.toolStripSlideShow.PerformLayout();
+            ((ISupportInitialize)(this.gridLinearList)).EndInit();
+            this.statusStrip1.ResumeLayout(false);
+            this.statusStrip1.PerformLayout();
+            this.xpTaskBar1.ResumeLayout(false);
+            this.xpTaskBarBox1.ResumeLayout(false);
+            this.taskbarBoxPPTFiles.ResumeLayout(false);
+            this.panelPPTFileLibrary.ResumeLayout(false);
+            this.contextPPTFiles.ResumeLayout(false);
+            this.taskBarBoxTemplates.ResumeLayout(false);
+            this.panel2.ResumeLayout(false);
+            this.contextPOTLibrary.ResumeLayout(false);
+            this.TemplatesMenuStrip.ResumeLayout(false);
+            this.taskBoxHowTo.ResumeLayout(false);
+            this.panel1.ResumeLayout(false);
+            this.contextMenuSlideview.ResumeLayout(false);
+            this.toolStrip1.ResumeLayout(false);
+            this.toolStrip1.PerformLayout();
+            this.cmOnlineLocations.ResumeLayout(false);
+            this.splitContainer1.Panel1.ResumeLayout(false);
+            this.splitContainer1.Panel1.PerformLayout();
+            this.splitContainer1.Panel2.ResumeLayout(false);
+            ((ISupportInitialize)(this.splitContainer1)).EndInit();
+            this.splitContainer1.ResumeLayout(false);
+            this.splitContainer2.Panel1.ResumeLayout(false);
+            this.splitContainer2.Panel2.ResumeLayout(false);
+            ((ISupportInitialize)(this.splitContainer2)).EndInit();
+            this.splitContainer2.ResumeLayout(false);
+            this.panel3.ResumeLayout(false);
+            ((ISupportInitialize)(this.pictureBox1)).EndInit();
+            this.panelInfo.ResumeLayout(false);
+            ((ISupportInitialize)(this.pbFileIcon)).EndInit();
+            ((ISupportInitialize)(this.pbSlideNumber)).EndInit();
+            ((ISupportInitialize)(this.pbSpeakerNotes)).EndInit();
+            ((ISupportInitialize)(this.pbSlideTitle)).EndInit();
+            ((ISupportInitialize)(this.pbSlideInformation)).EndInit();
+            ((ISupportInitialize)(this.pbTotalSlides)).EndInit();
+            ((ISupportInitialize)(this.pbSize)).EndInit();
+            ((ISupportInitialize)(this.pbFilename)).EndInit();
+            ((ISupportInitialize)(this.pbInformationTitle)).EndInit();
+            ((ISupportInitialize)(this.pictureBox2)).EndInit();
+            this.contextVideoFile.ResumeLayout(false);
+            this.ResumeLayout(false);
+            this.PerformLayout();
         }
 
         [STAThread]

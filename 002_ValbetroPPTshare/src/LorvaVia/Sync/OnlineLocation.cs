@@ -242,6 +242,7 @@ namespace LorvaVia.Sync
         public void Compare()
         {
             Compare(_onlineFolder, _localFolder);
+            Compare(_localFolder, _onlineFolder);
         }
 
         /// <summary>
