@@ -9,11 +9,13 @@ getent hosts www2.pptshare.test >/dev/null || echo "127.0.0.1 www.pptshare.test 
 dotnet build PPTshare.sln -nologo -v q -clp:ErrorsOnly || exit 1
 runner=~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48
 out=$(mktemp -d)
-export HOME="$out/home" MONO_EVENTLOG_TYPE="local:$out/eventlog" MONO_IOMAP=all
+export HOME="$out/home" MONO_EVENTLOG_TYPE="local:$out/eventlog"
 mkdir -p "$HOME"
 status=0
 for dll in bin/*.Tests/*.Tests.dll; do
 	dir=$(dirname "$dll")
+	# The desktop program names paths with backslashes, as on Windows; Core's tests keep Mono's own paths.
+	case "$dll" in *Desktop*) export MONO_IOMAP=all ;; *) unset MONO_IOMAP ;; esac
 	cp "$runner"/xunit.console.exe* "$runner"/xunit.runner.*.dll "$runner"/xunit.abstractions.dll "$dir"/ 2>/dev/null
 	(cd "$dir" && xvfb-run -a -s "-screen 0 1280x900x24" mono xunit.console.exe "$(basename "$dll")" -xml "$out/$(basename "$dll").xml") || status=1
 done
