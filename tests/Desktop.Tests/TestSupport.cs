@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Xml;
 using Valbetro.PPTshare.Desktop.Data;
+using Valbetro.PPTshare.Desktop.Properties;
 using Valbetro.PPTshare.Server;
 using Xunit;
 
@@ -24,6 +26,21 @@ namespace Valbetro.PPTshare.Desktop.Tests
 			PPTshareLibrary library = PPTshareLibrary.OpenNew(Path.Combine(NewFolder(), "Test.PPTshare"));
 			Context.Current = new Context(library);
 			return library;
+		}
+	}
+
+	/// <summary>The tests' App.config settings (the service URLs), put into Settings.Default.</summary>
+	public static class TestSettings
+	{
+		// Mono's settings provider reads the entry program's config, never the tests' (under the runner: none), and Reload()
+		// takes the values from there again: each test applies them, read from the file (saving settings drops the
+		// section from the loaded configuration).
+		public static void Apply()
+		{
+			XmlDocument config = new XmlDocument();
+			config.Load(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile);
+			foreach (XmlElement setting in config.SelectNodes("//applicationSettings/*/setting"))
+				Settings.Default[setting.GetAttribute("name")] = setting.InnerText.Trim();
 		}
 	}
 

@@ -18,6 +18,15 @@ namespace Valbetro.PPTshare.Desktop.Properties
 			get { return defaultInstance; }
 		}
 
+		/// <summary>Saves the user settings. Mono's provider writes a setting that still has its default value
+		/// (or was never read) as blank, so each value is set to itself first.</summary>
+		public override void Save()
+		{
+			foreach (SettingsPropertyValue value in PropertyValues)
+				value.PropertyValue = value.PropertyValue;
+			base.Save();
+		}
+
 		/// <summary>The default library's file, under the home folder when not a full path.</summary>
 		[UserScopedSetting]
 		[DefaultSettingValue("Default.PPTshare")]
