@@ -2138,7 +2138,7 @@ namespace Valbetro.PPTshare.Desktop
                     s.FromColumn = colIndex;
                     SlideWrapper w = new SlideWrapper();
                     w.Payload = new Slide[] { s };
-                    gridLinearList.DoDragDrop(w, DragDropEffects.Move);
+                    gridLinearList.DoDragDrop(w, DragDropEffects.Move | DragDropEffects.Copy);
                 }
             }
         }
