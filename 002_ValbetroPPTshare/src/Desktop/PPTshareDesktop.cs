@@ -2964,22 +2964,22 @@ namespace Valbetro.PPTshare.Desktop
 
         private void mnuRefreshTemplate_Click(object sender, EventArgs e)
         {
-            if (lvTemplatesLibrary.SelectedItems.Count == 1)
-                this.RefreshLibraryFile((PPT)lvTemplatesLibrary.SelectedItems[0].Tag);
+            if (lvFiles.SelectedItems.Count == 1)
+                this.RefreshLibraryFile((PPT)lvFiles.SelectedItems[0].Tag);
         }
 
         private void mnuEditTemplate_Click(object sender, EventArgs e)
         {
-            if (lvTemplatesLibrary.SelectedItems.Count == 1)
-                Context.Current.OpenPPTPresentation(lvTemplatesLibrary.SelectedItems[0].ToolTipText, false, false);
+            if (lvFiles.SelectedItems.Count == 1)
+                Context.Current.OpenPPTPresentation(lvFiles.SelectedItems[0].ToolTipText, false, false);
         }
 
         private void mnuDeleteTemplate_Click(object sender, EventArgs e)
         {
-            if (lvTemplatesLibrary.SelectedItems.Count != 1)
+            if (lvFiles.SelectedItems.Count != 1)
                 return;
 
-            POT pot = (POT)lvTemplatesLibrary.SelectedItems[0].Tag;
+            POT pot = (POT)lvFiles.SelectedItems[0].Tag;
             Slideshow show = Context.Current.Slideshow;
 
             string msg = "Are you sure you want to delete this template from the library?";
