@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using LorvaVia.Sync;
 using Valbetro.PPTshare.Desktop.Data;
+using Valbetro.PPTshare.Desktop.Properties;
 using Xunit;
 using Service = Valbetro.PPTshare.Desktop.LorvaViaService;
 
@@ -11,7 +12,8 @@ namespace Valbetro.PPTshare.Desktop.Tests
 {
 	public class SyncTests : IClassFixture<ServerFixture>
 	{
-		private const string SiteUrl = "http://127.0.0.1:18090/site";
+		// The site of the server that the tests' App.config names (its OnlineLibraryPath, without the last "/").
+		private string SiteUrl { get { return Settings.Default.OnlineLibraryPath.TrimEnd('/'); } }
 		private readonly ServerFixture _server;
 
 		public SyncTests(ServerFixture server)
