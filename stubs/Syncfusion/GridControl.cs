@@ -281,6 +281,12 @@ namespace Syncfusion.Windows.Forms.Grid
 		{
 			PointToRowCol(e.Location, out pressedRow, out pressedCol);
 			Invalidate();
+			// The second press of a double click raises CellDoubleClick before the MouseDown handlers run (a handler
+			// that starts a drag would swallow the control's own double click).
+			if (e.Clicks == 2 && CellDoubleClick != null && pressedRow >= 0)
+			{
+				CellDoubleClick(this, new GridCellClickEventArgs(pressedRow, pressedCol));
+			}
 			base.OnMouseDown(e);
 		}
 
@@ -303,16 +309,6 @@ namespace Syncfusion.Windows.Forms.Grid
 			if (CellButtonClicked != null && styles.TryGetValue(Key(r, c), out style) && style.CellType == "PushButton")
 			{
 				CellButtonClicked(this, new GridCellButtonClickedEventArgs(r, c));
-			}
-		}
-
-		protected override void OnMouseDoubleClick(MouseEventArgs e)
-		{
-			base.OnMouseDoubleClick(e);
-			int r, c;
-			if (CellDoubleClick != null && PointToRowCol(e.Location, out r, out c))
-			{
-				CellDoubleClick(this, new GridCellClickEventArgs(r, c));
 			}
 		}
 
