@@ -30,11 +30,6 @@ namespace Valbetro.PPTshare.Desktop
 
 		private void btnOK_Click(object sender, EventArgs e)
 		{
-			if (txtDefaultLibrary.Text.Trim().Length == 0)
-			{
-				MessageBox.Show("Please enter the default library's file name.", "Options");
-				return;
-			}
 			Settings settings = Settings.Default;
 			settings.DefaultLibrary = txtDefaultLibrary.Text.Trim();
 			settings.LargeThumbSize = new Size((int)numThumbWidth.Value, (int)numThumbHeight.Value);
