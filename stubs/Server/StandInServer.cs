@@ -3,7 +3,7 @@
 //   _vti_bin/LorvaViaService.asmx (GetFolder, DoesFolderExists, CreateSubFolder) and the site's files over GET,
 //   all over the folder <root>/site (URL path /site/... maps to it), users from <root>/users.txt (user:password);
 // - the PPTshare web services /PPTshareService.asmx (AppUpdate against <root>/version.txt, CreateShare, SendFeedback, LogError);
-// - the share upload target PUT/POST /upload/<id>/<file> and its download GET /shares/<id>/<file> (<root>/shares);
+// - the share upload target PUT/POST /upload/<id> and its download GET /shares/<id>/<file> (<root>/shares);
 // - an SMTP server, as a sink keeping each received message as <root>/mail/<n>.eml.
 // SOAP 1.1 document/literal envelopes are read and written with System.Xml.
 // Host names given (--host-names a,b) are served too; they must resolve to 127.0.0.1 (e.g. through /etc/hosts).
@@ -406,7 +406,7 @@ namespace Valbetro.PPTshare.Server
 				string escaped = Uri.EscapeDataString(fileName);
 				w.WriteStartElement("CreateShareResult", PPTshareNs);
 				w.WriteElementString("ID", PPTshareNs, id);
-				w.WriteElementString("UploadUrl", PPTshareNs, BaseUrl(req) + "/upload/" + id + "/" + escaped);
+				w.WriteElementString("UploadUrl", PPTshareNs, BaseUrl(req) + "/upload/" + id);
 				w.WriteElementString("DownloadUrl", PPTshareNs, BaseUrl(req) + "/shares/" + id + "/" + escaped);
 				w.WriteEndElement();
 			}
@@ -421,12 +421,12 @@ namespace Valbetro.PPTshare.Server
 			else throw new InvalidOperationException("Unknown method " + method);
 		}
 
-		// /upload/<id>/<file>: the body (or a multipart form's first part) becomes shares/<id>/<file> of an existing share.
+		// /upload/<id>: the body (or a multipart form's first part) becomes shares/<id>/<file> of an existing share, under
+		// the file name that CreateShare recorded.
 		void Upload(HttpListenerContext ctx, string rest)
 		{
-			string[] parts = rest.Split('/');
-			string dir = Inside(Path.Combine(root, "shares"), parts[0]);
-			if (parts.Length != 2 || parts[1] == "" || !File.Exists(Path.Combine(dir, "share.txt")))
+			string dir = Inside(Path.Combine(root, "shares"), rest);
+			if (rest == "" || rest.Contains("/") || !File.Exists(Path.Combine(dir, "share.txt")))
 			{
 				Status(ctx, 404, "No such share: " + rest);
 				return;
@@ -444,7 +444,8 @@ namespace Valbetro.PPTshare.Server
 				int end = text.IndexOf("\r\n--" + type.Substring(b + 9).Trim('"'), start);
 				data = latin.GetBytes(text.Substring(start, end - start));
 			}
-			File.WriteAllBytes(Path.Combine(dir, parts[1]), data);
+			string fileName = Array.Find(File.ReadAllLines(Path.Combine(dir, "share.txt")), l => l.StartsWith("FileName: ")).Substring(10);
+			File.WriteAllBytes(Path.Combine(dir, fileName), data);
 			Status(ctx, 200, "Stored " + data.Length + " bytes");
 		}
 
