@@ -33,24 +33,6 @@ namespace Valbetro.PPTshare.Desktop.Tests
 			importer.Dispose();
 		}
 
-		// Answers the modal windows that open while the action runs, one step per window, in order.
-		private static void Answer(Action action, params Action<Form>[] steps)
-		{
-			int next = 0;
-			Form current = null;
-			Timer timer = new Timer { Interval = 150 };
-			timer.Tick += delegate
-			{
-				if (current != null && current.Visible) return;
-				current = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Modal);
-				if (current != null && next < steps.Length) steps[next++](current);
-			};
-			timer.Start();
-			try { action(); }
-			finally { timer.Dispose(); }
-			Assert.Equal(steps.Length, next);
-		}
-
 		// The file dialog: types the name and presses Save; null presses Cancel.
 		private static Action<Form> SaveAs(string file)
 		{
@@ -135,7 +117,7 @@ namespace Valbetro.PPTshare.Desktop.Tests
 
 			string file = Path.Combine(library.LibraryPath, "New.ppt");
 			PPT saved = null;
-			Answer(() => saved = show.Save(), SaveAs(file));
+			Dialogs.Answer(() => saved = show.Save(), SaveAs(file));
 
 			Assert.Equal(file, saved.Filename);
 			Assert.Same(saved, library.PPTs[saved.Id]);
@@ -211,12 +193,12 @@ namespace Valbetro.PPTshare.Desktop.Tests
 			PPTshareLibrary library = TestLibrary.New();
 			Slideshow show = Context.Current.Slideshow;
 			PPT saved = new PPT(library);
-			Answer(() => saved = show.Save(), Close);
+			Dialogs.Answer(() => saved = show.Save(), Close);
 			Assert.Null(saved);
 
 			show.Slides.Add(new SlideshowSlide(null) { SourceSlide = new VideoSlide { Title = "A" } });
 			saved = new PPT(library);
-			Answer(() => saved = show.Save(), SaveAs(Path.Combine(library.TemplatesPath, "x.ppt")), Close, SaveAs(null));
+			Dialogs.Answer(() => saved = show.Save(), SaveAs(Path.Combine(library.TemplatesPath, "x.ppt")), Close, SaveAs(null));
 			Assert.Null(saved);
 			Assert.Empty(Directory.GetFiles(library.TemplatesPath));
 		}

@@ -155,5 +155,25 @@ namespace Valbetro.PPTshare.Desktop.Tests
 				Assert.False(files.Enabled);
 			}
 		}
+
+		[Fact]
+		public void ExitAsksToSaveTheChangedLibraryAndCancelStays()
+		{
+			PPTshareLibrary library = TestLibrary.New();
+			AddPpt(library, "Budget", 1, "Revenue", "", "");
+			Action<Form> cancel = form => form.Controls.OfType<Button>().First(b => b.Text == "Cancel").PerformClick();
+			Action<Form> yes = form => form.Controls.OfType<Button>().First(b => b.Text == "Yes").PerformClick();
+			using (PPTshareDesktop window = new PPTshareDesktop())
+			{
+				bool exits = true;
+				Dialogs.Answer(() => exits = (bool)Call(window, "ExitPPTDesktop"), cancel);
+				Assert.False(exits);
+				Assert.True(library.NeedToSave);
+
+				Dialogs.Answer(() => exits = (bool)Call(window, "ExitPPTDesktop"), yes);
+				Assert.True(exits);
+				Assert.Single(PPTshareLibrary.Open(library.DBFilename).PPTs);
+			}
+		}
 	}
 }

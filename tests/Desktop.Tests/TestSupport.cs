@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
 using System.Xml;
 using Valbetro.PPTshare.Desktop.Data;
 using Valbetro.PPTshare.Desktop.Properties;
@@ -41,6 +43,28 @@ namespace Valbetro.PPTshare.Desktop.Tests
 			config.Load(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile);
 			foreach (XmlElement setting in config.SelectNodes("//applicationSettings/*/setting"))
 				Settings.Default[setting.GetAttribute("name")] = setting.InnerText.Trim();
+		}
+	}
+
+	/// <summary>Answers the modal windows (dialogs, message boxes) that a call opens.</summary>
+	public static class Dialogs
+	{
+		// Answers the modal windows that open while the action runs, one step per window, in order.
+		public static void Answer(Action action, params Action<Form>[] steps)
+		{
+			int next = 0;
+			Form current = null;
+			Timer timer = new Timer { Interval = 150 };
+			timer.Tick += delegate
+			{
+				if (current != null && current.Visible) return;
+				current = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Modal);
+				if (current != null && next < steps.Length) steps[next++](current);
+			};
+			timer.Start();
+			try { action(); }
+			finally { timer.Dispose(); }
+			Assert.Equal(steps.Length, next);
 		}
 	}
 
