@@ -10,6 +10,7 @@
 //   table: a|b;c|d       a table: rows split by ';', cells by '|'
 //   media: <file>        a linked media file (relative to the presentation's folder, or a full path)
 //   notes: <text>        the speaker notes (the body placeholder of the slide's notes page)
+//   design: <file>       the slide's design, when it comes from another presentation file (its file name)
 // In a text, "\n" is a new paragraph, "\v" a line break, and '\' before any other character ('\', '|', ';') keeps it.
 // A file with any other line cannot be opened (COMException).
 using System;
@@ -155,6 +156,8 @@ namespace Microsoft.Office.Interop.PowerPoint
 				string notes = s.NotesPage.Shapes[1].TextFrame.TextRange.Text;
 				if (notes.Length > 0)
 					text.Append("notes: " + Escape(notes) + "\n");
+				if (s.Design.File != null && s.Design.File != Path.GetFileName(file))
+					text.Append("design: " + Escape(s.Design.File) + "\n");
 			}
 			File.WriteAllText(file, text.ToString());
 			path = file;
@@ -197,6 +200,7 @@ namespace Microsoft.Office.Interop.PowerPoint
 		internal static Presentation Read(string file)
 		{
 			Presentation p = new Presentation { path = file };
+			Design own = new Design { File = Path.GetFileName(file) };
 			Slide slide = null;
 			foreach (string raw in File.ReadAllLines(file))
 			{
@@ -205,7 +209,7 @@ namespace Microsoft.Office.Interop.PowerPoint
 					continue;
 				if (line == "[slide]")
 				{
-					slide = new Slide();
+					slide = new Slide { Design = own };
 					p.slides.Insert(p.list.Count + 1, slide);
 					continue;
 				}
@@ -234,6 +238,9 @@ namespace Microsoft.Office.Interop.PowerPoint
 						break;
 					case "notes":
 						slide.NotesPage.Shapes[1].TextFrame.TextRange.Text = Unescape(value);
+						break;
+					case "design":
+						slide.Design = new Design { File = Unescape(value) };
 						break;
 					default:
 						throw new COMException("PowerPoint could not open " + file + ": unknown line '" + line + "'");

@@ -323,8 +323,10 @@ namespace Microsoft.Office.Interop.PowerPoint
 	{
 	}
 
+	// The name of the presentation file the design belongs to; null for a new presentation's own.
 	public class Design
 	{
+		internal string File;
 	}
 
 	public class ColorScheme

@@ -108,12 +108,23 @@ namespace Valbetro.PPTshare.Desktop.Tests
 			PPTshareLibrary library = TestLibrary.New();
 			string source = TestLibrary.NewFolder();
 			NewFile(source, "clip.wmv", "video bytes");
-			Import(library, NewFile(source, "Talk.ppt", Deck));
+			Import(library, NewFile(source, "Talk.ppt", Deck), NewFile(source, "Blue.pot", "[slide]\ntitle: Blue\n"));
 			Slideshow show = Context.Current.Slideshow;
 			foreach (Slide s in library.PPTs.Values.Single().Slides.Values.OrderByDescending(s => s.Number))
 				show.Slides.Add(new SlideshowSlide(null) { SourceSlide = s });
+			show.TemplateSlide = library.POTs.Values.Single().Slides.Values.Single();
 			string video = NewFile(source, "Movie.wmv", "movie");
-			show.Slides.Add(new SlideshowSlide(null) { SourceSlide = new VideoSlide { VideoFilename = video, Title = "Movie" } });
+			// A video dragged from the file list (a new VideoSlide, as lvFiles_ItemDrag makes it) and dropped on the spacer after the last slide.
+			using (PPTshareDesktop window = new PPTshareDesktop())
+			{
+				Call(window, "DrawSlideshow");
+				Syncfusion.Windows.Forms.Grid.GridControl grid = MainWindowTests.Get<Syncfusion.Windows.Forms.Grid.GridControl>(window, "gridLinearList");
+				Control footer = MainWindowTests.Get<Control>(window, "FooterPanel");
+				VideoSlide v = new VideoSlide { VideoFilename = video, Title = "Movie Video", ThumbImage = MainWindowTests.Get<ImageList>(window, "ilSlideTypes").Images["MEDIA"] };
+				int x = Enumerable.Range(0, show.Slides.Count * 2 + 1).Sum(c => grid.Model.Cols.Size[c]) + 1;
+				DataObject data = new DataObject(new SlideWrapper { Payload = new Slide[] { v } });
+				Call(window, "gridLinearList_DragDrop", null, new DragEventArgs(data, 0, window.Left + footer.Left + grid.Left + x, window.Top + footer.Top + grid.Top + 26, DragDropEffects.All, DragDropEffects.Copy));
+			}
 
 			string file = Path.Combine(library.LibraryPath, "New.ppt");
 			PPT saved = null;
@@ -121,10 +132,11 @@ namespace Valbetro.PPTshare.Desktop.Tests
 
 			Assert.Equal(file, saved.Filename);
 			Assert.Same(saved, library.PPTs[saved.Id]);
-			Assert.Equal(new[] { "Figures", "Welcome", "Movie" }, saved.Slides.Values.OrderBy(s => s.Number).Select(s => s.Title));
+			Assert.Equal(new[] { "Figures", "Welcome", "Movie Video" }, saved.Slides.Values.OrderBy(s => s.Number).Select(s => s.Title));
 			string text = File.ReadAllText(file);
 			Assert.True(text.IndexOf("title: Figures") < text.IndexOf("title: Welcome"));
 			Assert.Contains("media: " + Path.Combine(library.LibraryPath, "Movie.wmv"), text);
+			Assert.Contains("design: Blue.pot", text);
 			Assert.False(show.NeedToSave);
 		}
 

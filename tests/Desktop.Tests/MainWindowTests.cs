@@ -21,7 +21,7 @@ namespace Valbetro.PPTshare.Desktop.Tests
 			return method.Invoke(window, args);
 		}
 
-		private static T Get<T>(object window, string name)
+		internal static T Get<T>(object window, string name)
 		{
 			return (T)window.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window);
 		}
@@ -153,6 +153,13 @@ namespace Valbetro.PPTshare.Desktop.Tests
 				tree.SelectedNode = tree.Nodes[0].Nodes[2];
 				Assert.Equal("No Files Found", files.Items.Cast<ListViewItem>().Single().Text);
 				Assert.False(files.Enabled);
+
+				// An import lists the PPTs again, and the list can be used.
+				string talk = Path.Combine(TestLibrary.NewFolder(), "Talk.ppt");
+				File.WriteAllText(talk, "[slide]\ntitle: Talk\n");
+				Dialogs.Answer(() => Call(window, "ProcessImportFile", talk), form => { Call(form, "ImportProgress_Activated", form, EventArgs.Empty); form.Close(); });
+				Assert.Equal(new[] { "Budget", "Roadmap", "Talk" }, files.Items.Cast<ListViewItem>().Select(i => i.Text).OrderBy(t => t));
+				Assert.True(files.Enabled);
 			}
 		}
 

@@ -1944,6 +1944,7 @@ namespace Valbetro.PPTshare.Desktop
         private void DrawLibraryPPTs(string PptIdToSelect, bool ShowSlides)
         {
             lvFiles.Items.Clear();
+            lvFiles.Enabled = true;
 
             PPT ppt;
             ListViewItem li;

@@ -1,12 +1,12 @@
 namespace Valbetro.PPTshare.Desktop.Data
 {
 	/// <summary>
-	/// What dropping a dragged slide on the slideshow does: Move it within the slideshow, or Add it
-	/// from the library.
+	/// What dropping a dragged slide on the slideshow does: Add it from the library (a new slide's
+	/// action), or Move it within the slideshow.
 	/// </summary>
 	public enum DragDropAction
 	{
-		Move,
-		Add
+		Add,
+		Move
 	}
 }
