@@ -6,16 +6,12 @@ using Mono.Data.Sqlite;
 
 namespace System.Data.OleDb
 {
-	public sealed class OleDbCommand : IDisposable
+	public sealed class OleDbCommand
 	{
 		private string _commandText;
 		private OleDbConnection _connection;
 		private OleDbTransaction _transaction;
 		private OleDbParameterCollection _parameters = new OleDbParameterCollection();
-
-		public OleDbCommand()
-		{
-		}
 
 		public OleDbCommand(string cmdText)
 		{
@@ -26,19 +22,6 @@ namespace System.Data.OleDb
 		{
 			_commandText = cmdText;
 			_connection = connection;
-		}
-
-		public OleDbCommand(string cmdText, OleDbConnection connection, OleDbTransaction transaction)
-		{
-			_commandText = cmdText;
-			_connection = connection;
-			_transaction = transaction;
-		}
-
-		public string CommandText
-		{
-			get { return _commandText; }
-			set { _commandText = value; }
 		}
 
 		public OleDbConnection Connection
@@ -107,12 +90,12 @@ namespace System.Data.OleDb
 
 		private SqliteCommand CreateSqliteCommand(string method)
 		{
-			if (_connection == null) throw new InvalidOperationException(method + ": Connection property has not been initialized.");
-			if (_connection.State != ConnectionState.Open) throw new InvalidOperationException(method + " requires an open and available Connection. The connection's current state is closed.");
+			if (_connection == null) throw new InvalidOperationException(method + ": the command has no connection.");
+			if (_connection.Sqlite == null) throw new InvalidOperationException(method + ": the command's connection is not open.");
 			if (_connection.PendingTransaction != null && _transaction != _connection.PendingTransaction)
-				throw new InvalidOperationException(method + " requires the command to have a transaction when the connection assigned to the command is in a pending local transaction.  The Transaction property of the command has not been initialized.");
+				throw new InvalidOperationException(method + ": the connection has a transaction open, and the command does not name it.");
 			if (_transaction != null && _transaction.Connection != _connection)
-				throw new InvalidOperationException("The transaction is either not associated with the current connection or has been completed.");
+				throw new InvalidOperationException(method + ": the command's transaction is finished or belongs to another connection.");
 
 			SqliteCommand command = new SqliteCommand(_commandText, _connection.Sqlite);
 			if (_transaction != null) command.Transaction = _transaction.Sqlite;
@@ -124,10 +107,6 @@ namespace System.Data.OleDb
 				command.Parameters.Add(bound);
 			}
 			return command;
-		}
-
-		public void Dispose()
-		{
 		}
 	}
 }

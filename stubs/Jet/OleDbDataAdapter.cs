@@ -5,7 +5,7 @@ using System.Data;
 
 namespace System.Data.OleDb
 {
-	public sealed class OleDbDataAdapter : IDisposable
+	public sealed class OleDbDataAdapter
 	{
 		private OleDbCommand _selectCommand;
 
@@ -17,12 +17,6 @@ namespace System.Data.OleDb
 		public OleDbDataAdapter(string selectCommandText, OleDbConnection selectConnection)
 		{
 			_selectCommand = new OleDbCommand(selectCommandText, selectConnection);
-		}
-
-		public OleDbCommand SelectCommand
-		{
-			get { return _selectCommand; }
-			set { _selectCommand = value; }
 		}
 
 		public int Fill(DataSet dataSet)
@@ -50,10 +44,6 @@ namespace System.Data.OleDb
 			}
 			reader.Close();
 			return count;
-		}
-
-		public void Dispose()
-		{
 		}
 	}
 }

@@ -6,7 +6,7 @@ using Mono.Data.Sqlite;
 
 namespace System.Data.OleDb
 {
-	public sealed class OleDbDataReader : IDisposable
+	public sealed class OleDbDataReader
 	{
 		private string[] _names;
 		private Type[] _types;
@@ -36,14 +36,9 @@ namespace System.Data.OleDb
 			get { return _rows.Count > 0; }
 		}
 
-		public int FieldCount
+		internal int FieldCount
 		{
 			get { return _names.Length; }
-		}
-
-		public bool IsClosed
-		{
-			get { return _closed; }
 		}
 
 		public object this[int ordinal]
@@ -58,22 +53,22 @@ namespace System.Data.OleDb
 
 		public bool Read()
 		{
-			if (_closed) throw new InvalidOperationException("Invalid attempt to call Read when reader is closed.");
+			if (_closed) throw new InvalidOperationException("Read: the reader is closed.");
 			if (_position < _rows.Count) _position++;
 			return _position < _rows.Count;
 		}
 
-		public string GetName(int ordinal)
+		internal string GetName(int ordinal)
 		{
 			return _names[ordinal];
 		}
 
-		public Type GetFieldType(int ordinal)
+		internal Type GetFieldType(int ordinal)
 		{
 			return _types[ordinal];
 		}
 
-		public int GetOrdinal(string name)
+		private int GetOrdinal(string name)
 		{
 			for (int i = 0; i < _names.Length; i++)
 			{
@@ -82,46 +77,16 @@ namespace System.Data.OleDb
 			throw new IndexOutOfRangeException(name);
 		}
 
-		public object GetValue(int ordinal)
+		private object GetValue(int ordinal)
 		{
 			if (_closed || _position < 0 || _position >= _rows.Count)
-				throw new InvalidOperationException("No data exists for the row/column.");
+				throw new InvalidOperationException("The reader is not on a row.");
 			return _rows[_position][ordinal];
-		}
-
-		public bool IsDBNull(int ordinal)
-		{
-			return GetValue(ordinal) is DBNull;
-		}
-
-		public string GetString(int ordinal)
-		{
-			return (string)GetValue(ordinal);
-		}
-
-		public int GetInt32(int ordinal)
-		{
-			return Convert.ToInt32(GetValue(ordinal));
-		}
-
-		public bool GetBoolean(int ordinal)
-		{
-			return Convert.ToBoolean(GetValue(ordinal));
-		}
-
-		public DateTime GetDateTime(int ordinal)
-		{
-			return Convert.ToDateTime(GetValue(ordinal));
 		}
 
 		public void Close()
 		{
 			_closed = true;
-		}
-
-		public void Dispose()
-		{
-			Close();
 		}
 	}
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Jet OLE DB provider (System.Data.OleDb's OleDbParameter, OleDbParameterCollection and
-// OleDbType): parameters are bound to the '?' marks of the SQL by their position; their names are not used.
+// OleDbType): parameters are bound to the '?' marks of the SQL by their position; their names and types are not used.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -8,65 +8,16 @@ namespace System.Data.OleDb
 {
 	public enum OleDbType
 	{
-		Empty = 0,
-		SmallInt = 2,
-		Integer = 3,
-		Single = 4,
-		Double = 5,
-		Currency = 6,
-		Date = 7,
-		Boolean = 11,
-		Variant = 12,
-		Decimal = 14,
-		TinyInt = 16,
-		UnsignedTinyInt = 17,
-		BigInt = 20,
-		Guid = 72,
-		Binary = 128,
-		Char = 129,
-		WChar = 130,
-		DBDate = 133,
-		DBTimeStamp = 135,
-		VarChar = 200,
-		LongVarChar = 201,
-		VarWChar = 202,
-		LongVarWChar = 203,
-		VarBinary = 204,
-		LongVarBinary = 205
+		VarChar
 	}
 
 	public sealed class OleDbParameter
 	{
-		private string _name;
-		private OleDbType _type = OleDbType.VarWChar;
 		private object _value;
 
-		public OleDbParameter()
+		internal OleDbParameter(object value)
 		{
-		}
-
-		public OleDbParameter(string name, object value)
-		{
-			_name = name;
 			_value = value;
-		}
-
-		public OleDbParameter(string name, OleDbType dataType)
-		{
-			_name = name;
-			_type = dataType;
-		}
-
-		public string ParameterName
-		{
-			get { return _name; }
-			set { _name = value; }
-		}
-
-		public OleDbType OleDbType
-		{
-			get { return _type; }
-			set { _type = value; }
 		}
 
 		public object Value
@@ -92,35 +43,16 @@ namespace System.Data.OleDb
 	{
 		private List<OleDbParameter> _items = new List<OleDbParameter>();
 
-		public int Count
-		{
-			get { return _items.Count; }
-		}
-
-		public OleDbParameter this[int index]
-		{
-			get { return _items[index]; }
-		}
-
-		public OleDbParameter Add(OleDbParameter value)
-		{
-			_items.Add(value);
-			return value;
-		}
-
 		public OleDbParameter Add(string parameterName, OleDbType oleDbType)
 		{
-			return Add(new OleDbParameter(parameterName, oleDbType));
+			return AddWithValue(parameterName, null);
 		}
 
 		public OleDbParameter AddWithValue(string parameterName, object value)
 		{
-			return Add(new OleDbParameter(parameterName, value));
-		}
-
-		public void Clear()
-		{
-			_items.Clear();
+			OleDbParameter parameter = new OleDbParameter(value);
+			_items.Add(parameter);
+			return parameter;
 		}
 
 		public IEnumerator GetEnumerator()

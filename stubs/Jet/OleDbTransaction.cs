@@ -30,7 +30,7 @@ namespace System.Data.OleDb
 
 		public void Commit()
 		{
-			if (_sqlite == null) throw new InvalidOperationException("This OleDbTransaction has completed; it is no longer usable.");
+			if (_sqlite == null) throw new InvalidOperationException("Commit: the transaction is finished.");
 			try
 			{
 				_sqlite.Commit();
@@ -44,7 +44,7 @@ namespace System.Data.OleDb
 
 		public void Rollback()
 		{
-			if (_sqlite == null) throw new InvalidOperationException("This OleDbTransaction has completed; it is no longer usable.");
+			if (_sqlite == null) throw new InvalidOperationException("Rollback: the transaction is finished.");
 			_sqlite.Rollback();
 			Complete();
 		}

@@ -13,7 +13,7 @@ namespace WMPLib
 	{
 		private readonly Func<string, bool> available;
 
-		public WMPAvailableCommands(Func<string, bool> available)
+		internal WMPAvailableCommands(Func<string, bool> available)
 		{
 			this.available = available;
 		}

@@ -1,5 +1,5 @@
 // Stands in for the enums of PowerPoint's interop (Microsoft.Office.Interop.PowerPoint) and of Office's shared library
-// (Microsoft.Office.Core) that the desktop names. Only the values it uses (GAPS.md section 3); ppPlaceholderTitle is the
+// (Microsoft.Office.Core) that the desktop names. Only the values it uses; ppPlaceholderTitle is the
 // stand-in's own, for the title placeholder.
 namespace Microsoft.Office.Core
 {

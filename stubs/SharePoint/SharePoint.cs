@@ -13,7 +13,7 @@ namespace Microsoft.SharePoint
     {
         private readonly string _folder;
 
-        public SPWeb(string url, string folder)
+        internal SPWeb(string url, string folder)
         {
             this.Url = url.TrimEnd('/');
             this._folder = folder;
@@ -44,7 +44,7 @@ namespace Microsoft.SharePoint
         }
 
         /// <summary>Web-relative folder of the list.</summary>
-        public string RootFolder { get; private set; }
+        internal string RootFolder { get; private set; }
 
         /// <summary>The id-th file of the folder in name order, or null when there is none.</summary>
         public SPListItem GetItemById(int id)

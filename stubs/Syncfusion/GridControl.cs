@@ -1,7 +1,7 @@
 // Stands in for the Syncfusion Essential Grid control (Syncfusion.Windows.Forms.Grid.GridControlBase, GridControl):
 // a scrollable control that keeps one style per cell and draws text, "PictureBox" and "PushButton" cells (and cells of
 // registered cell models through their renderers), honours hidden rows/columns and their sizes, finds the cell under
-// a point and raises cell click, double click and button click. Row 0 and column 0 are the header row and column.
+// a point and raises cell double click and button click. Row 0 and column 0 are the header row and column.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -31,7 +31,6 @@ namespace Syncfusion.Windows.Forms.Grid
 			AutoScroll = true;
 		}
 
-		public event GridCellClickEventHandler CellClick;
 		public event GridCellClickEventHandler CellDoubleClick;
 		public event GridCellButtonClickedEventHandler CellButtonClicked;
 
@@ -300,10 +299,6 @@ namespace Syncfusion.Windows.Forms.Grid
 			if (!same)
 			{
 				return;
-			}
-			if (CellClick != null)
-			{
-				CellClick(this, new GridCellClickEventArgs(r, c));
 			}
 			GridStyleInfo style;
 			if (CellButtonClicked != null && styles.TryGetValue(Key(r, c), out style) && style.CellType == "PushButton")

@@ -1,6 +1,6 @@
 // Stands in for the Syncfusion Essential Grid (Syncfusion.Windows.Forms.Grid): the cell styles, the grid model with its
 // row and column sizes, the cell models and renderers the desktop derives from, the event arguments and the enums
-// the desktop names. Written from the desktop's calls (GAPS.md section 2).
+// the desktop names. Written from the desktop's calls.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -303,7 +303,7 @@ namespace Syncfusion.Windows.Forms.Grid
 	/// <summary>Look settings of the grid; the background and grid line colours are drawn.</summary>
 	public class GridProperties
 	{
-		public GridProperties()
+		internal GridProperties()
 		{
 			BackgroundColor = SystemColors.Window;
 			GridLineColorString = "LightGray";

@@ -1,9 +1,8 @@
 // Stands in for the Syncfusion WinForms tools (Syncfusion.Windows.Forms.Tools): XPTaskBar, a panel stacking its
 // XPTaskBarBox children top-down (in Controls order); XPTaskBarBox, a box with a header text that collapses and
-// expands on a header click, lists its items (ItemClick) and holds controls below them; GradientPanel, a panel with
-// a vertical gradient from BackColor to ControlLight. Written from the desktop's calls (GAPS.md section 2).
+// expands on a header click and holds controls below it; GradientPanel, a panel with a vertical gradient from
+// BackColor to ControlLight. Written from the desktop's calls.
 using System;
-using System.Collections.ObjectModel;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
@@ -12,49 +11,12 @@ namespace Syncfusion.Windows.Forms.Tools
 {
 	public class XPTaskBarItem
 	{
-		public string Text { get; set; }
 		public object Tag { get; set; }
 	}
 
 	public class XPTaskBarItemClickArgs : EventArgs
 	{
-		public XPTaskBarItemClickArgs(XPTaskBarItem item)
-		{
-			XPTaskBarItem = item;
-		}
-
 		public XPTaskBarItem XPTaskBarItem { get; private set; }
-	}
-
-	public delegate void XPTaskBarItemClickEventHandler(object sender, XPTaskBarItemClickArgs e);
-
-	/// <summary>Items of a task bar box; a change lays the box out again.</summary>
-	public class XPTaskBarItemCollection : Collection<XPTaskBarItem>
-	{
-		private readonly XPTaskBarBox owner;
-
-		internal XPTaskBarItemCollection(XPTaskBarBox owner)
-		{
-			this.owner = owner;
-		}
-
-		protected override void InsertItem(int index, XPTaskBarItem item)
-		{
-			base.InsertItem(index, item);
-			owner.ItemsChanged();
-		}
-
-		protected override void RemoveItem(int index)
-		{
-			base.RemoveItem(index);
-			owner.ItemsChanged();
-		}
-
-		protected override void ClearItems()
-		{
-			base.ClearItems();
-			owner.ItemsChanged();
-		}
 	}
 
 	/// <summary>Panel that stacks its task bar boxes top-down at their own heights, scrolling when they do not fit.</summary>
@@ -83,32 +45,19 @@ namespace Syncfusion.Windows.Forms.Tools
 		}
 	}
 
-	/// <summary>Collapsible box: header text, then its items, then its controls.</summary>
+	/// <summary>Collapsible box: header text, then its controls.</summary>
 	public class XPTaskBarBox : Panel
 	{
 		private const int HeaderHeight = 25;
-		private const int ItemHeight = 20;
-		private readonly XPTaskBarItemCollection items;
 		private bool collapsed;
 		private int expandedHeight;
 
 		public XPTaskBarBox()
 		{
-			items = new XPTaskBarItemCollection(this);
 			SetStyle(ControlStyles.OptimizedDoubleBuffer | ControlStyles.ResizeRedraw, true);
 			BackColor = Color.FromArgb(214, 223, 247);
 			Height = 100;
-			ItemsChanged();
-		}
-
-		public event XPTaskBarItemClickEventHandler ItemClick;
-
-		public XPTaskBarItemCollection Items { get { return items; } }
-
-		internal void ItemsChanged()
-		{
-			Padding = new Padding(4, HeaderHeight + items.Count * ItemHeight + 2, 4, 4);
-			Invalidate();
+			Padding = new Padding(4, HeaderHeight + 2, 4, 4);
 		}
 
 		protected override void OnTextChanged(EventArgs e)
@@ -131,10 +80,6 @@ namespace Syncfusion.Windows.Forms.Tools
 			{
 				g.DrawString(Text, bold, Brushes.Navy, new Rectangle(6, 0, Width - 30, HeaderHeight), format);
 				g.DrawString(collapsed ? "+" : "-", bold, Brushes.Navy, new Rectangle(Width - 20, 0, 16, HeaderHeight), format);
-			}
-			for (int i = 0; i < items.Count && !collapsed; i++)
-			{
-				g.DrawString(items[i].Text, Font, Brushes.Blue, 10, HeaderHeight + i * ItemHeight + 3);
 			}
 			g.DrawRectangle(SystemPens.ControlDark, 0, 0, Width - 1, Height - 1);
 		}
@@ -159,12 +104,6 @@ namespace Syncfusion.Windows.Forms.Tools
 				{
 					Parent.PerformLayout();
 				}
-				return;
-			}
-			int index = (e.Y - HeaderHeight) / ItemHeight;
-			if (index < items.Count && ItemClick != null)
-			{
-				ItemClick(this, new XPTaskBarItemClickArgs(items[index]));
 			}
 		}
 	}

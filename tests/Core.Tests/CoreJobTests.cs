@@ -14,7 +14,7 @@ using CoreWeb = Valbetro.PPTshare.Core.Web;
 
 namespace Valbetro.PPTshare.Core.Tests
 {
-    /// <summary>One test per Core job (PLAN.md 21-30), through Core's classes as a page calls them.</summary>
+    /// <summary>One test per Core job (basket, shares, loader links, downloads, Go Live, e-mail, event log, application info, live files), through Core's classes as a page calls them.</summary>
     [Collection("Core")]
     public class CoreJobTests
     {
