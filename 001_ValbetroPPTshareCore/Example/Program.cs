@@ -83,7 +83,7 @@ namespace Valbetro.PPTshare.Example
                     }
                     catch (System.Net.WebException e)
                     {
-                        // LoadShareFile fetches from the Windows-auth host (SetWinAuthUrlImpl adds "2" before the first dot).
+                        // LoadShareFile fetches from the Windows-auth host (SetWinAuthUrlImpl adds "2" before the first dot of the host name).
                         error = e.Message;
                         Console.WriteLine("  fetch failed: " + e.Message);
                     }

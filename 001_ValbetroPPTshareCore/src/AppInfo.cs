@@ -37,26 +37,33 @@ namespace Valbetro.PPTshare.Core
             sqlComm.Parameters.AddWithValue("@ProductName", ProductName);
 
             sqlComm.Connection.Open();
-            System.Data.SqlClient.SqlDataReader dr = sqlComm.ExecuteReader();
-            if (dr.HasRows)
+            System.Data.SqlClient.SqlDataReader dr = null;
+            try
             {
-                dr.Read();
+                dr = sqlComm.ExecuteReader();
+                if (dr.HasRows)
+                {
+                    dr.Read();
 
-                AppInfo ai = new AppInfo();
-                ai.Name = ProductName;
-                ai.Version = new Version(dr.GetString(0));
-                ai.DownloadUrl = dr.GetString(1);
+                    AppInfo ai = new AppInfo();
+                    ai.Name = ProductName;
+                    ai.Version = new Version(dr.GetString(0));
+                    ai.DownloadUrl = dr.GetString(1);
 
-                dr.Close();
-                sqlComm.Connection.Close();
-
-                return ai;
+                    return ai;
+                }
+                else
+                {
+                    return null;
+                }
             }
-            else
+            finally
             {
-                dr.Close();
+                if (dr != null)
+                {
+                    dr.Close();
+                }
                 sqlComm.Connection.Close();
-                return null;
             }
         }
     }

@@ -69,7 +69,7 @@ namespace Valbetro.PPTshare.Core
 
                 _context.Response.ContentType = "application/octet-stream";
                 _context.Response.AddHeader("Content-Disposition", 
-                    "attachment; filename=" + sFile);
+                    "attachment; filename=\"" + sFile + "\"");
 
                 // Read the bytes.
                 while (dataToRead > 0) {
@@ -96,7 +96,8 @@ namespace Valbetro.PPTshare.Core
             }
             catch (Exception ex)
             {
-                _context.Response.Write("Error : " + ex.Message);
+                _eventLog.LogError(ex);
+                throw;
             }
             finally
             {
@@ -133,12 +134,13 @@ namespace Valbetro.PPTshare.Core
             string s = qs[SHARE_FILE_TOKEN];
             if (s != null)
             {
-                System.Drawing.Image img = System.Drawing.Image.FromFile(s);
-                System.Drawing.Bitmap bm = new System.Drawing.Bitmap(img);
-
-                _context.Response.ContentType = "image/png";
-                bm.Save(ms, ImageFormat.Png);
-                ms.WriteTo(_context.Response.OutputStream);
+                using (System.Drawing.Image img = System.Drawing.Image.FromFile(s))
+                using (System.Drawing.Bitmap bm = new System.Drawing.Bitmap(img))
+                {
+                    _context.Response.ContentType = "image/png";
+                    bm.Save(ms, ImageFormat.Png);
+                    ms.WriteTo(_context.Response.OutputStream);
+                }
             }
         }
     }

@@ -82,7 +82,7 @@ namespace Valbetro.PPTshare.Core
             xml.GetElementById("ShareLink").InnerText = ShareUrl;
             xml.GetElementById("ShareLink").Attributes["href"].Value = ShareUrl;
 
-            return xml.LastChild.InnerXml.Replace("User Message", UserMessage);
+            return xml.LastChild.InnerXml.Replace("User Message", HttpUtility.HtmlEncode(UserMessage));
         }
 
         private string GetEmailTemplate(string TemplateName)

@@ -56,8 +56,9 @@ namespace Valbetro.PPTshare.Core
         protected void GoLiveImpl()
         {
             MembershipUser user = Membership.GetUser(this._context.User.Identity.Name);
-            // Membership.GetUser returns null for an unknown name, which makes user.Email throw.
-            string body = string.Format(GO_LIVE_EMAIL_BODY, user.Email, this._itemUrl);
+            // Membership.GetUser returns null for an unknown name, so the request then gives the
+            // sign-in name instead of an e-mail address.
+            string body = string.Format(GO_LIVE_EMAIL_BODY, (user != null) ? user.Email : this._context.User.Identity.Name, this._itemUrl);
             // Sends the request from and to the same configured SMTP account.
             MailMessage mail = new MailMessage(this._appSettings["SmtpAccount"], this._appSettings["SmtpAccount"], "Go Live Request", body);
             new EmailBase().Send(mail);

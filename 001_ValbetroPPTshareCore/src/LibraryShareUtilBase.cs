@@ -181,7 +181,8 @@ namespace Valbetro.PPTshare.Core
 
         private string SetWinAuthUrlImpl(string Url)
         {
-            int index = Url.ToLower().IndexOf(".");
+            string host = new Uri(Url).Host;
+            int index = Url.IndexOf(host, Url.IndexOf("//") + 2, StringComparison.OrdinalIgnoreCase) + host.Split('.')[0].Length;
             return (Url.Substring(0, index) + "2" + Url.Substring(index, Url.Length - index));
         }
 
@@ -305,13 +306,13 @@ namespace Valbetro.PPTshare.Core
                     if (flag)
                     {
                         // Download mode keeps any existing headers and sets no content type.
-                        this._context.Response.AppendHeader("Content-Disposition", "attachment;filename=" + fileName);
+                        this._context.Response.AppendHeader("Content-Disposition", "attachment;filename=\"" + fileName + "\"");
                     }
                     else
                     {
                         this._context.Response.Clear();
                         this._context.Response.ClearHeaders();
-                        this._context.Response.AddHeader("Content-Disposition", "inline;filename=" + fileName);
+                        this._context.Response.AddHeader("Content-Disposition", "inline;filename=\"" + fileName + "\"");
                         // Extensions not listed leave the content type at its default after
                         // ClearHeaders.
                         switch (Path.GetExtension(str2).ToLower())
@@ -360,12 +361,15 @@ namespace Valbetro.PPTshare.Core
                                 break;
                         }
                     }
-                    WebClient client = new WebClient {
+                    byte[] buffer;
+                    using (WebClient client = new WebClient {
                         Credentials = CredentialCache.DefaultCredentials
-                    };
-                    // Reads the whole file into memory before writing, so large files use memory
-                    // equal to their size.
-                    byte[] buffer = client.DownloadData(str2);
+                    })
+                    {
+                        // Reads the whole file into memory before writing, so large files use memory
+                        // equal to their size.
+                        buffer = client.DownloadData(str2);
+                    }
                     this._context.Response.BinaryWrite(buffer);
                     this._context.Response.Flush();
                     // Response.End stops the request by throwing ThreadAbortException, so nothing

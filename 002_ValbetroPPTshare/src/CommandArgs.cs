@@ -33,8 +33,8 @@ namespace Valbetro.PPTshare
 			foreach(string Txt in Args)
 			{
 				// Look for new parameters (-,/ or --) and a
-				// possible enclosed value (=,:)
-				Parts = Spliter.Split(Txt,3);
+				// possible enclosed value (=,:); any other text is a value
+				Parts = (Txt.StartsWith("-") || Txt.StartsWith("/")) ? Spliter.Split(Txt,3) : new string[] { Txt };
 
 				switch(Parts.Length)
 				{

@@ -202,47 +202,58 @@ namespace Valbetro.PPTshare
 		{
 		}
 
+		// Runs on the search thread; the controls are changed on the form's thread (Invoke).
 		private void SearchAndFillResults()
 		{
-			lblStatus.Text = "Search in progress...";
+			this.Invoke(new MethodInvoker(delegate { lblStatus.Text = "Search in progress..."; }));
 
 			SearchAndFillResults(_searchPath);
 
-			progressBar1.Value = progressBar1.Maximum;
+			this.Invoke(new MethodInvoker(delegate
+			{
+				progressBar1.Value = progressBar1.Maximum;
 
-			CheckAllItems(true);
+				CheckAllItems(true);
 
-			lblStatus.Text = "Search complete";
+				lblStatus.Text = "Search complete";
 
-			btnImport.Enabled = true;
-			btnSelectAll.Enabled = true;
-			btnClearAll.Enabled = true;
+				btnImport.Enabled = true;
+				btnSelectAll.Enabled = true;
+				btnClearAll.Enabled = true;
+			}));
 		}
 
 		private void SearchAndFillResults(string SearchDir)
 		{
 			try
 			{
-				lblCurrentSearchFolder.Text = StringUtility.ShowPathSubString(SearchDir, 105);
+				this.Invoke(new MethodInvoker(delegate { lblCurrentSearchFolder.Text = StringUtility.ShowPathSubString(SearchDir, 105); }));
 
 				string[] files = Directory.GetFiles(SearchDir, "*.ppt", SearchOption.TopDirectoryOnly);
-				if(files.Length > 0)
-					lbPPTs.Items.AddRange(files);
+				this.Invoke(new MethodInvoker(delegate
+				{
+					if(files.Length > 0)
+						lbPPTs.Items.AddRange(files);
 
-				MakeProgress();
+					MakeProgress();
+				}));
 
 				string[] directories = Directory.GetDirectories(SearchDir, "*.*", SearchOption.TopDirectoryOnly);
 				foreach(string dir in directories)
 				{
 					DirectoryInfo info = new DirectoryInfo(dir);
-					if(info.Attributes != FileAttributes.System)
+					if((info.Attributes & FileAttributes.System) != FileAttributes.System)
 						SearchAndFillResults(dir);
 				}
 
-				lbPPTs.Sorted = true;
+				this.Invoke(new MethodInvoker(delegate { lbPPTs.Sorted = true; }));
 			}
 			catch(System.Threading.ThreadAbortException)
 			{
+			}
+			catch(UnauthorizedAccessException)
+			{
+				// A folder that may not be read is skipped.
 			}
 
 		}

@@ -6,7 +6,7 @@ using Mono.Data.Sqlite;
 
 namespace System.Data.OleDb
 {
-	public sealed class OleDbCommand
+	public sealed class OleDbCommand : IDisposable
 	{
 		private string _commandText;
 		private OleDbConnection _connection;
@@ -86,6 +86,11 @@ namespace System.Data.OleDb
 					throw new OleDbException(ex.Message, ex);
 				}
 			}
+		}
+
+		/// <summary>Nothing to release: each call above disposes its own SQLite command.</summary>
+		public void Dispose()
+		{
 		}
 
 		private SqliteCommand CreateSqliteCommand(string method)

@@ -68,6 +68,12 @@ namespace System.Data.OleDb
 			_sqlite = connection;
 		}
 
+		public void Close()
+		{
+			if (_sqlite != null) _sqlite.Dispose();
+			_sqlite = null;
+		}
+
 		public OleDbTransaction BeginTransaction()
 		{
 			if (_sqlite == null) throw new InvalidOperationException("BeginTransaction: the connection is not open.");

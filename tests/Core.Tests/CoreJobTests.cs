@@ -70,6 +70,8 @@ namespace Valbetro.PPTshare.Core.Tests
             SecureQueryString qs = new SecureQueryString(ConfigUtil.GetEncyptionKey(), link.Substring("LibraryFileLoader.aspx?Id=".Length));
             Assert.Equal("Download", qs["Mode"]);
             Assert.EndsWith("/Documents/Sales.ppt", qs["ShareFileUrl"]);
+            link = new LibraryShareUtil(this._f.Request("").Context).GetLoaderUrl("http://intranet/Documents/Sales.ppt", true);
+            Assert.Equal("http://intranet2/Documents/Sales.ppt", new SecureQueryString(ConfigUtil.GetEncyptionKey(), link.Substring("LibraryFileLoader.aspx?Id=".Length))["ShareFileUrl"]);
         }
 
         [Fact]
@@ -88,7 +90,7 @@ namespace Valbetro.PPTshare.Core.Tests
             string token = new CoreWeb.DesktopUtil(this._f.Request("").Context).GetEncryptedShareFile(file);
             Page p = this._f.Request("ShareFile=" + token);
             Assert.Equal(File.ReadAllBytes(file), p.Run(() => new CoreWeb.DesktopUtil(p.Context).LoadShareFile()));
-            Assert.Equal("attachment; filename=Report.pdf", p.Context.Response.Headers["Content-Disposition"]);
+            Assert.Equal("attachment; filename=\"Report.pdf\"", p.Context.Response.Headers["Content-Disposition"]);
 
             using (Bitmap bm = new Bitmap(8, 8))
             {
@@ -127,6 +129,7 @@ namespace Valbetro.PPTshare.Core.Tests
             string body = email.SetLibraryShareEmailBody("My note", CoreFixture.TemplateFile, "http://link");
             Assert.Contains("My note", body);
             Assert.Contains("href=\"http://link\">http://link</a>", body);
+            Assert.Contains("<p>1 &lt; 2</p>", email.SetLibraryShareEmailBody("1 < 2", CoreFixture.TemplateFile, "http://link"));
         }
 
         [Fact]

@@ -74,9 +74,9 @@ namespace Valbetro.PPTshare.Core.Tests
         }
 
         [Theory]
-        [InlineData(false, "Report.pdf", "application/pdf", "inline;filename=Report.pdf")]
-        [InlineData(false, "Show.pps", "application/vnd.ms-powerpoint", "inline;filename=Show.pps")]
-        [InlineData(true, "Show.pps", "text/html", "attachment;filename=Show.pps")]
+        [InlineData(false, "Report.pdf", "application/pdf", "inline;filename=\"Report.pdf\"")]
+        [InlineData(false, "Show.pps", "application/vnd.ms-powerpoint", "inline;filename=\"Show.pps\"")]
+        [InlineData(true, "Show.pps", "text/html", "attachment;filename=\"Show.pps\"")]
         public void LoadShareFileContentTypeAndDispositionByMode(bool download, string file, string contentType, string disposition)
         {
             string link = new LibraryShareUtil(this._f.Request("").Context).GetLoaderUrl(ConfigurationManager.AppSettings["SharePointSiteUrl"] + "/Documents/" + file, download);

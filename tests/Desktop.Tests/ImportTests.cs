@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Valbetro.PPTshare.Desktop.Data;
 using Valbetro.PPTshare.Desktop.Properties;
@@ -34,7 +35,7 @@ namespace Valbetro.PPTshare.Desktop.Tests
 		}
 
 		// The file dialog: types the name and presses Save; null presses Cancel.
-		private static Action<Form> SaveAs(string file)
+		internal static Action<Form> SaveAs(string file)
 		{
 			return form =>
 			{
@@ -91,11 +92,22 @@ namespace Valbetro.PPTshare.Desktop.Tests
 			string a = NewFile(dir, "a.ppt", Deck), b = NewFile(Path.Combine(dir, "sub"), "b.ppt", Deck);
 			NewFile(dir, "c.pot", Deck);
 			SearchForPPTs search = new SearchForPPTs(dir);
+			CheckedListBox list = (CheckedListBox)search.Controls["lbPPTs"];
+			// Activation starts the search on its own thread; the list is changed on the form's thread only.
+			Thread ui = Thread.CurrentThread;
+			bool otherThread = false;
+			list.SelectedIndexChanged += delegate { otherThread |= Thread.CurrentThread != ui; };
 			search.Show();
-			Call(search, "SearchAndFillResults");
+			Call(search, "SearchForPPTs_Activated", search, EventArgs.Empty);
+			Thread worker = (Thread)typeof(SearchForPPTs).GetField("_searchThread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(search);
+			while (worker.IsAlive || !search.Controls["btnImport"].Enabled)
+			{
+				Application.DoEvents();
+				Thread.Sleep(10);
+			}
+			Assert.False(otherThread);
 			Func<string, Button> button = name => (Button)search.Controls[name];
 			button("btnClearAll").PerformClick();
-			CheckedListBox list = (CheckedListBox)search.Controls["lbPPTs"];
 			Assert.Empty(list.CheckedItems);
 			button("btnSelectAll").PerformClick();
 			button("btnImport").PerformClick();
@@ -110,16 +122,23 @@ namespace Valbetro.PPTshare.Desktop.Tests
 			NewFile(source, "clip.wmv", "video bytes");
 			Import(library, NewFile(source, "Talk.ppt", Deck), NewFile(source, "Blue.pot", "[slide]\ntitle: Blue\n"));
 			Slideshow show = Context.Current.Slideshow;
-			foreach (Slide s in library.PPTs.Values.Single().Slides.Values.OrderByDescending(s => s.Number))
-				show.Slides.Add(new SlideshowSlide(null) { SourceSlide = s });
 			show.TemplateSlide = library.POTs.Values.Single().Slides.Values.Single();
 			string video = NewFile(source, "Movie.wmv", "movie");
+			Syncfusion.Windows.Forms.Grid.GridControl grid;
+			Control footer;
 			// A video dragged from the file list (a new VideoSlide, as lvFiles_ItemDrag makes it) and dropped on the spacer after the last slide.
 			using (PPTshareDesktop window = new PPTshareDesktop())
 			{
 				Call(window, "DrawSlideshow");
-				Syncfusion.Windows.Forms.Grid.GridControl grid = MainWindowTests.Get<Syncfusion.Windows.Forms.Grid.GridControl>(window, "gridLinearList");
-				Control footer = MainWindowTests.Get<Control>(window, "FooterPanel");
+				grid = MainWindowTests.Get<Syncfusion.Windows.Forms.Grid.GridControl>(window, "gridLinearList");
+				footer = MainWindowTests.Get<Control>(window, "FooterPanel");
+				// Two slides dragged together into an empty strip both arrive, in their order; a press on the row header starts no drag.
+				show.Slides.Clear();
+				Slide[] dragged = library.PPTs.Values.Single().Slides.Values.OrderByDescending(s => s.Number).ToArray();
+				Call(window, "gridLinearList_DragDrop", null, new DragEventArgs(new DataObject(new SlideWrapper { Payload = dragged }), 0, 0, 0, DragDropEffects.All, DragDropEffects.Copy));
+				Call(window, "gridLinearList_MouseDown", null, new MouseEventArgs(MouseButtons.Left, 1, 1, 30, 0));
+				// Files dropped on the template panel leave the template as it is.
+				Call(window, "TemplatePanel_DragDrop", null, new DragEventArgs(new DataObject(DataFormats.FileDrop, new[] { video }), 0, 0, 0, DragDropEffects.All, DragDropEffects.Copy));
 				VideoSlide v = new VideoSlide { VideoFilename = video, Title = "Movie Video", ThumbImage = MainWindowTests.Get<ImageList>(window, "ilSlideTypes").Images["MEDIA"] };
 				int x = Enumerable.Range(0, show.Slides.Count * 2 + 1).Sum(c => grid.Model.Cols.Size[c]) + 1;
 				DataObject data = new DataObject(new SlideWrapper { Payload = new Slide[] { v } });
@@ -138,6 +157,18 @@ namespace Valbetro.PPTshare.Desktop.Tests
 			Assert.Contains("media: " + Path.Combine(library.LibraryPath, "Movie.wmv"), text);
 			Assert.Contains("design: Blue.pot", text);
 			Assert.False(show.NeedToSave);
+
+			// Deleting a slide from the strip's menu is a change to save.
+			using (PPTshareDesktop window = new PPTshareDesktop())
+			{
+				Call(window, "DrawSlideshow");
+				ContextMenuStrip menu = MainWindowTests.Get<ContextMenuStrip>(window, "contextMenuLinearList");
+				menu.Left = window.Left + footer.Left + grid.Left + grid.Model.Cols.Size[0] + grid.Model.Cols.Size[1] + 1;
+				menu.Top = window.Top + footer.Top + grid.Top + 26;
+				Call(window, "mnuDeleteLinearSlide_Click", null, EventArgs.Empty);
+			}
+			Assert.Equal(new[] { "Welcome", "Movie Video" }, show.Slides.Select(s => s.Title));
+			Assert.True(show.NeedToSave);
 		}
 
 		[Fact]

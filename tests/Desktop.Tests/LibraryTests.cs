@@ -24,6 +24,17 @@ namespace Valbetro.PPTshare.Desktop.Tests
 
 			PPTshareLibrary reopened = PPTshareLibrary.Open(library.DBFilename);
 			Assert.Equal(file, reopened.PPTs[ppt.Id].Filename);
+
+			// A save that fails (its preview cannot be written) keeps the deletion for the next save.
+			library.DeletePPT(ppt);
+			PPT other = library.AddNewPPT(Path.Combine(library.LibraryPath, "Other.ppt"), false, library.HomeId);
+			other.Filename = Path.Combine(library.LibraryPath, "Other.ppt");
+			other.ThumbImage = new System.Drawing.Bitmap(4, 4);
+			Directory.CreateDirectory(other.PreviewImageFile);
+			Assert.ThrowsAny<Exception>(() => library.Save());
+			Directory.Delete(other.PreviewImageFile);
+			library.Save();
+			Assert.Equal(new[] { other.Id }, PPTshareLibrary.Open(library.DBFilename).PPTs.Keys);
 		}
 
 		[Theory]
@@ -68,11 +79,12 @@ namespace Valbetro.PPTshare.Desktop.Tests
 		[Fact]
 		public void CommandArgsReadsEveryForm()
 		{
-			CommandArgs args = new CommandArgs(new[] { "-a", "b", "/c:d", "--e=f", "-g", "'quoted value'", "--flag" });
+			CommandArgs args = new CommandArgs(new[] { "-a", "b", "/c:d", "--e=f", "-g", "'quoted value'", "-path", @"C:\Talks\a.ppt", "--flag" });
 			Assert.Equal("b", args["a"]);
 			Assert.Equal("d", args["c"]);
 			Assert.Equal("f", args["e"]);
 			Assert.Equal("quoted value", args["g"]);
+			Assert.Equal(@"C:\Talks\a.ppt", args["path"]);
 			Assert.Equal("true", args["flag"]);
 			Assert.Null(args["missing"]);
 		}
@@ -84,6 +96,8 @@ namespace Valbetro.PPTshare.Desktop.Tests
 			Assert.Equal("http://h/site/Docs/A", SyncUtil.CombineUrl("http://h/site/Docs/", "Docs/A"));
 			Assert.Equal("http://h/site/Docs/A", SyncUtil.CombineUrl("http://h/site/Docs", "A"));
 			Assert.Equal("http://h/site/Docs", SyncUtil.CombineUrl("http://h/site/Docs", ""));
+			Assert.Equal("http://h/site/Docs", SyncUtil.CombineUrl("http://h/site/Docs", "Docs"));
+			Assert.Equal("http://h/Docs/OldDocs/A", SyncUtil.CombineUrl("http://h/Docs", "OldDocs/A"));
 			Assert.Equal("http://h/x/f.ppt", SyncUtil.CombineUrlToFilename("http://h/x/", "f.ppt"));
 			Assert.Equal(Path.Combine("/lib", "A\\B"), SyncUtil.CombinePathWithUrl("/lib", "Docs/A/B"));
 		}

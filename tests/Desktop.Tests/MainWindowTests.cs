@@ -109,6 +109,7 @@ namespace Valbetro.PPTshare.Desktop.Tests
 			PPTshareLibrary library = TestLibrary.New();
 			AddPpt(library, "Budget", 9, "Revenue", "", "mention growth", 10, "Outlook", "", "thank the team", 11, "Appendix", "", "");
 			AddPpt(library, "Roadmap");
+			File.WriteAllText(Path.Combine(library.LibraryPath, "Clip.mp4"), "video");
 			library.Save();
 			using (SqliteConnection connection = new SqliteConnection("Data Source=" + library.DBFilename))
 			{
@@ -150,16 +151,19 @@ namespace Valbetro.PPTshare.Desktop.Tests
 				Assert.Equal(new[] { "Budget.ppt", "3", "Outlook", "thank the team", "10" },
 					new[] { "lblFilename", "lblSlides", "lblSlideTitle", "lblSpeakerNotes", "lblSlideNumber" }.Select(l => Get<Label>(window, l).Text));
 
+				tree.SelectedNode = tree.Nodes[0].Nodes[1];
+				Assert.Equal("Clip.mp4", files.Items.Cast<ListViewItem>().Single().Text);
 				tree.SelectedNode = tree.Nodes[0].Nodes[2];
 				Assert.Equal("No Files Found", files.Items.Cast<ListViewItem>().Single().Text);
 				Assert.False(files.Enabled);
 
-				// An import lists the PPTs again, and the list can be used.
+				// An import lists the PPTs again, and the list can be used; cancelling the next import dialog imports nothing.
 				string talk = Path.Combine(TestLibrary.NewFolder(), "Talk.ppt");
 				File.WriteAllText(talk, "[slide]\ntitle: Talk\n");
-				Dialogs.Answer(() => Call(window, "ProcessImportFile", talk), form => { Call(form, "ImportProgress_Activated", form, EventArgs.Empty); form.Close(); });
+				Dialogs.Answer(() => Call(window, "OpenImportFile"), ImportTests.SaveAs(talk), form => { Call(form, "ImportProgress_Activated", form, EventArgs.Empty); form.Close(); });
 				Assert.Equal(new[] { "Budget", "Roadmap", "Talk" }, files.Items.Cast<ListViewItem>().Select(i => i.Text).OrderBy(t => t));
 				Assert.True(files.Enabled);
+				Dialogs.Answer(() => Call(window, "OpenImportFile"), ImportTests.SaveAs(null));
 			}
 		}
 

@@ -75,8 +75,15 @@ namespace Valbetro.PPTshare.Desktop.Tests
 			Find<TextBox>(dialog, "txtTitle").Text = "My talk";
 			Handler(dialog, "btnOK_Click", EventArgs.Empty);
 			Assert.Equal(DialogResult.OK, dialog.DialogResult);
+			// TransferShare lists the upload once, however often it is activated.
 			foreach (Form form in new System.Collections.ArrayList(Application.OpenForms))
-				if (form is TransferShare) form.Dispose();
+				if (form is TransferShare)
+				{
+					Handler(form, "TransferShare_Activated", EventArgs.Empty);
+					Handler(form, "TransferShare_Activated", EventArgs.Empty);
+					Assert.Single(Find<ListView>(form, "lvTransfers").Items);
+					form.Dispose();
+				}
 
 			Share share = Assert.Single(library.Shares.Values);
 			Assert.Equal("My talk", share.Title);

@@ -49,10 +49,10 @@ namespace Valbetro.PPTshare.Desktop.Tests
 	/// <summary>Answers the modal windows (dialogs, message boxes) that a call opens.</summary>
 	public static class Dialogs
 	{
-		// Answers the modal windows that open while the action runs, one step per window, in order.
+		// Answers the modal windows that open while the action runs, one step per window, in order; one more is closed and fails the test.
 		public static void Answer(Action action, params Action<Form>[] steps)
 		{
-			int next = 0;
+			int next = 0, more = 0;
 			Form current = null;
 			Timer timer = new Timer { Interval = 150 };
 			timer.Tick += delegate
@@ -60,11 +60,13 @@ namespace Valbetro.PPTshare.Desktop.Tests
 				if (current != null && current.Visible) return;
 				current = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Modal);
 				if (current != null && next < steps.Length) steps[next++](current);
+				else if (current != null) { more++; current.Close(); }
 			};
 			timer.Start();
 			try { action(); }
 			finally { timer.Dispose(); }
 			Assert.Equal(steps.Length, next);
+			Assert.Equal(0, more);
 		}
 	}
 

@@ -67,6 +67,7 @@ namespace Valbetro.PPTshare.Desktop
                         break;
 
                     case ".wmv":
+                    case ".mp4":
                     case ".mpeg":
                     case ".mpg":
                     case ".avi":
@@ -237,12 +238,13 @@ namespace Valbetro.PPTshare.Desktop
                 }
                 else
                 {
+                    // Unable to save the repaired PPT, so close it and take the original 
+                    Context.Current.CloseAllPPTPresentations();
+
                     // A read-only presentation cannot be saved, so the original is copied
                     // unchanged. It is copied only when the target is a different path from the
                     // source.
                     if(file.DoCopy){
-                        // Unable to save the repaired PPT, so close it and take the original 
-                        Context.Current.CloseAllPPTPresentations();
 
                         // Copy the original only to library path only if source file is locked
                         // and not being shared at the same slot.

@@ -1828,9 +1828,8 @@ namespace Valbetro.PPTshare.Desktop
         private void OpenMostRecentLibrary()
         {
             StringCollection recentLibraries = Valbetro.PPTshare.Desktop.Properties.Settings.Default.RecentLibraryFiles;
-            // A non-null collection is assumed to hold at least one path. An empty collection
-            // would fail on index 0.
-            if (recentLibraries != null)
+            // The most recent library is opened when it still exists; else the default one.
+            if (recentLibraries != null && recentLibraries.Count > 0 && File.Exists(recentLibraries[0]))
                 OpenLibrary(recentLibraries[0], true);
             else
             {
@@ -2126,11 +2125,11 @@ namespace Valbetro.PPTshare.Desktop
 
                 int rowIndex, colIndex;
                 gridLinearList.PointToRowCol(new Point(e.X, e.Y), out rowIndex, out colIndex);
-                if(IsEven(colIndex))
+                if(IsEven(colIndex) && colIndex > 0)
                 {
                     // This maps a slide column back to its list index, the same way
-                    // ReorderLinearList does. It is only reached for even columns, so spacers
-                    // never start a move.
+                    // ReorderLinearList does. It is only reached for even columns past the row
+                    // header (column 0), so spacers never start a move.
                     int index = (colIndex / 2) - 1;
                     Slide s = Context.Current.Slideshow.Slides[index];
                     s.Action = DragDropAction.Move;
@@ -2155,6 +2154,7 @@ namespace Valbetro.PPTshare.Desktop
             if (e.Data.GetData(typeof(SlideWrapper)) != null)
             {
                 SlideWrapper Wrapper = (SlideWrapper)e.Data.GetData(typeof(SlideWrapper));
+                bool emptySlideshow = Context.Current.Slideshow.Slides.Count == 0;
                 // The payload is walked from last to first because each slide is inserted at the
                 // same target index. Going backwards leaves the dragged slides in their original
                 // order.
@@ -2181,12 +2181,12 @@ namespace Valbetro.PPTshare.Desktop
                     // The effect is cleared before any branch runs, so every early return below
                     // leaves the drop as None.
                     e.Effect = DragDropEffects.None;
-                    // With an empty slideshow there is no grid cell to hit-test. The slide goes
+                    // With an empty slideshow there is no grid cell to hit-test. Each slide goes
                     // straight to column 2, the first slide position.
-                    if (Context.Current.Slideshow.Slides.Count == 0)
+                    if (emptySlideshow)
                     {
                         InsertIntoLinearList(2, s);
-                        return;
+                        continue;
                     }
 
                     // A drop outside the grid, or on the source column or either spacer beside it,
@@ -2332,6 +2332,7 @@ namespace Valbetro.PPTshare.Desktop
         private void importDropPanel_DragOver(object sender, DragEventArgs e)
         {
             string[] FileList = (string[])e.Data.GetData(DataFormats.FileDrop);
+            if (FileList == null) return;
             string Ext;
             foreach (string s in FileList)
             {
@@ -2367,6 +2368,8 @@ namespace Valbetro.PPTshare.Desktop
         {
             openFileDialog1.Filter = "PowerPoint Files (*.ppt,*.pps,*.pot)|*.ppt;*.pps;*.pot|Video Files(*.wmv,*.mp4,*.mpg,*.mpeg,*.avi)|*.wmv;*.mpg;*.mp4;*.mpeg;*.avi";
             openFileDialog1.Title = "Import File";
+            // Cleared first, so that a cancelled dialog does not import the previous file again.
+            openFileDialog1.FileName = string.Empty;
             openFileDialog1.ShowDialog();
             if (openFileDialog1.FileName != string.Empty)
                 ProcessImportFile(openFileDialog1.FileName);
@@ -2464,10 +2467,12 @@ namespace Valbetro.PPTshare.Desktop
             int y = contextMenuLinearList.Top - (this.Top + FooterPanel.Top + gridLinearList.Top + 25);  // The 25 is for the Linear List Title bar...ugly but works
             gridLinearList.PointToRowCol(new Point(x, y), out rowIndex, out colIndex);
             // This is the same even-column mapping as ReorderLinearList: column 2k+2 is slide k.
+            if (colIndex <= 0) return;   // the row header, or no cell
             int indexToRemove = (colIndex / 2) - 1;
             Context.Current.Slideshow.Slides.RemoveAt(indexToRemove);
             Context.Current.Slideshow.Slides.TrimExcess();
 
+            Context.Current.Slideshow.NeedToSave = true;
             DrawSlideshow();
         }
 
@@ -2896,10 +2901,6 @@ namespace Valbetro.PPTshare.Desktop
                     if (result == DialogResult.Cancel)
                         return false;
                 }
-                // Jobs are cancelled even when none were active, before any save prompt.
-                // Cancelling a later prompt therefore still leaves uploads cancelled.
-                tm.CancelAllJobs();
-
                 this.SaveSlideshow(true, false);
                 if (Context.Current.Library.NeedToSave)
                 {
@@ -2910,6 +2911,8 @@ namespace Valbetro.PPTshare.Desktop
                     if (result == DialogResult.Yes)
                         Context.Current.Library.Save();
                 }
+                // Jobs are cancelled only once no prompt can keep the program open.
+                tm.CancelAllJobs();
                 // PowerPoint is closed only after saving, since saving the slideshow may still
                 // need the open presentations.
                 context.CloseAllPPTPresentations();
@@ -2937,6 +2940,8 @@ namespace Valbetro.PPTshare.Desktop
         {
 
             SlideWrapper Wrapper = (SlideWrapper)e.Data.GetData(typeof(SlideWrapper));
+            // Only slides can become the template (files dragged in carry none).
+            if (Wrapper == null) return;
             // Only the first slide of a multi-slide drag becomes the template.
             Slide s = Wrapper.Payload[0];
 
@@ -3115,6 +3120,7 @@ namespace Valbetro.PPTshare.Desktop
         private void lvPPTFileLibrary_DragOver(object sender, DragEventArgs e)
         {
             string[] FileList = (string[])e.Data.GetData(DataFormats.FileDrop);
+            if (FileList == null) return;
             string ext;
             foreach (string s in FileList)
             {
@@ -3437,6 +3443,8 @@ namespace Valbetro.PPTshare.Desktop
                 {
                     case ".avi":
                     case ".wmv":
+                    case ".mp4":
+                    case ".mpeg":
                     case ".mpg":
                         li = lvFiles.Items.Add(fi.Name, fi.Name, "MEDIA");
                         li.SubItems.Add("MEDIA").Name = "FileType";
@@ -3741,7 +3749,7 @@ namespace Valbetro.PPTshare.Desktop
         private void PerformSearch()
         {
             // An empty search box redraws the selected PPT's slides. With no PPT selected, the
-            // search below runs with a single empty term.
+            // search below runs with a single empty term, which matches nothing.
             if (tbSearch.Text == string.Empty)
             {
                 ClearListView(lvSlideLibrary);
@@ -3756,8 +3764,8 @@ namespace Valbetro.PPTshare.Desktop
             }
 
             Dictionary<string, Slide> slides = new Dictionary<string, Slide>();
-            // Terms are split on single spaces, so two spaces in a row give an empty term. The
-            // slide pass skips empty terms, but the filename pass does not.
+            // Terms are split on single spaces, so two spaces in a row give an empty term. Both
+            // passes skip empty terms.
             string[] items = tbSearch.Text.Split(' ');
             bool rejected;
 
@@ -3773,6 +3781,9 @@ namespace Valbetro.PPTshare.Desktop
                 foreach (string item in items)
                 {
                     i = item;
+
+                    if (i.Trim() == string.Empty)
+                        continue;
 
                     if (!btnMatchCase.Checked)
                         text = i.ToLower();
@@ -3962,9 +3973,8 @@ namespace Valbetro.PPTshare.Desktop
                     FileInfo fi = new FileInfo(filename);
                     pbSize.Visible = true;
                     lblFileSize.Visible = true;
-                    // This divides by 1028 rather than 1024, so 102,800 bytes shows as "100 KB".
-                    // The #,### format shows an empty string for 0.
-                    lblFileSize.Text = string.Format("{0:#,###} KB", fi.Length/1028);
+                    // Whole kilobytes of 1024 bytes; a file under 1 KB shows "0 KB".
+                    lblFileSize.Text = string.Format("{0:#,##0} KB", fi.Length/1024);
                 }
                 else
                 {

@@ -99,7 +99,7 @@ namespace Valbetro.PPTshare.Desktop
             string lastElement = url1.Substring(url1.LastIndexOf("/") + 1);
 
             if (url2 == "") return url1;
-            else if (url2.Contains(lastElement)) return url1 + url2.Substring(url2.IndexOf("/"));
+            else if (url2 == lastElement || url2.StartsWith(lastElement + "/")) return url1 + url2.Substring(lastElement.Length);
             else if (url2[0] != '/') return url1 + "/" + url2;
             else return url1 + url2;
         }
@@ -132,10 +132,15 @@ namespace Valbetro.PPTshare.Desktop
 
             if (reader.Read())
             {
-                return Convert.ToString(reader["Id"]);
+                string id = Convert.ToString(reader["Id"]);
+                reader.Close();
+                cmd.Dispose();
+                return id;
             }
             else
             {
+                reader.Close();
+                cmd.Dispose();
                 DirectoryInfo info = new DirectoryInfo(path);
                 if (!info.Exists)
                     info.Create();

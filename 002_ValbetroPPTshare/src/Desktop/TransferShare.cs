@@ -20,6 +20,7 @@ namespace Valbetro.PPTshare.Desktop
         private string desktopShareUrl = @"http://files.example/Desktop Share";
         public Share share;
         private LorvaViaService.LorvaViaService service;
+        private bool _activated = false;
 
         private ListView lvTransfers;
         private ToolStrip toolStrip1;
@@ -32,11 +33,14 @@ namespace Valbetro.PPTshare.Desktop
         }
 
         /// <summary>
-        /// Runs on every activation, so each time the form regains focus it logs in, calls
-        /// CreateSubFolder and adds a row again. share must be set beforehand.
+        /// On the first activation only, logs in, calls CreateSubFolder and adds the share's row.
+        /// share must be set beforehand.
         /// </summary>
         private void TransferShare_Activated(object sender, EventArgs e)
         {
+            if (_activated) return;
+            _activated = true;
+
             Authentication authen = new Authentication();
             authen.CookieContainer = new System.Net.CookieContainer();
             LoginResult result = authen.Login("transfer@example.com", "<PASSWORD>");

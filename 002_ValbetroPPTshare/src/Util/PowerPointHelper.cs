@@ -34,11 +34,13 @@ namespace Valbetro.PPTshare.Util
 
             // read in the exported image
             FileStream imageFile = new FileStream(_tempExportImageFilename, FileMode.Open, FileAccess.Read);
-            // The stream is closed right after loading, so the returned Image should not depend on
-            // it staying open.
-            Image returnImage = Image.FromStream(imageFile);
+            // The image is copied, so the returned Image does not depend on the stream, which is
+            // closed right after loading.
+            Image streamImage = Image.FromStream(imageFile);
+            Image returnImage = new Bitmap(streamImage);
 
             // clean up
+            streamImage.Dispose();
             imageFile.Close();
 
             return returnImage;

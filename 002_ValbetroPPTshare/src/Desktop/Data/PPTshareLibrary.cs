@@ -268,9 +268,6 @@ namespace Valbetro.PPTshare.Desktop.Data
 
 					ppt.Delete(trans, true);
 				}
-				// Cleared only once the deletes succeed; after a rollback the pending list is
-				// emptied anyway.
-				_pptsToDelete.Clear();
 
 				foreach (PPT ppt1 in _ppts.Values)
 				{
@@ -284,6 +281,10 @@ namespace Valbetro.PPTshare.Desktop.Data
 				}
 
 				trans.Commit();
+				trans.Dispose();
+				// Cleared only once the commit succeeds; after a rollback the deletions stay
+				// pending for the next Save.
+				_pptsToDelete.Clear();
 				// Only the library flag is reset; the NeedToSave flags of the items depend on
 				// their own Save.
 				_needToSave = false;
@@ -367,9 +368,9 @@ namespace Valbetro.PPTshare.Desktop.Data
 
 		public bool IsFileInLibraryFolder(string Filename)
 		{
-			// Substring test, not a path prefix test: "C:\lib\x_PPTshare" also matches
-			// "C:\lib\x_PPTshare2\a.ppt".
-			return Filename.ToLower().Contains(_libraryPath.ToLower());
+			// The folder's name is matched with its closing separator, so "C:\lib\x_PPTshare"
+			// does not match "C:\lib\x_PPTshare2\a.ppt".
+			return Filename.ToLower().Contains(_libraryPath.ToLower() + Path.DirectorySeparatorChar);
 		}
 
 		public PPT GetPptByNameAndFolderId(string Name, string FolderId)
@@ -407,29 +408,30 @@ namespace Valbetro.PPTshare.Desktop.Data
 		public void SavePptToLibrary(PPT ppt, OleDbTransaction Transaction)
 		{
 			PPT existingPpt = GetPptByFilename(ppt.Filename);
-			// A transaction passed in is committed or rolled back here, so the caller must not
-			// commit it again.
+			// A transaction passed in is committed or rolled back, and disposed, here, so the
+			// caller must not commit it again.
 			if (Transaction == null) Transaction = _connection.BeginTransaction();
 			try
 			{
 				if (existingPpt != null)
 				{
-					// The earlier entry with the same file name is removed from the database and
-					// the dictionary before the new one is added.
+					// The earlier entry with the same file name is removed from the database, and
+					// from the dictionary once the new one is committed.
 					existingPpt.Delete(Transaction, false);
-					_ppts.Remove(existingPpt.Id);
 				}
 
 				ppt.Save(Transaction);
 				Transaction.Commit();
+				Transaction.Dispose();
+				if (existingPpt != null) _ppts.Remove(existingPpt.Id);
 				ppt.NeedToSave = false;
-				// Added only after commit; if ppt.Id is already a key, Add throws after the data
-				// has been written.
-				_ppts.Add(ppt.Id, ppt);
+				// Added only after commit, replacing an entry of the same Id.
+				_ppts[ppt.Id] = ppt;
 			}
 			catch (Exception ex)
 			{
 				Transaction.Rollback();
+				Transaction.Dispose();
 				throw ex;
 			}
 		}
@@ -496,29 +498,37 @@ namespace Valbetro.PPTshare.Desktop.Data
 
 		public static bool IsCompatableDB(string DbFilename)
 		{
-			// Opens a connection to the file, which also creates the library folders if they are
-			// missing.
+			// Opens a connection to the file, closed again once read, which also creates the
+			// library folders if they are missing.
 			PPTshareLibrary library = new PPTshareLibrary(DbFilename);
 			string SQL = "SELECT Value FROM [AppVars] WHERE Name = 'DBVersion'";
 			OleDbCommand cmd = new OleDbCommand(SQL, library.Connection);
 			OleDbDataReader reader = cmd.ExecuteReader();
-			if (reader.HasRows)
+			try
 			{
-				reader.Read();
-				try
+				if (reader.HasRows)
 				{
-					Version v = new Version(reader[0].ToString());
-					// Databases below version 2.1.0, or with a value that does not parse as a
-					// version, count as incompatible.
-					if (v < new Version("2.1.0")) return false;
-					return true;
+					reader.Read();
+					try
+					{
+						Version v = new Version(reader[0].ToString());
+						// Databases below version 2.1.0, or with a value that does not parse as a
+						// version, count as incompatible.
+						if (v < new Version("2.1.0")) return false;
+						return true;
+					}
+					catch
+					{
+						return false;
+					}
 				}
-				catch
-				{
-					return false;
-				}
+				else return false;
 			}
-			else return false;
+			finally
+			{
+				reader.Close();
+				library.Connection.Close();
+			}
 		}
 	}
 }

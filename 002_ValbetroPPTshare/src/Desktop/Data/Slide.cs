@@ -152,6 +152,7 @@ namespace Valbetro.PPTshare.Desktop.Data
            sqlCommand.Parameters.AddWithValue("?", GraphicsHelper.ImageToByteArray(_thumbImage));
 
            sqlCommand.ExecuteNonQuery();
+           sqlCommand.Dispose();
         }
         #endregion Database I/O
     }

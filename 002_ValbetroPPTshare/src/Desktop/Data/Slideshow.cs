@@ -175,92 +175,98 @@ namespace Valbetro.PPTshare.Desktop.Data
         /// <summary>
         /// Builds the file in PowerPoint by copying each source slide in list order, optionally
         /// applying the template slide's design. It then saves the file and closes every open
-        /// presentation.
+        /// presentation, also when a step fails.
         /// </summary>
         private void SavePPTFile(string Filename, PPT TargetPPT)
         {
             PowerPoint.Presentation pptShow = Context.Current.NewPPTPresentation(false);
-            PowerPoint.Design slideDesign = null;
-            if (_templateSlide != null)
+            try
             {
-                // The template slide's Number is a 1-based index into its own presentation's
-                // Slides.
-                PowerPoint.Presentation pptTemplate = Context.Current.OpenPPTPresentation(_templateSlide.Parent.Filename, true, true);
-                PowerPoint.Slide slide = pptTemplate.Slides[_templateSlide.Number];
-                slideDesign = slide.Design;
-            }
-
-            int count = 1;
-            bool firstSlide = true;
-            PowerPointHelper helper = new PowerPointHelper(Context.TempFolder);
-            foreach (SlideshowSlide slide in _slides)
-            {
-                // Skip "empty" slide
-                if (slide is PlaceholderSlide) continue;
-
-                // Set number which equals position in ppt
-                slide.Number = count;
-
-                // Copy slide from source ppt to temp ppt
-                Slide src = slide.SourceSlide;
-
-                // Linked media and video files are placed next to the output file.
-                string folder = Path.GetDirectoryName(Filename);
-
-                if (src is VideoSlide == false)
+                PowerPoint.Design slideDesign = null;
+                if (_templateSlide != null)
                 {
-                    PowerPoint.Presentation pptView = Context.Current.OpenPPTPresentation(src.Parent.Filename, true, true);
-                    PowerPoint.Slide slideView = pptView.Slides[src.Number];
-                    helper.ExportLinkedMedia(TargetPPT, slideView, Path.GetDirectoryName(src.Parent.Filename), folder);
-                    helper.CopySlide(slideView, pptShow, count, slideDesign);
+                    // The template slide's Number is a 1-based index into its own presentation's
+                    // Slides.
+                    PowerPoint.Presentation pptTemplate = Context.Current.OpenPPTPresentation(_templateSlide.Parent.Filename, true, true);
+                    PowerPoint.Slide slide = pptTemplate.Slides[_templateSlide.Number];
+                    slideDesign = slide.Design;
                 }
-                else
-                {
-                    VideoSlide video = (VideoSlide)src;
 
-                    // The video is copied into the output folder unless it is already there. An
-                    // existing file of the same name is kept, not overwritten.
-                    string path = Path.Combine(folder, Path.GetFileName(video.VideoFilename));
-                    if (path.Equals(video.VideoFilename, StringComparison.CurrentCultureIgnoreCase) == false)
+                int count = 1;
+                bool firstSlide = true;
+                PowerPointHelper helper = new PowerPointHelper(Context.TempFolder);
+                foreach (SlideshowSlide slide in _slides)
+                {
+                    // Skip "empty" slide
+                    if (slide is PlaceholderSlide) continue;
+
+                    // Set number which equals position in ppt
+                    slide.Number = count;
+
+                    // Copy slide from source ppt to temp ppt
+                    Slide src = slide.SourceSlide;
+
+                    // Linked media and video files are placed next to the output file.
+                    string folder = Path.GetDirectoryName(Filename);
+
+                    if (src is VideoSlide == false)
                     {
-                        if (File.Exists(path) == false) File.Copy(video.VideoFilename, path);
+                        PowerPoint.Presentation pptView = Context.Current.OpenPPTPresentation(src.Parent.Filename, true, true);
+                        PowerPoint.Slide slideView = pptView.Slides[src.Number];
+                        helper.ExportLinkedMedia(TargetPPT, slideView, Path.GetDirectoryName(src.Parent.Filename), folder);
+                        helper.CopySlide(slideView, pptShow, count, slideDesign);
+                    }
+                    else
+                    {
+                        VideoSlide video = (VideoSlide)src;
+
+                        // The video is copied into the output folder unless it is already there. An
+                        // existing file of the same name is kept, not overwritten.
+                        string path = Path.Combine(folder, Path.GetFileName(video.VideoFilename));
+                        if (path.Equals(video.VideoFilename, StringComparison.CurrentCultureIgnoreCase) == false)
+                        {
+                            if (File.Exists(path) == false) File.Copy(video.VideoFilename, path);
+                        }
+
+                        // Shapes[1] is the title placeholder of the title layout. The video covers the
+                        // full slide-master area.
+                        PowerPoint.Slide newSlide = pptShow.Slides.Add(slide.Number, PpSlideLayout.ppLayoutTitle);
+                        newSlide.Shapes[1].TextFrame.TextRange.Text = video.Title;
+                        PowerPoint.Shape media = newSlide.Shapes.AddMediaObject(path, 0, 0, ((PowerPoint._Master)pptShow.SlideMaster).Width, ((PowerPoint._Master)pptShow.SlideMaster).Height);
+                        // A timed advance with zero delay and Animate on makes the media's effect
+                        // start without a click.
+                        media.AnimationSettings.AdvanceMode = PpAdvanceMode.ppAdvanceOnTime;
+                        media.AnimationSettings.AdvanceTime = 0;
+                        media.AnimationSettings.Animate = Microsoft.Office.Core.MsoTriState.msoTrue;
                     }
 
-                    // Shapes[1] is the title placeholder of the title layout. The video covers the
-                    // full slide-master area.
-                    PowerPoint.Slide newSlide = pptShow.Slides.Add(slide.Number, PpSlideLayout.ppLayoutTitle);
-                    newSlide.Shapes[1].TextFrame.TextRange.Text = video.Title;
-                    PowerPoint.Shape media = newSlide.Shapes.AddMediaObject(path, 0, 0, ((PowerPoint._Master)pptShow.SlideMaster).Width, ((PowerPoint._Master)pptShow.SlideMaster).Height);
-                    // A timed advance with zero delay and Animate on makes the media's effect
-                    // start without a click.
-                    media.AnimationSettings.AdvanceMode = PpAdvanceMode.ppAdvanceOnTime;
-                    media.AnimationSettings.AdvanceTime = 0;
-                    media.AnimationSettings.Animate = Microsoft.Office.Core.MsoTriState.msoTrue;
-                }
+                    // Capture a snapshot of the first slide as a summary
+                    if (firstSlide && TargetPPT != null)
+                    {
+                        // The summary image is 400x300 and taken from the first written slide, and
+                        // only when there is a target PPT.
+                        TargetPPT.ThumbImage = helper.ImportSlideImage(pptShow.Slides[count], new Size(400, 300));
+                        firstSlide = false;
+                    }
 
-                // Capture a snapshot of the first slide as a summary
-                if (firstSlide && TargetPPT != null)
-                {
-                    // The summary image is 400x300 and taken from the first written slide, and
-                    // only when there is a target PPT.
-                    TargetPPT.ThumbImage = helper.ImportSlideImage(pptShow.Slides[count], new Size(400, 300));
-                    firstSlide = false;
-                }
-
-                // Always refresh the thumbnails
-                slide.ThumbImage = helper.ImportSlideImage(pptShow.Slides[count], global::Valbetro.PPTshare.Desktop.Properties.Settings.Default.LargeThumbSize);
+                    // Always refresh the thumbnails
+                    slide.ThumbImage = helper.ImportSlideImage(pptShow.Slides[count], global::Valbetro.PPTshare.Desktop.Properties.Settings.Default.LargeThumbSize);
                 
-                // Next
-                count++;
+                    // Next
+                    count++;
+                }
+
+                // Save the new presentation to .ppt
+                pptShow.SaveAs(Filename, PowerPoint.PpSaveAsFileType.ppSaveAsPresentation, Microsoft.Office.Core.MsoTriState.msoTrue);
             }
+            finally
+            {
+                // CloseAllPPTPresentations afterwards also closes the source and template
+                // presentations that were opened above.
+                pptShow.Close();
 
-            // Save the new presentation to .ppt
-            pptShow.SaveAs(Filename, PowerPoint.PpSaveAsFileType.ppSaveAsPresentation, Microsoft.Office.Core.MsoTriState.msoTrue);
-            // CloseAllPPTPresentations afterwards also closes the source and template
-            // presentations that were opened above.
-            pptShow.Close();
-
-            Context.Current.CloseAllPPTPresentations();
+                Context.Current.CloseAllPPTPresentations();
+            }
         }
 
         public void View()
