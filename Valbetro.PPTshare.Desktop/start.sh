@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # Starts the stand-in server (unless one is running) and then PPTshare Desktop, with HOME and the working folder under run/.
-# Build first: dotnet build PPTshare.sln. Under no display: xvfb-run -a bash 002_ValbetroPPTshare/start.sh
+# Build first: dotnet build PPTshare.sln. Under no display: xvfb-run -a bash Valbetro.PPTshare.Desktop/start.sh
 set -eu
 top=$(cd "$(dirname "$0")/.." && pwd)
 run="$top/run"
