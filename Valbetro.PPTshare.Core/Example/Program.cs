@@ -1,5 +1,5 @@
 // Example host: does ASP.NET's part for Core (an HttpContext per page request, with query string, a response written
-// to a buffer and one session across requests) and calls Core's jobs 21-30 in turn, printing what each returns or writes.
+// to a buffer and one session across requests) and calls Core's jobs in turn, printing what each returns or writes.
 // Needs the stand-in server (stubs/Server) running on the URLs of App.config.
 using System;
 using System.Configuration;
@@ -38,7 +38,7 @@ namespace Valbetro.PPTshare.Example
             int failed = 0;
             string shareId = null;
 
-            failed += Job("21 Library-share basket", delegate
+            failed += Job("Library-share basket", delegate
             {
                 string deleteId = null;
                 foreach (string itemId in new string[] { "1", "2", "3", "1" })
@@ -57,7 +57,7 @@ namespace Valbetro.PPTshare.Example
                     Console.WriteLine("  {0} | {1} | {2}", r["Title"], r["Filename"], r["Url"]);
                 }
             });
-            failed += Job("22 AddLibraryShare", delegate
+            failed += Job("AddLibraryShare", delegate
             {
                 int mails = Directory.GetFiles(Path.Combine(root, "mail")).Length;
                 LibraryShareUtil u = new LibraryShareUtil(Request(""));
@@ -68,7 +68,7 @@ namespace Valbetro.PPTshare.Example
                 WaitForMail(root, mails);
             });
             string pptUrl = ConfigurationManager.AppSettings["SharePointSiteUrl"] + "/Documents/Sales.ppt";
-            failed += Job("23 Loader links and LoadShareFile", delegate
+            failed += Job("Loader links and LoadShareFile", delegate
             {
                 LibraryShareUtil u = new LibraryShareUtil(Request(""));
                 string error = null;
@@ -93,7 +93,7 @@ namespace Valbetro.PPTshare.Example
                     throw new ApplicationException("LoadShareFile could not fetch the file: " + error);
                 }
             });
-            failed += Job("24 RenderShares", delegate
+            failed += Job("RenderShares", delegate
             {
                 DataTable t = new LibraryShareUtil(Request("")).RenderShares(LibraryShare.Load(shareId));
                 foreach (DataRow r in t.Rows)
@@ -101,7 +101,7 @@ namespace Valbetro.PPTshare.Example
                     Console.WriteLine("  {0}: View={1} Download={2}", r["File"], r["View"], r["Download"]);
                 }
             });
-            failed += Job("25 DesktopUtil", delegate
+            failed += Job("DesktopUtil", delegate
             {
                 string token = new CoreWeb.DesktopUtil(Request("")).GetEncryptedShareFile(Path.GetFullPath(Path.Combine(site, "Documents", "Notes.doc")));
                 Console.WriteLine("share-file token: " + token);
@@ -111,7 +111,7 @@ namespace Valbetro.PPTshare.Example
                 ctx = Request("ImageFile=" + image);
                 Page(ctx, delegate { new CoreWeb.DesktopUtil(ctx).LoadImageFile(); });
             });
-            failed += Job("26 GoLiveService", delegate
+            failed += Job("GoLiveService", delegate
             {
                 int mails = Directory.GetFiles(Path.Combine(root, "mail")).Length;
                 foreach (string itemId in new string[] { "3", "1" })
@@ -128,7 +128,7 @@ namespace Valbetro.PPTshare.Example
                     }
                 }
             });
-            failed += Job("27 Email", delegate
+            failed += Job("Email", delegate
             {
                 int mails = Directory.GetFiles(Path.Combine(root, "mail")).Length;
                 CoreWeb.Email email = new CoreWeb.Email();
@@ -137,7 +137,7 @@ namespace Valbetro.PPTshare.Example
                 Console.WriteLine("template body: " + email.SetLibraryShareEmailBody("A message", TemplateFile, "http://share/link"));
                 WaitForMail(root, mails + 1);
             });
-            failed += Job("28 EventLog", delegate
+            failed += Job("EventLog", delegate
             {
                 EventLogBase.RegisterEventSource();
                 Exception error = new ApplicationException("Example error", new InvalidOperationException("inner example"));
@@ -147,13 +147,13 @@ namespace Valbetro.PPTshare.Example
                 string[] log = File.ReadAllLines(Path.Combine(root, "errors.log"));
                 Console.WriteLine("logged through the web service; errors.log ends: " + log[log.Length - 3]);
             });
-            failed += Job("29 AppInfo.Load", delegate
+            failed += Job("AppInfo.Load", delegate
             {
                 AppInfo a = AppInfo.Load("PPTshare Desktop", ConfigUtil.GetConnectionString());
                 Console.WriteLine("{0} {1} {2}", a.Name, a.Version, a.DownloadUrl);
                 Console.WriteLine("missing product: " + (AppInfo.Load("No Such Product", ConfigUtil.GetConnectionString()) == null ? "null" : "found"));
             });
-            failed += Job("30 Live", delegate
+            failed += Job("Live", delegate
             {
                 Live l = Live.CreateNew(pptUrl);
                 Live back = Live.Load(l.Id);

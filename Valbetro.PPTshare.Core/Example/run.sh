@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# Runs the Core example: starts the stand-in server in a fresh working folder under run/core, runs CoreExample.exe (jobs 21-30)
+# Runs the Core example: starts the stand-in server in a fresh working folder under run/core, runs CoreExample.exe
 # there, lists the e-mails the server received and stops the server. Build first: dotnet build PPTshare.sln
 set -eu
 top=$(cd "$(dirname "$0")/../.." && pwd)

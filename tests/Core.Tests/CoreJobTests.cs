@@ -43,7 +43,7 @@ namespace Valbetro.PPTshare.Core.Tests
         }
 
         [Fact]
-        public void Job21_BasketKeepsAddedItems()
+        public void BasketKeepsAddedItems()
         {
             DataTable shares = Basket(this._f, 1, 3).Shares;
             Assert.Equal(new[] { "Notes.doc", "Sales.ppt" }, new[] { shares.Rows[0]["Filename"], shares.Rows[1]["Filename"] });
@@ -51,7 +51,7 @@ namespace Valbetro.PPTshare.Core.Tests
         }
 
         [Fact]
-        public void Job22_AddLibraryShareStoresSendsAndClearsBasket()
+        public void AddLibraryShareStoresSendsAndClearsBasket()
         {
             int mails = this._f.MailCount;
             string id = Share(this._f, false, 2, 3);
@@ -64,7 +64,7 @@ namespace Valbetro.PPTshare.Core.Tests
         }
 
         [Fact]
-        public void Job23_LoaderLinkCarriesEncryptedUrlAndMode()
+        public void LoaderLinkCarriesEncryptedUrlAndMode()
         {
             string link = new LibraryShareUtil(this._f.Request("").Context).GetLoaderUrl(SiteUrl + "/Documents/Sales.ppt", true);
             SecureQueryString qs = new SecureQueryString(ConfigUtil.GetEncyptionKey(), link.Substring("LibraryFileLoader.aspx?Id=".Length));
@@ -75,7 +75,7 @@ namespace Valbetro.PPTshare.Core.Tests
         }
 
         [Fact]
-        public void Job24_RenderSharesGivesLinksPerFile()
+        public void RenderSharesGivesLinksPerFile()
         {
             string id = Share(this._f, false, 3);
             DataTable t = new LibraryShareUtil(this._f.Request("").Context).RenderShares(LibraryShare.Load(id));
@@ -84,7 +84,7 @@ namespace Valbetro.PPTshare.Core.Tests
         }
 
         [Fact]
-        public void Job25_DesktopUtilSendsFileAndImage()
+        public void DesktopUtilSendsFileAndImage()
         {
             string file = Path.GetFullPath("server/site/Documents/Report.pdf");
             string token = new CoreWeb.DesktopUtil(this._f.Request("").Context).GetEncryptedShareFile(file);
@@ -103,7 +103,7 @@ namespace Valbetro.PPTshare.Core.Tests
         }
 
         [Fact]
-        public void Job26_GoLiveSendsRequestForPowerPointItem()
+        public void GoLiveSendsRequestForPowerPointItem()
         {
             Page p = this._f.Request("ListId=Documents&ItemId=3");
             p.Context.User = new GenericPrincipal(new GenericIdentity("alice"), null);
@@ -115,7 +115,7 @@ namespace Valbetro.PPTshare.Core.Tests
         }
 
         [Fact]
-        public void Job27_EmailSendsAndFillsTemplate()
+        public void EmailSendsAndFillsTemplate()
         {
             CoreWeb.Email email = new CoreWeb.Email();
             int mails = this._f.MailCount;
@@ -133,7 +133,7 @@ namespace Valbetro.PPTshare.Core.Tests
         }
 
         [Fact]
-        public void Job28_EventLogWritesLocallyAndThroughService()
+        public void EventLogWritesLocallyAndThroughService()
         {
             EventLogBase.RegisterEventSource();
             Exception e = new ApplicationException("Test error " + Guid.NewGuid(), new Exception("inner"));
@@ -144,7 +144,7 @@ namespace Valbetro.PPTshare.Core.Tests
         }
 
         [Fact]
-        public void Job29_AppInfoLoadsProduct()
+        public void AppInfoLoadsProduct()
         {
             AppInfo a = AppInfo.Load("PPTshare Desktop", ConfigUtil.GetConnectionString());
             Assert.Equal(new Version(2, 1, 0), a.Version);
@@ -152,7 +152,7 @@ namespace Valbetro.PPTshare.Core.Tests
         }
 
         [Fact]
-        public void Job30_LiveCreatedLoadedAndLinked()
+        public void LiveCreatedLoadedAndLinked()
         {
             Live l = Live.Load(Live.CreateNew(SiteUrl + "/Documents/Show.pps").Id);
             Assert.Equal(SiteUrl + "/Documents/Show.pps", l.FileUrl);
