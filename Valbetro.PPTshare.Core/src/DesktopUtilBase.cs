@@ -40,8 +40,6 @@ namespace Valbetro.PPTshare.Core
             Valbetro.PPTshare.Core.Security.SecureQueryString qs = 
                 new Security.SecureQueryString(ConfigUtil.GetEncyptionKey(), sQs);
 
-            string sFname = qs[SHARE_FILE_TOKEN];
-
             Stream iStream = null;
 
             // Buffer to read 10K bytes in chunk:
@@ -53,7 +51,7 @@ namespace Valbetro.PPTshare.Core
             // Total bytes to read:
             long dataToRead;
 
-            string strFilename = sFname;
+            string strFilename = qs[SHARE_FILE_TOKEN];
             string sFile = Path.GetFileName(strFilename);
 
             try

@@ -15,8 +15,8 @@ namespace Valbetro.PPTshare.Core
 
         public EventLogBase()
         {
-            this._appLog = new EventLog("PPTshare.com");
-            this._appLog.Source = "PPTshare.com";
+            this._appLog = new EventLog(PPTSHARE_LOGNAME);
+            this._appLog.Source = PPTSHARE_EVENTSRC;
         }
 
         /// <summary>
@@ -72,15 +72,15 @@ namespace Valbetro.PPTshare.Core
         /// </summary>
         public static void RegisterEventSource()
         {
-            if (!EventLog.SourceExists("PPTshare.com"))
+            if (!EventLog.SourceExists(PPTSHARE_EVENTSRC))
             {
-                EventLog.CreateEventSource("PPTshare.com", "PPTshare.com");
+                EventLog.CreateEventSource(PPTSHARE_EVENTSRC, PPTSHARE_LOGNAME);
             }
-            if (!EventLog.SourceExists("PPTshare Web Services"))
+            if (!EventLog.SourceExists(PPTSHARE_WEBSVC_EVENTSRC))
             {
-                EventLog.CreateEventSource("PPTshare Web Services", "PPTshare.com");
+                EventLog.CreateEventSource(PPTSHARE_WEBSVC_EVENTSRC, PPTSHARE_LOGNAME);
             }
-            EventLog.WriteEntry("PPTshare.com", "Server configuration completed");
+            EventLog.WriteEntry(PPTSHARE_EVENTSRC, "Server configuration completed");
         }
     }
 }

@@ -29,23 +29,23 @@ namespace Valbetro.PPTshare.Core
             this._context = Context;
             this._appSettings = ConfigurationManager.AppSettings;
             WSSUtil util = new WSSUtil();
-            string str = this._context.Request["ListId"];
-            string s = this._context.Request["ItemId"];
+            string listId = this._context.Request["ListId"];
+            string itemId = this._context.Request["ItemId"];
             // Both ids are required; a non-numeric ItemId throws in Convert.ToInt32.
-            if ((str == null) || (s == null))
+            if ((listId == null) || (itemId == null))
             {
                 throw new ApplicationException("ListId and ItemId cannot be null");
             }
             SPWeb contextWeb = SPControl.GetContextWeb(this._context);
-            int iD = Convert.ToInt32(s);
-            this._itemFilename = util.GetSPListItem(contextWeb, str, iD).File.Name;
+            int id = Convert.ToInt32(itemId);
+            this._itemFilename = util.GetSPListItem(contextWeb, listId, id).File.Name;
             // GetExtension returns empty, not null, for a name without an extension, so that case
             // falls through to invalid.
             if ((extension = Path.GetExtension(this._itemFilename).ToLower()) != null)
             {
                 if ((extension == ".ppt") || (extension == ".pot") || (extension == ".pps"))
                 {
-                    this._itemUrl = util.GetItemUrl(contextWeb, str, iD);
+                    this._itemUrl = util.GetItemUrl(contextWeb, listId, id);
                     this._isValid = true;
                     return;
                 }

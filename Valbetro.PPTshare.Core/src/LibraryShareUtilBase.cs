@@ -43,9 +43,9 @@ namespace Valbetro.PPTshare.Core
             }
             if (Context.Session == null)
             {
-                NullReferenceException exception2 = new NullReferenceException("HttpContext.Session is null");
-                this._eventLog.LogError(exception2);
-                throw exception2;
+                NullReferenceException e = new NullReferenceException("HttpContext.Session is null");
+                this._eventLog.LogError(e);
+                throw e;
             }
             this._context = Context;
             // Reuses the basket table already stored in session, or starts an empty one; it is not
@@ -71,25 +71,25 @@ namespace Valbetro.PPTshare.Core
         /// </summary>
         private void AddShareFileImpl()
         {
-            string str = this._context.Request["ListId"];
-            if ((str != null) && (this._context.Request["ItemId"] != null))
+            string listId = this._context.Request["ListId"];
+            if ((listId != null) && (this._context.Request["ItemId"] != null))
             {
-                int num = Convert.ToInt32(this._context.Request["ItemId"]);
+                int itemId = Convert.ToInt32(this._context.Request["ItemId"]);
                 // The key column holds item unique ids, so looking up the integer ItemId here
                 // seldom matches; the later Find on UniqueId is the check that stops duplicates.
-                if (!this._shares.Rows.Contains(num))
+                if (!this._shares.Rows.Contains(itemId))
                 {
                     WSSUtil util = new WSSUtil();
                     SPWeb contextWeb = SPControl.GetContextWeb(this._context);
-                    SPList list = util.GetSPList(contextWeb, str);
-                    SPListItem itemById = list.GetItemById(num);
+                    SPList list = util.GetSPList(contextWeb, listId);
+                    SPListItem itemById = list.GetItemById(itemId);
                     if ((itemById != null) && (this._shares.Rows.Find(itemById.UniqueId) == null))
                     {
                         DataRow row = this._shares.NewRow();
                         // The basket is keyed by the item's unique id, not its list item number,
                         // so DeleteItemId must carry that unique id.
                         row["ItemId"] = itemById.UniqueId;
-                        row["ListId"] = str;
+                        row["ListId"] = listId;
                         row["Title"] = itemById.Title;
                         row["Filename"] = itemById.Name;
                         row["Url"] = util.GetItemUrl(contextWeb, list, itemById);
@@ -101,7 +101,7 @@ namespace Valbetro.PPTshare.Core
 
         private void ClearShareFiles()
         {
-            this._context.Session["ShareFiles"] = null;
+            this._context.Session[SESSION_TOKEN] = null;
         }
 
         /// <summary>
@@ -121,10 +121,10 @@ namespace Valbetro.PPTshare.Core
 
         private void DeleteShareFileImpl()
         {
-            string str = this._context.Request["DeleteItemId"];
-            if (str != null)
+            string deleteItemId = this._context.Request["DeleteItemId"];
+            if (deleteItemId != null)
             {
-                DataRow row = this._shares.Rows.Find(str);
+                DataRow row = this._shares.Rows.Find(deleteItemId);
                 if (row != null)
                 {
                     this._shares.Rows.Remove(row);
@@ -137,11 +137,11 @@ namespace Valbetro.PPTshare.Core
         /// </summary>
         private DataTable GetShareFilesImpl(HttpSessionState Session)
         {
-            if (Session["ShareFiles"] == null)
+            if (Session[SESSION_TOKEN] == null)
             {
                 return this.CreateShareDataTable();
             }
-            DataTable table = (DataTable) Session["ShareFiles"];
+            DataTable table = (DataTable) Session[SESSION_TOKEN];
             if (table == null)
             {
                 return this.CreateShareDataTable();
@@ -161,22 +161,22 @@ namespace Valbetro.PPTshare.Core
         protected string GetLoaderUrlImpl(string Filename, bool DownloadMode)
         {
             string shareFileUrl = this.SetWinAuthUrlImpl(Filename);
-            SecureQueryString string2 = new SecureQueryString(this._encryptionKey);
-            string2["ShareFileUrl"] = shareFileUrl;
+            SecureQueryString qs = new SecureQueryString(this._encryptionKey);
+            qs["ShareFileUrl"] = shareFileUrl;
             if (DownloadMode)
             {
-                string2["Mode"] = "Download";
+                qs["Mode"] = "Download";
             }
             else
             {
-                string2["Mode"] = "View";
+                qs["Mode"] = "View";
             }
-            return ("LibraryFileLoader.aspx?Id=" + string2.ToString());
+            return ("LibraryFileLoader.aspx?Id=" + qs.ToString());
         }
 
         private void PersistShareFilesImpl()
         {
-            this._context.Session["ShareFiles"] = this._shares;
+            this._context.Session[SESSION_TOKEN] = this._shares;
         }
 
         private string SetWinAuthUrlImpl(string Url)
@@ -208,9 +208,9 @@ namespace Valbetro.PPTshare.Core
         {
             string url = SPControl.GetContextWeb(this._context).Url;
             string templateFile = Path.Combine(TEMPLATES_PATH, "LibraryShareEmailTemplate.xml");
-            string str3 = Data.LibraryShare.AddLibraryShare(this._appSettings, url, this._shares, SenderEmail, IsDownloadeable, ExpireDate, SenderName, ToAddresses, Subject, Body, templateFile);
+            string result = Data.LibraryShare.AddLibraryShare(this._appSettings, url, this._shares, SenderEmail, IsDownloadeable, ExpireDate, SenderName, ToAddresses, Subject, Body, templateFile);
             this.ClearShareFiles();
-            return str3;
+            return result;
         }
 
         /// <summary>
@@ -230,8 +230,7 @@ namespace Valbetro.PPTshare.Core
             foreach (DataRow row in Share.ShareFiles.Rows)
             {
                 row["File"] = Path.GetFileName(row["Filename"].ToString());
-                string str = Path.GetExtension(row["Filename"].ToString()).ToLower();
-                switch (str)
+                switch (Path.GetExtension(row["Filename"].ToString()).ToLower())
                 {
                     case ".mp3":
                     case ".wav":
@@ -247,13 +246,8 @@ namespace Valbetro.PPTshare.Core
                     case ".pot":
                     case ".ppt":
                     case ".swf":
-                    {
-                        DataRow row2 = row;
-                        string str2 = "View";
-                        object[] objArray1 = new object[] { "<a href=ViewLibraryShare.aspx?Id=", Share.ID, "&amp;ViewFile=", num, "><img src=\"images/share_view.gif\"></a>" };
-                        row2[str2] = string.Concat(objArray1);
+                        row["View"] = "<a href=ViewLibraryShare.aspx?Id=" + Share.ID + "&amp;ViewFile=" + num + "><img src=\"images/share_view.gif\"></a>";
                         break;
-                    }
                     case ".pdf":
                         row["View"] = "<a href=\"" + this.GetLoaderUrlImpl(row["Filename"].ToString(), false) + "\"><img src=\"images/share_view.gif\"></a>";
                         break;
@@ -287,23 +281,22 @@ namespace Valbetro.PPTshare.Core
                 // A '+' in the query string arrives decoded as a space, so it is put back before
                 // the base64-style text is decrypted.
                 input = input.Replace(' ', '+');
-                SecureQueryString string2 = new SecureQueryString(this._encryptionKey, input);
-                MemoryStream stream = new MemoryStream();
-                string str2 = string2["ShareFileUrl"];
-                if (str2 == null)
+                SecureQueryString qs = new SecureQueryString(this._encryptionKey, input);
+                string shareFileUrl = qs["ShareFileUrl"];
+                if (shareFileUrl == null)
                 {
                     this._eventLog.LogEvent("View library share failed.  ShareFileUrl not found.", System.Diagnostics.EventLogEntryType.Warning);
                 }
                 else
                 {
-                    string str3 = string2["Mode"];
-                    bool flag = false;
-                    if ((str3 != null) && (str3.ToLower() == "download"))
+                    string mode = qs["Mode"];
+                    bool download = false;
+                    if ((mode != null) && (mode.ToLower() == "download"))
                     {
-                        flag = true;
+                        download = true;
                     }
-                    string fileName = Path.GetFileName(str2);
-                    if (flag)
+                    string fileName = Path.GetFileName(shareFileUrl);
+                    if (download)
                     {
                         // Download mode keeps any existing headers and sets no content type.
                         this._context.Response.AppendHeader("Content-Disposition", "attachment;filename=\"" + fileName + "\"");
@@ -315,7 +308,7 @@ namespace Valbetro.PPTshare.Core
                         this._context.Response.AddHeader("Content-Disposition", "inline;filename=\"" + fileName + "\"");
                         // Extensions not listed leave the content type at its default after
                         // ClearHeaders.
-                        switch (Path.GetExtension(str2).ToLower())
+                        switch (Path.GetExtension(shareFileUrl).ToLower())
                         {
                             case ".mp3":
                                 this._context.Response.ContentType = "audio/mpeg";
@@ -368,7 +361,7 @@ namespace Valbetro.PPTshare.Core
                     {
                         // Reads the whole file into memory before writing, so large files use memory
                         // equal to their size.
-                        buffer = client.DownloadData(str2);
+                        buffer = client.DownloadData(shareFileUrl);
                     }
                     this._context.Response.BinaryWrite(buffer);
                     this._context.Response.Flush();
