@@ -19,7 +19,7 @@ namespace Valbetro.PPTshare
 		public CommandArgs(string[] Args) 
 		{
 			Parameters = new StringDictionary();
-			Regex Spliter = new Regex(@"^-{1,2}|^/|=|:", RegexOptions.IgnoreCase|RegexOptions.Compiled);
+			Regex Splitter = new Regex(@"^-{1,2}|^/|=|:", RegexOptions.IgnoreCase|RegexOptions.Compiled);
 			Regex Remover = new Regex(@"^['""]?(.*?)['""]?$", RegexOptions.IgnoreCase|RegexOptions.Compiled);
 
 			string Parameter = null;
@@ -34,7 +34,7 @@ namespace Valbetro.PPTshare
 			{
 				// Look for new parameters (-,/ or --) and a
 				// possible enclosed value (=,:); any other text is a value
-				Parts = (Txt.StartsWith("-") || Txt.StartsWith("/")) ? Spliter.Split(Txt,3) : new string[] { Txt };
+				Parts = (Txt.StartsWith("-") || Txt.StartsWith("/")) ? Splitter.Split(Txt,3) : new string[] { Txt };
 
 				switch(Parts.Length)
 				{

@@ -42,7 +42,7 @@ namespace Valbetro.PPTshare.Desktop.Tests
 				if (file == null) { form.CancelButton.PerformClick(); return; }
 				Control[] all = form.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(c.Controls.Cast<Control>())).ToArray();
 				all.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
-				((Button)form.AcceptButton).PerformClick();
+				form.AcceptButton.PerformClick();
 			};
 		}
 

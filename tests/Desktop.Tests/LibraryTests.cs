@@ -53,7 +53,7 @@ namespace Valbetro.PPTshare.Desktop.Tests
 				command.Parameters.Add(new SqliteParameter { Value = version });
 				command.ExecuteNonQuery();
 			}
-			Assert.Equal(compatible, PPTshareLibrary.IsCompatableDB(file));
+			Assert.Equal(compatible, PPTshareLibrary.IsCompatibleDB(file));
 		}
 
 		[Fact]

@@ -78,7 +78,7 @@ namespace Valbetro.PPTshare.Desktop.Tests
 				string[] fields = { "btnSearchFilename", "btnSearchTitle", "btnSearchSlideContent", "btnSearchSpeakerNotes" };
 				Func<string, bool, string, string> search = (text, matchCase, checkedFields) =>
 				{
-					for (int i = 0; i < 4; i++)
+					for (int i = 0; i < fields.Length; i++)
 						Get<ToolStripMenuItem>(window, fields[i]).Checked = checkedFields[i] == '1';
 					Get<ToolStripMenuItem>(window, "btnMatchCase").Checked = matchCase;
 					Get<ToolStripTextBox>(window, "tbSearch").Text = text;

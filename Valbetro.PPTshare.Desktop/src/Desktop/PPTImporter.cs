@@ -102,7 +102,6 @@ namespace Valbetro.PPTshare.Desktop
 
 			// Temporary path for thumbnails generation
 			string path = String.Empty;
-            string thumbFilename = Path.Combine(Context.TempFolder, "slide.png");
 			PowerPointHelper pptHelper = new PowerPointHelper(Context.TempFolder);
 
 			PPTshareLibrary library = Context.Current.Library;

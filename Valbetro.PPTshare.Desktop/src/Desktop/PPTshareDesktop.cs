@@ -132,7 +132,7 @@ namespace Valbetro.PPTshare.Desktop
         private ImageList ilFiles;
         private ColumnHeader Filename;
         private ContextMenuStrip cmOnlineLocations;
-        private ToolStripMenuItem checToolStripMenuItem;
+        private ToolStripMenuItem checkForUpdatesToolStripMenuItem;
         private ToolStripMenuItem goToSiteFolderToolStripMenuItem;
         private ToolStripMenuItem editLocationToolStripMenuItem;
         private ToolStripMenuItem deleteLocationToolStripMenuItem;
@@ -313,7 +313,7 @@ namespace Valbetro.PPTshare.Desktop
             this.btnEditLocation = new ToolStripButton();
             this.btnDeleteLocation = new ToolStripButton();
             this.cmOnlineLocations = new ContextMenuStrip(this.components);
-            this.checToolStripMenuItem = new ToolStripMenuItem();
+            this.checkForUpdatesToolStripMenuItem = new ToolStripMenuItem();
             this.goToSiteFolderToolStripMenuItem = new ToolStripMenuItem();
             this.editLocationToolStripMenuItem = new ToolStripMenuItem();
             this.deleteLocationToolStripMenuItem = new ToolStripMenuItem();
@@ -1340,19 +1340,19 @@ namespace Valbetro.PPTshare.Desktop
             // cmOnlineLocations
             // 
             this.cmOnlineLocations.Items.AddRange(new ToolStripItem[] {
-            this.checToolStripMenuItem,
+            this.checkForUpdatesToolStripMenuItem,
             this.goToSiteFolderToolStripMenuItem,
             this.editLocationToolStripMenuItem,
             this.deleteLocationToolStripMenuItem});
             this.cmOnlineLocations.Name = "cmOnlineLocations";
             this.cmOnlineLocations.Size = new Size(180, 92);
             // 
-            // checToolStripMenuItem
+            // checkForUpdatesToolStripMenuItem
             // 
-            this.checToolStripMenuItem.Name = "checToolStripMenuItem";
-            this.checToolStripMenuItem.Size = new Size(180, 22);
-            this.checToolStripMenuItem.Text = "Check for Updates";
-            this.checToolStripMenuItem.Click += new EventHandler(this.btnCheckForUpdates_Click);
+            this.checkForUpdatesToolStripMenuItem.Name = "checkForUpdatesToolStripMenuItem";
+            this.checkForUpdatesToolStripMenuItem.Size = new Size(180, 22);
+            this.checkForUpdatesToolStripMenuItem.Text = "Check for Updates";
+            this.checkForUpdatesToolStripMenuItem.Click += new EventHandler(this.btnCheckForUpdates_Click);
             // 
             // goToSiteFolderToolStripMenuItem
             // 
@@ -1815,7 +1815,6 @@ namespace Valbetro.PPTshare.Desktop
             li.Tag = s;
 
 
-            Image img = s.ThumbImage;
             lvSlideLibrary.LargeImageList.Images.Add(s.ThumbImage);
             lvSlideLibrary.SmallImageList.Images.Add(s.ThumbImage);
         }
@@ -1887,7 +1886,7 @@ namespace Valbetro.PPTshare.Desktop
             {
                 MessageBox.Show("This library could not be opened.  You must have read and write access to the library folder");
             }
-            else if (!PPTshareLibrary.IsCompatableDB(LibraryFile))
+            else if (!PPTshareLibrary.IsCompatibleDB(LibraryFile))
             {
                 MessageBox.Show("The PPTshare Library is not compatible.\n\nThis file was created with an older version of the PPTshare Desktop.\nPlease send us your '.PPTshare' file to admin@presentations.example and we will upgrade your file to the latest format", "Library Not Compatible", MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
@@ -1945,11 +1944,9 @@ namespace Valbetro.PPTshare.Desktop
             lvFiles.Items.Clear();
             lvFiles.Enabled = true;
 
-            PPT ppt;
             ListViewItem li;
-            foreach (PPT p in Context.Current.Library.PPTs.Values)
+            foreach (PPT ppt in Context.Current.Library.PPTs.Values)
             {
-                ppt = p;
                 // Only PPTs in the home folder are listed here. PPTs in online folders are drawn
                 // by DrawFiles(PPTshareFolder, ...).
                 if (ppt.FolderId != Context.Current.Library.HomeId)
@@ -2064,19 +2061,19 @@ namespace Valbetro.PPTshare.Desktop
         private void DrawSlideshow()
         {
 			Cursor.Current = Cursors.WaitCursor;
-			Slideshow I = Context.Current.Slideshow;
+			Slideshow slideshow = Context.Current.Slideshow;
             gridLinearList.Clear(true);
 
             // Each slide takes a spacer column and a slide column, plus one leading column. For 3
             // slides that is 3*2+1 = 7 columns.
-            gridLinearList.ColCount = (I.Slides.Count * 2) + 1;
+            gridLinearList.ColCount = (slideshow.Slides.Count * 2) + 1;
 
             int index = 2;
             int Count = 1;
             Image img;
             string ToolTip;
 
-            foreach (Slide s in I.Slides)
+            foreach (Slide s in slideshow.Slides)
             {
 
                     img = s.ThumbImage;
@@ -2093,7 +2090,7 @@ namespace Valbetro.PPTshare.Desktop
 						}
 						// The total is Slides.Count - 1, one less than the slides shown. Count
 						// only advances for slides that are not placeholders.
-						ToolTip = ToolTip + "Slide " + Count + " of " + (I.Slides.Count - 1);
+						ToolTip = ToolTip + "Slide " + Count + " of " + (slideshow.Slides.Count - 1);
 						Count++;
 					}
                     // Start at column 2
@@ -2274,7 +2271,7 @@ namespace Valbetro.PPTshare.Desktop
 
         private void importDropPanel_DragDrop(object sender, DragEventArgs e)
         {
-            string[] FileList = (string[])e.Data.GetData("FileDrop");
+            string[] FileList = (string[])e.Data.GetData(DataFormats.FileDrop);
             List<ImportFile> list = new List<ImportFile>();
             foreach (string s in FileList)
                 list.Add(new ImportFile(s, Context.Current.Library.HomeId));
@@ -2308,8 +2305,7 @@ namespace Valbetro.PPTshare.Desktop
 
         private void RefreshLibraryFile(PPT ppt)
         {
-            string FilePath = ppt.Filename;
-            if (!File.Exists(FilePath))
+            if (!File.Exists(ppt.Filename))
                 return;
               
             this.Activate();
@@ -2599,10 +2595,9 @@ namespace Valbetro.PPTshare.Desktop
 
         public void StartPowerPointFileWatcher(string PptPath)
         {
-            string path = PptPath;
-            if (!Directory.Exists(path))
+            if (!Directory.Exists(PptPath))
                 return;
-            _watcher.Path = path;
+            _watcher.Path = PptPath;
             _watcher.IncludeSubdirectories = true;
             _watcher.NotifyFilter = NotifyFilters.FileName | NotifyFilters.Size | NotifyFilters.LastWrite | NotifyFilters.LastAccess;
             // The pattern matches extensions such as .ppt and .pot, so slide decks and templates
@@ -2753,8 +2748,7 @@ namespace Valbetro.PPTshare.Desktop
         private void btnNewSlideshow_Click(object sender, EventArgs e)
         {
             SaveSlideshow(true, false);
-            Slideshow NewSlideshow = new Slideshow(Context.Current.Library);
-            Context.Current.Slideshow = NewSlideshow;
+            Context.Current.Slideshow = new Slideshow(Context.Current.Library);
             DrawSlideshow();
         }
 
@@ -3769,8 +3763,7 @@ namespace Valbetro.PPTshare.Desktop
             string[] items = tbSearch.Text.Split(' ');
             bool rejected;
 
-            string i, text;
-            Slide slide;
+            string text;
             bool found;
             string title, filename, desc;
 
@@ -3780,15 +3773,13 @@ namespace Valbetro.PPTshare.Desktop
 
                 foreach (string item in items)
                 {
-                    i = item;
-
-                    if (i.Trim() == string.Empty)
+                    if (item.Trim() == string.Empty)
                         continue;
 
                     if (!btnMatchCase.Checked)
-                        text = i.ToLower();
+                        text = item.ToLower();
                     else
-                        text = i;
+                        text = item;
 
                     if (btnSearchFilename.Checked)
                     {
@@ -3802,9 +3793,8 @@ namespace Valbetro.PPTshare.Desktop
                         // search. Add throws if a slide id is already in the dictionary.
                         if (filename.Contains(text))
                         {
-                            foreach (Slide s in ppt.Slides.Values)
+                            foreach (Slide slide in ppt.Slides.Values)
                             {
-                                slide = s;
                                 slides.Add(slide.Id, slide);
                             }
                             rejected = false;
@@ -3822,23 +3812,21 @@ namespace Valbetro.PPTshare.Desktop
                 // not match causes no rejection.
                 if (rejected)
                 {
-                    foreach (Slide s in ppt.Slides.Values)
+                    foreach (Slide slide in ppt.Slides.Values)
                     {
-                        slide = s;
                         found = false;
                         foreach (string item in items)
                         {
-                            i = item;
                             if (found)
                                 break;
 
-                            if (i.Trim() == string.Empty)
+                            if (item.Trim() == string.Empty)
                                 continue;
 
                             if (!btnMatchCase.Checked)
-                                text = i.ToLower();
+                                text = item.ToLower();
                             else
-                                text = i;
+                                text = item;
 
                             if (btnSearchTitle.Checked)
                             {

@@ -54,15 +54,15 @@ namespace Valbetro.PPTshare.Util
         public void ExportLinkedMedia(PPT TargetPPT, PowerPoint.Slide SourceSlide, string SourceFolder, string TargetFolder)
         {
             // * export media linked to master ppt to export folder
-            foreach (PowerPoint.Shape worker in SourceSlide.Shapes)
+            foreach (PowerPoint.Shape shape in SourceSlide.Shapes)
             {
-                if (worker.Type == Microsoft.Office.Core.MsoShapeType.msoMedia)
+                if (shape.Type == Microsoft.Office.Core.MsoShapeType.msoMedia)
                 {
                     try
                     {
                         // Reading LinkFormat on embedded media can throw a COMException, which the
                         // outer catch logs before moving on to the next shape.
-                        string filename = worker.LinkFormat.SourceFullName;
+                        string filename = shape.LinkFormat.SourceFullName;
                         string shortname = Path.GetFileName(filename);
                         try
                         {
@@ -109,7 +109,7 @@ namespace Valbetro.PPTshare.Util
 
                             // Relinking happens only after a successful copy, so a shape never
                             // points to a file that was not written.
-                            worker.LinkFormat.SourceFullName = fullpathdest;
+                            shape.LinkFormat.SourceFullName = fullpathdest;
                         }
 
                         // * add to media file list if not already there
@@ -138,7 +138,7 @@ namespace Valbetro.PPTshare.Util
             // This goes through the system clipboard, so any clipboard content is replaced.
             SourceSlide.Copy();
             PowerPoint.SlideRange newslides = TargetPPT.Slides.Paste(
-                        (int)TargetSlideNumber);
+                        TargetSlideNumber);
 
             if (DesignTemplate != null)
             {
@@ -147,13 +147,13 @@ namespace Valbetro.PPTshare.Util
             else
             {
                 // apply master design to shapes
-                newslides.Design = (PowerPoint.Design)SourceSlide.Design;
+                newslides.Design = SourceSlide.Design;
                 // Shapes are matched by index on the assumption that the paste keeps the source
                 // shape order and count. Shape collections are 1-based.
                 for (int i = 1; i <= newslides.Shapes.Count; i++)
                 {
                     PowerPoint.Shape shape = newslides.Shapes[i];
-                    PowerPoint.Shape sourcemasterShape = (PowerPoint.Shape)SourceSlide.Shapes[i];
+                    PowerPoint.Shape sourcemasterShape = SourceSlide.Shapes[i];
 
                     switch (shape.Type)
                     {
@@ -236,8 +236,8 @@ namespace Valbetro.PPTshare.Util
                         // shared scratch file, which is deleted afterwards.
                         SourceSlide.Background.Export(_tempExportImageFilename, 
                             PowerPoint.PpShapeFormat.ppShapeFormatPNG, 
-                            Convert.ToInt32(((PowerPoint.Master)TargetPPT.SlideMaster).Width), 
-                            Convert.ToInt32(((PowerPoint.Master)TargetPPT.SlideMaster).Height), 
+                            Convert.ToInt32(TargetPPT.SlideMaster.Width), 
+                            Convert.ToInt32(TargetPPT.SlideMaster.Height), 
                             PowerPoint.PpExportMode.ppRelativeToSlide);
                         newslides.Background.Fill.UserPicture(_tempExportImageFilename);
                         File.Delete(_tempExportImageFilename);

@@ -73,8 +73,8 @@ namespace Valbetro.PPTshare.Desktop.Data
 		{
 			get
 			{
-				string appDataFolder = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-				string rootFolder = Path.Combine(appDataFolder, "My PPTshare");
+				string documentsFolder = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+				string rootFolder = Path.Combine(documentsFolder, "My PPTshare");
 
 				if(!Directory.Exists(rootFolder))
 					Directory.CreateDirectory(rootFolder);

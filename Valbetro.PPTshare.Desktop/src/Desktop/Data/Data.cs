@@ -49,9 +49,9 @@ namespace Valbetro.PPTshare.Desktop.Data
 		{
 			// Joins the caller's transaction; once a transaction is open on this connection,
 			// commands without it are rejected.
-			OleDbCommand InsertCommand = new OleDbCommand(SqlCommandText, _connection);
-			InsertCommand.Transaction = Transaction;
-			return InsertCommand.ExecuteNonQuery();
+			OleDbCommand Command = new OleDbCommand(SqlCommandText, _connection);
+			Command.Transaction = Transaction;
+			return Command.ExecuteNonQuery();
 		}
 		protected object ExecuteScalar(string SqlCommandText, OleDbTransaction Transaction)
 		{

@@ -151,7 +151,7 @@ namespace Valbetro.PPTshare.Desktop.Data
 		}
 		public static PPTshareLibrary OpenNew(string LibraryFilename)
 		{
-			string LibraryPath = SetLibraryPath(LibraryFilename);
+			SetLibraryPath(LibraryFilename);
 			string templateFilename = Path.Combine(Application.StartupPath, "Template.PPTshare");
 			// File.Copy throws if LibraryFilename already exists, so this is only for a new file.
 			File.Copy(templateFilename, LibraryFilename);
@@ -259,19 +259,15 @@ namespace Valbetro.PPTshare.Desktop.Data
 				{
 					share.Save(trans);
 				}
-				PPT ppt;
 				// Deletions run before saves, so a presentation replaced under the same Id is
 				// deleted and then written again.
-				foreach (PPT ppt1 in _pptsToDelete.Values)
+				foreach (PPT ppt in _pptsToDelete.Values)
 				{
-					ppt = ppt1;
-
 					ppt.Delete(trans, true);
 				}
 
-				foreach (PPT ppt1 in _ppts.Values)
+				foreach (PPT ppt in _ppts.Values)
 				{
-					ppt = ppt1;
 					ppt.Save(trans);
 				}
 
@@ -496,7 +492,7 @@ namespace Valbetro.PPTshare.Desktop.Data
 			return false;
 		}
 
-		public static bool IsCompatableDB(string DbFilename)
+		public static bool IsCompatibleDB(string DbFilename)
 		{
 			// Opens a connection to the file, closed again once read, which also creates the
 			// library folders if they are missing.

@@ -232,7 +232,7 @@ namespace Valbetro.PPTshare.Desktop.Data
                         // full slide-master area.
                         PowerPoint.Slide newSlide = pptShow.Slides.Add(slide.Number, PpSlideLayout.ppLayoutTitle);
                         newSlide.Shapes[1].TextFrame.TextRange.Text = video.Title;
-                        PowerPoint.Shape media = newSlide.Shapes.AddMediaObject(path, 0, 0, ((PowerPoint._Master)pptShow.SlideMaster).Width, ((PowerPoint._Master)pptShow.SlideMaster).Height);
+                        PowerPoint.Shape media = newSlide.Shapes.AddMediaObject(path, 0, 0, pptShow.SlideMaster.Width, pptShow.SlideMaster.Height);
                         // A timed advance with zero delay and Animate on makes the media's effect
                         // start without a click.
                         media.AnimationSettings.AdvanceMode = PpAdvanceMode.ppAdvanceOnTime;

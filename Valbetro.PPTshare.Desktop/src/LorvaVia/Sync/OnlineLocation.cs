@@ -191,7 +191,7 @@ namespace LorvaVia.Sync
             }
         }
 
-        private Boolean DoesOnlineLibrarFolderExist()
+        private Boolean DoesOnlineLibraryFolderExist()
         {
             Valbetro.PPTshare.Desktop.LorvaViaService.LorvaViaService service = new Valbetro.PPTshare.Desktop.LorvaViaService.LorvaViaService();
             if (_authentication == SyncTypes.Authentication.Windows)
@@ -213,7 +213,7 @@ namespace LorvaVia.Sync
         {
             if (AuthenticateUser())
             {
-                if (DoesOnlineLibrarFolderExist())
+                if (DoesOnlineLibraryFolderExist())
                 {
                     if (GetOnlineFolder()) return;
                     else
