@@ -49,16 +49,16 @@ namespace Valbetro.PPTshare.Core
 
         public void LogError(string ErrorMessage, string InnerMessage, string StackTrace)
         {
-            string str = ErrorMessage;
+            string message = ErrorMessage;
             if (InnerMessage != null)
             {
-                str = str + "\n\nInnerException: " + InnerMessage;
+                message = message + "\n\nInnerException: " + InnerMessage;
             }
             if (StackTrace != null)
             {
-                str = str + "\n\nStackTrace: " + StackTrace;
+                message = message + "\n\nStackTrace: " + StackTrace;
             }
-            this.LogEvent(str, EventLogEntryType.Error);
+            this.LogEvent(message, EventLogEntryType.Error);
         }
 
         public void LogEvent(string Message, EventLogEntryType EventType)

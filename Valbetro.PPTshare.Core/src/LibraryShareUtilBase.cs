@@ -220,9 +220,9 @@ namespace Valbetro.PPTshare.Core
         protected DataTable RenderSharesImpl(Data.LibraryShare Share)
         {
             ConfigUtil.GetEncyptionKey();
-            // num is the row's position and is used as ViewFile, so the link depends on the row
+            // viewFile is the row's position, so the link depends on the row
             // order of ShareFiles.
-            int num = 0;
+            int viewFile = 0;
             Share.ShareFiles.Columns.Add("View");
             Share.ShareFiles.Columns.Add("Download");
             Share.ShareFiles.Columns.Add("Size");
@@ -246,7 +246,7 @@ namespace Valbetro.PPTshare.Core
                     case ".pot":
                     case ".ppt":
                     case ".swf":
-                        row["View"] = "<a href=ViewLibraryShare.aspx?Id=" + Share.ID + "&amp;ViewFile=" + num + "><img src=\"images/share_view.gif\"></a>";
+                        row["View"] = "<a href=ViewLibraryShare.aspx?Id=" + Share.ID + "&amp;ViewFile=" + viewFile + "><img src=\"images/share_view.gif\"></a>";
                         break;
                     case ".pdf":
                         row["View"] = "<a href=\"" + this.GetLoaderUrlImpl(row["Filename"].ToString(), false) + "\"><img src=\"images/share_view.gif\"></a>";
@@ -264,7 +264,7 @@ namespace Valbetro.PPTshare.Core
                 {
                     row["Download"] = "<a href=\"" + this.GetLoaderUrlImpl(row["Filename"].ToString(), true) + "\"><img src=\"images/share_download.gif\"></a>";
                 }
-                num++;
+                viewFile++;
             }
             return Share.ShareFiles;
         }
