@@ -100,8 +100,8 @@ namespace Valbetro.PPTshare.Desktop
             // when the estimate runs out.
             InitializeProgress(SourceFiles.Count * 20);
 
-			// Temporary path for thumbnails generation
 			string path = String.Empty;
+			// Temporary path for thumbnails generation
 			PowerPointHelper pptHelper = new PowerPointHelper(Context.TempFolder);
 
 			PPTshareLibrary library = Context.Current.Library;
